@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+/// <summary>
+/// Gathers an exhibition result with participants, audio and match config.
+/// </summary>
+[Serializable]
+public class FinishExhibitionNode : FinishBaseNode
+{
+	public FinishExhibition finish;
+    public Participants participants;
+    public Audio audio;
+    public MatchConfig config;
+
+	/// <summary>
+	/// Stores references as given, with no null checks.
+	/// </summary>
+	public FinishExhibitionNode(FinishExhibition finish, Participants participants, Audio audio, MatchConfig config)
+    {
+        this.finish = finish;
+        this.participants = participants;
+        this.audio = audio;
+        this.config = config;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class RacquetComponent : MonoBehaviour
+{
+	public Racquet racquet;
+	public RacquetComponent() {}
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no codec members.
+/// </summary>
+[System.Serializable]
+public class RectangleCodec : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum SideBarBackMenu{
+	MainMenu,
+	EnergyPanel,
+	CustomizeMenu,
+	None
+}

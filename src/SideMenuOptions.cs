@@ -1,0 +1,9 @@
+[System.Serializable]
+public enum SideMenuOptions{
+	
+	Energy,
+	Racquets,
+	Shoes,
+	Customize
+	
+}
