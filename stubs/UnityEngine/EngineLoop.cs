@@ -73,6 +73,8 @@ namespace UnityEngine
                 callAll("LateUpdate");
                 callAll("OnGUI");
                 runCoroutines(true);
+                Input.keysDown.Clear();
+                Input.keysUp.Clear();
                 while (destroyQueue.Count > 0)
                 {
                     Object[] queued = destroyQueue.ToArray();
@@ -136,6 +138,8 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             Application.lastOpenedUrl = null;
             Application.quitRequested = false;
+            Input.keysDown.Clear();
+            Input.keysUp.Clear();
         }
 
         public static void sendToAll(string methodName, object value = null)
@@ -453,7 +457,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    bool serialized = allFields || (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serializable(f.FieldType));
+                    bool serialized = allFields || (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serializable(f.FieldType));
                     if (serialized) f.SetValue(to, copyValue(f.GetValue(from), map, allFields, 0));
                 }
             }
@@ -464,8 +468,8 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return serializable(t.GetGenericArguments()[0]);
-            if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
-            return t.IsSerializable && !t.IsAbstract && !t.IsGenericType;
+            if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false);
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType;
         }
 
         static object copyValue(object value, Dictionary<Object, Object> map, bool allFields, int depth)
@@ -485,7 +489,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(copyValue(item, map, allFields, depth + 1));
                 return copy;
             }
-            if (value.GetType().IsValueType || allFields || !value.GetType().IsSerializable) return value;
+            if (value.GetType().IsValueType || allFields || !value.GetType().IsDefined(typeof(SerializableAttribute), false)) return value;
             object clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(value.GetType());
             for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -585,6 +589,8 @@ namespace UnityEngine
                     return Time.time >= c.resumeAt;
                 case AsyncOperation operation:
                     return operation.isDone;
+                case WWW www:
+                    return www.isDone;
                 default:
                     return true;
             }
