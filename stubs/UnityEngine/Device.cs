@@ -33,6 +33,8 @@ namespace UnityEngine
         public static int width { get; set; } = 960;
 
         public static int height { get; set; } = 640;
+
+        public static float dpi { get; set; } = 326;
     }
 
     public static class SystemInfo
