@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         Material materialValue;
 
-        public bool enabled { get; set; } = true;
-
         public Material material
         {
             get { return materialValue ??= new Material(); }
@@ -48,10 +46,6 @@ namespace UnityEngine
             floats[propertyName] = value;
         }
 
-        public float GetFloat(string propertyName)
-        {
-            return floats.TryGetValue(propertyName, out float value) ? value : 0;
-        }
     }
 
     public class Texture : Object
@@ -185,7 +179,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5;
     }
 
     public sealed class AudioClip : Object

@@ -51,11 +51,6 @@ namespace UnityEngine
             return owner.GetComponent(type);
         }
 
-        public Component GetComponent(string type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return owner.GetComponentInChildren<T>();
@@ -103,9 +98,5 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return enabledFlag && owner != null && owner.activeInHierarchy; }
-        }
     }
 }

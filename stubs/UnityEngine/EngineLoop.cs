@@ -506,7 +506,7 @@ namespace UnityEngine
                 Debug.LogError("StartCoroutine: routine is null");
                 return null;
             }
-            if (!Object.alive(owner) || !owner.gameObject.activeInHierarchy)
+            if (!Object.alive(owner) || owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner?.name + "' is inactive!");
                 return null;

@@ -72,11 +72,6 @@ namespace UnityEngine
             EngineLoop.destroyLater(obj);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            EngineLoop.destroyLater(obj);
-        }
-
         public static void DestroyObject(Object obj)
         {
             EngineLoop.destroyLater(obj);
@@ -113,11 +108,6 @@ namespace UnityEngine
                 go.transform.rotation = rotation;
             }
             return copy;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)EngineLoop.instantiate(original, null);
         }
 
         public static Object FindObjectOfType(Type type)

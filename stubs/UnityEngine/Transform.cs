@@ -35,7 +35,7 @@ namespace UnityEngine
             set { localScaleValue = value; }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); }
         }
@@ -64,12 +64,12 @@ namespace UnityEngine
             set { localRotationValue = Quaternion.Euler(value); }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = Quaternion.Inverse(rotation) * (point - position);
             Vector3 s = lossyScale;
@@ -82,7 +82,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        internal void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == parentTransform) return;
             Vector3 worldPosition = position;
@@ -102,7 +102,7 @@ namespace UnityEngine
             EngineLoop.activeChanged(before);
         }
 
-        public Transform root
+        internal Transform root
         {
             get
             {

@@ -94,8 +94,6 @@ namespace UnityEngine
 
         public bool isDone => finished;
 
-        public float progress => finished ? 1 : 0;
-
         public string error => finished ? errorText : null;
 
         public byte[] bytes => finished ? body : new byte[0];
