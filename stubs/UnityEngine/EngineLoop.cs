@@ -66,8 +66,8 @@ namespace UnityEngine
                 Time.frames++;
                 Time.currentTime += Time.deltaTime;
                 runInvocations();
-                callAll("FixedUpdate");
                 startPending();
+                callAll("FixedUpdate");
                 callAll("Update");
                 runCoroutines(false);
                 callAll("LateUpdate");
