@@ -85,16 +85,15 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledFlag = true;
+        internal bool live;
 
         public bool enabled
         {
             get { return enabledFlag; }
             set
             {
-                if (enabledFlag == value) return;
                 enabledFlag = value;
-                if (awoken && owner != null && owner.activeInHierarchy)
-                    EngineLoop.call(this, value ? "OnEnable" : "OnDisable");
+                if (!value || (awoken && !destroyed && owner != null && owner.activeInHierarchy)) EngineLoop.setLive(this, value);
             }
         }
 

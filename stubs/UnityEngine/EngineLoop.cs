@@ -276,7 +276,15 @@ namespace UnityEngine
         {
             c.awoken = true;
             call(c, "Awake");
-            if (c is Behaviour b && b.enabledFlag && !c.destroyed && c.gameObject.activeInHierarchy) call(c, "OnEnable");
+            if (c is Behaviour b && b.enabledFlag && !c.destroyed && c.gameObject.activeInHierarchy) setLive(b, true);
+        }
+
+        // OnEnable when a behaviour starts taking part, OnDisable when it stops; each only once per change.
+        internal static void setLive(Behaviour b, bool live)
+        {
+            if (b.live == live) return;
+            b.live = live;
+            call(b, live ? "OnEnable" : "OnDisable");
         }
 
         internal static List<Transform> subtree(Transform root)
@@ -305,11 +313,11 @@ namespace UnityEngine
                     if (active)
                     {
                         if (!c.awoken) awake(c);
-                        else if (c is Behaviour b && b.enabledFlag) call(c, "OnEnable");
+                        else if (c is Behaviour b && b.enabledFlag) setLive(b, true);
                     }
                     else
                     {
-                        if (c.awoken && c is Behaviour b && b.enabledFlag) call(c, "OnDisable");
+                        if (c is Behaviour b) setLive(b, false);
                         stopCoroutines(r => r.owner == c);
                     }
                 }
@@ -369,9 +377,8 @@ namespace UnityEngine
 
         static void destroyGameObject(GameObject go)
         {
-            bool active = go.activeInHierarchy;
             foreach (Component c in go.components.ToArray())
-                if (active && c.awoken && !c.destroyed && c is Behaviour b && b.enabledFlag) call(c, "OnDisable");
+                if (!c.destroyed && c is Behaviour b) setLive(b, false);
             foreach (Component c in go.components.ToArray())
                 if (c.awoken && !c.destroyed) call(c, "OnDestroy");
             foreach (Transform child in go.transform.children.ToArray())
@@ -383,7 +390,7 @@ namespace UnityEngine
 
         static void destroyComponent(Component c)
         {
-            if (c.awoken && c.gameObject.activeInHierarchy && c is Behaviour b && b.enabledFlag) call(c, "OnDisable");
+            if (c is Behaviour b) setLive(b, false);
             if (c.awoken) call(c, "OnDestroy");
             release(c);
         }
