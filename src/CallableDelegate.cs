@@ -16,7 +16,8 @@ public class CallableDelegate : ICallable
 
 	public object Call(object[] args)
 	{
-		return target.DynamicInvoke(args);
+		int count = target.Method.GetParameters().Length;
+		return target.DynamicInvoke(args.Length > count ? args[..count] : args);
 	}
 
 	/// <summary>

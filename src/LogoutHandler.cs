@@ -28,7 +28,7 @@ public class LogoutHandler : MonoBehaviour
         playerName.text = playerAccount.getPlayerName().ToUpper();
         updateIcon(NetAvailabiltyService.isAvailable);
 
-        NetAvailabiltyService.netAvailable.add(updateIcon);
+        NetAvailabiltyService.netAvailable.add(new Action<bool>(updateIcon));
     }
 
     public virtual void start()
@@ -118,7 +118,7 @@ public class LogoutHandler : MonoBehaviour
         // The app reference doubles as a flag that prepare ran, so the listener is removed only
         // when it was added.
         if (app) {
-            NetAvailabiltyService.netAvailable.remove(updateIcon);
+            NetAvailabiltyService.netAvailable.remove(new Action<bool>(updateIcon));
             app = null;
         }
     }
