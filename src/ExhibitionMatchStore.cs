@@ -250,7 +250,7 @@ public class ExhibitionMatchStore
 		bool exhibitionMatchesDownloadExpires;
 		// When logged out this always reports not expired, so a download then happens only while
 		// the file is missing.
-		if ( storeManager.accountStore.isLoggedIn() )
+		if ( storeManager.accountStore.isLoggedIn() != null )
 		{
 			// Both genders use the same key, so the timestamp is shared.
 			string key = playerAccount.playerGender == "female" ? "exhibitionMatchesDownloaded" : "exhibitionMatchesDownloaded";

@@ -183,7 +183,7 @@ public class PlayerConfig : CommonPlayerConfig
         backhandSpeed = (double) row["backhandSpeed"];
         followThroughTime = (double) row["followThroughTime"];
         reactionTime = (double) row["reactionTime"];
-        accuracy = (double) row["accuracy"];
+        accuracy = Convert.ToDouble(row["accuracy"]);
         netApproachProbability = (double) row["netApproachProbability"];
         shotPlacement = (double) row["shotPlacement"];
         timingAccuracy = (int) row["timingAccuracy"];

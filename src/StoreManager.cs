@@ -97,7 +97,6 @@ public class StoreManager {
 		dbScript.init();
 		Debug.Log("XX StoreManager");
 		settingsStore = new SettingsStore();
-		string str = settingsStore.getLastLanguage();
 		// Settings come first because the strings, players and most services below take the
 		// settings store.
 		stringsStore = new StringsStoreSqlite(settingsStore);
@@ -160,7 +159,7 @@ public class StoreManager {
 		// The training refresh runs on every return, before the throttle, and only for a logged-in
 		// account; accountStore must already be set, so this must not be called before init or
 		// after dispose.
-		if (accountStore.isLoggedIn() && trainingService != null) trainingService.returnFromBackground();
+		if (accountStore.isLoggedIn() != null && trainingService != null) trainingService.returnFromBackground();
 		Int64 t = DateTime.Now.Ticks / 10000;
 		// Ticks are 100 ns units, so dividing by 10000 gives milliseconds; 5 * 60 * 1000 = 300000
 		// ms means language and promo refreshes run at most once every five minutes.
