@@ -10,6 +10,7 @@ public partial class UpdateShadowColor : MonoBehaviour
 		BLACK
 	}
 
+	[SerializeField] private ShadowColors ShadowColor;
 	public float ShadowOpacity;
 
 	public UpdateShadowColor() {
