@@ -51,11 +51,6 @@ namespace UnityEngine
             return owner.GetComponent(type);
         }
 
-        public Component GetComponent(string type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return owner.GetComponentInChildren<T>();
@@ -90,22 +85,17 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledFlag = true;
+        internal bool live;
 
         public bool enabled
         {
             get { return enabledFlag; }
             set
             {
-                if (enabledFlag == value) return;
                 enabledFlag = value;
-                if (awoken && owner != null && owner.activeInHierarchy)
-                    EngineLoop.call(this, value ? "OnEnable" : "OnDisable");
+                if (!value || (awoken && !destroyed && owner != null && owner.activeInHierarchy)) EngineLoop.setLive(this, value);
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return enabledFlag && owner != null && owner.activeInHierarchy; }
-        }
     }
 }

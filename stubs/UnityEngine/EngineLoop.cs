@@ -66,13 +66,15 @@ namespace UnityEngine
                 Time.frames++;
                 Time.currentTime += Time.deltaTime;
                 runInvocations();
-                callAll("FixedUpdate");
                 startPending();
+                callAll("FixedUpdate");
                 callAll("Update");
                 runCoroutines(false);
                 callAll("LateUpdate");
                 callAll("OnGUI");
                 runCoroutines(true);
+                Input.keysDown.Clear();
+                Input.keysUp.Clear();
                 while (destroyQueue.Count > 0)
                 {
                     Object[] queued = destroyQueue.ToArray();
@@ -136,6 +138,8 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             Application.lastOpenedUrl = null;
             Application.quitRequested = false;
+            Input.keysDown.Clear();
+            Input.keysUp.Clear();
         }
 
         public static void sendToAll(string methodName, object value = null)
@@ -272,7 +276,15 @@ namespace UnityEngine
         {
             c.awoken = true;
             call(c, "Awake");
-            if (c is Behaviour b && b.enabledFlag && !c.destroyed && c.gameObject.activeInHierarchy) call(c, "OnEnable");
+            if (c is Behaviour b && b.enabledFlag && !c.destroyed && c.gameObject.activeInHierarchy) setLive(b, true);
+        }
+
+        // OnEnable when a behaviour starts taking part, OnDisable when it stops; each only once per change.
+        internal static void setLive(Behaviour b, bool live)
+        {
+            if (b.live == live) return;
+            b.live = live;
+            call(b, live ? "OnEnable" : "OnDisable");
         }
 
         internal static List<Transform> subtree(Transform root)
@@ -301,11 +313,11 @@ namespace UnityEngine
                     if (active)
                     {
                         if (!c.awoken) awake(c);
-                        else if (c is Behaviour b && b.enabledFlag) call(c, "OnEnable");
+                        else if (c is Behaviour b && b.enabledFlag) setLive(b, true);
                     }
                     else
                     {
-                        if (c.awoken && c is Behaviour b && b.enabledFlag) call(c, "OnDisable");
+                        if (c is Behaviour b) setLive(b, false);
                         stopCoroutines(r => r.owner == c);
                     }
                 }
@@ -365,9 +377,8 @@ namespace UnityEngine
 
         static void destroyGameObject(GameObject go)
         {
-            bool active = go.activeInHierarchy;
             foreach (Component c in go.components.ToArray())
-                if (active && c.awoken && !c.destroyed && c is Behaviour b && b.enabledFlag) call(c, "OnDisable");
+                if (!c.destroyed && c is Behaviour b) setLive(b, false);
             foreach (Component c in go.components.ToArray())
                 if (c.awoken && !c.destroyed) call(c, "OnDestroy");
             foreach (Transform child in go.transform.children.ToArray())
@@ -379,7 +390,7 @@ namespace UnityEngine
 
         static void destroyComponent(Component c)
         {
-            if (c.awoken && c.gameObject.activeInHierarchy && c is Behaviour b && b.enabledFlag) call(c, "OnDisable");
+            if (c is Behaviour b) setLive(b, false);
             if (c.awoken) call(c, "OnDestroy");
             release(c);
         }
@@ -453,7 +464,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    bool serialized = allFields || (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serializable(f.FieldType));
+                    bool serialized = allFields || (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serializable(f.FieldType));
                     if (serialized) f.SetValue(to, copyValue(f.GetValue(from), map, allFields, 0));
                 }
             }
@@ -464,8 +475,8 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return serializable(t.GetGenericArguments()[0]);
-            if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
-            return t.IsSerializable && !t.IsAbstract && !t.IsGenericType;
+            if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false);
+            return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType;
         }
 
         static object copyValue(object value, Dictionary<Object, Object> map, bool allFields, int depth)
@@ -485,7 +496,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(copyValue(item, map, allFields, depth + 1));
                 return copy;
             }
-            if (value.GetType().IsValueType || allFields || !value.GetType().IsSerializable) return value;
+            if (value.GetType().IsValueType || allFields || !value.GetType().IsDefined(typeof(SerializableAttribute), false)) return value;
             object clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(value.GetType());
             for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -502,7 +513,7 @@ namespace UnityEngine
                 Debug.LogError("StartCoroutine: routine is null");
                 return null;
             }
-            if (!Object.alive(owner) || !owner.gameObject.activeInHierarchy)
+            if (!Object.alive(owner) || owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner?.name + "' is inactive!");
                 return null;
@@ -585,6 +596,8 @@ namespace UnityEngine
                     return Time.time >= c.resumeAt;
                 case AsyncOperation operation:
                     return operation.isDone;
+                case WWW www:
+                    return www.isDone;
                 default:
                     return true;
             }

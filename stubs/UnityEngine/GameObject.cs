@@ -20,11 +20,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -111,11 +106,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
+        public T[] GetComponents<T>()
         {
-            foreach (Component c in components)
-                if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
+            return EngineLoop.collect<T>(this, false, true);
         }
 
         public T GetComponentInChildren<T>()
