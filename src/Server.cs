@@ -1224,8 +1224,6 @@ public abstract class Server
 
 	public static void parseSavePlayerInGameProgressResponse(JSONClass json, Signal1 success)
 	{
-		// Uses the JSON node's text. Depending on SimpleJSON's ToString this may include quotes,
-		// unlike the string-cast comparisons elsewhere.
 		if (!ReferenceEquals(success, null)) success.dispatch(json["status"].ToString() == "success");
 	}
 	
