@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// Wraps the Adjust attribution calls. No attribution SDK is linked, so events go to the log.
+/// </summary>
+public static class AdjustManager
+{
+	public static void PurchaseEvent(string token, double price, string currency, string receipt, string transactionId)
+	{
+		UnityEngine.Debug.Log("Adjust: purchase " + token + " " + price + " " + currency + " " + transactionId);
+	}
+}
