@@ -1,4 +1,4 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// Wraps the Adjust attribution calls. No attribution SDK is linked, so events go to the log.
@@ -7,6 +7,6 @@ public static class AdjustManager
 {
 	public static void PurchaseEvent(string token, double price, string currency, string receipt, string transactionId)
 	{
-		UnityEngine.Debug.Log("Adjust: purchase " + token + " " + price + " " + currency + " " + transactionId);
+		Debug.Log("Adjust: purchase " + token + " " + price + " " + currency + " " + transactionId);
 	}
 }

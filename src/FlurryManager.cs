@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
+using UnityEngine;
 
 /// <summary>
 /// Wraps the Flurry analytics calls. No analytics SDK is linked, so events and the user id go to
@@ -9,11 +9,11 @@ using System.Diagnostics;
 public static class FlurryManager
 {
 	[NonSerialized]
-	private static readonly DateTime sessionStart = Process.GetCurrentProcess().StartTime;
+	private static readonly DateTime sessionStart = System.Diagnostics.Process.GetCurrentProcess().StartTime;
 
 	public static void logEvent(string eventName)
 	{
-		UnityEngine.Debug.Log("Flurry: " + eventName);
+		Debug.Log("Flurry: " + eventName);
 	}
 
 	public static void logEvent(string eventName, Hashtable parameters)
@@ -23,12 +23,12 @@ public static class FlurryManager
 		{
 			text += " " + entry.Key + "=" + entry.Value;
 		}
-		UnityEngine.Debug.Log(text);
+		Debug.Log(text);
 	}
 
 	public static void setUserID(string userId)
 	{
-		UnityEngine.Debug.Log("Flurry: user " + userId);
+		Debug.Log("Flurry: user " + userId);
 	}
 
 	/// <summary>
