@@ -158,7 +158,7 @@ public class AnonymousLoginController : ViewContainer
         }
     }
     
-    public override void removeSocialControllerHandler()
+    public void removeSocialControllerHandler()
     {
         if(socialController != null)
         {

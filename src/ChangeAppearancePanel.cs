@@ -50,7 +50,7 @@ public class ChangeAppearancePanel : SideViewContainer
     {
         handData = new string[] { "right", "left" };
     }
-    protected override void handleBackButton()
+    protected void handleBackButton()
     {
         app.popView();
     }

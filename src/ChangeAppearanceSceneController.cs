@@ -50,7 +50,7 @@ public class ChangeAppearanceSceneController : ViewContainer
 		handData = new string[]{"right", "left"};
 	}
 	
-	protected override void handleBackButton() 
+	public override void handleBackButton() 
 	{
 		app.popView();		
 	}
@@ -212,7 +212,7 @@ public class ChangeAppearanceSceneController : ViewContainer
     /// Replaces any earlier model and reapplies the stored avatar to the controls, so the controls
     /// match what is shown.
     /// </summary>
-    override public void modelChanged(CharacterModel data)
+    public void modelChanged(CharacterModel data)
     {
 		CharacterModel.modelCreated.remove(modelChanged);
 		if(character != null && character.gameObject != null)
@@ -244,31 +244,31 @@ public class ChangeAppearanceSceneController : ViewContainer
 	/// Each change updates the preview at once and enables Save; nothing is saved until Save or
 	/// Next.
 	/// </summary>
-	override public void headConfigChanged(string hairStyle)
+	public void headConfigChanged(string hairStyle)
 	{
 		character.hairStyle = hairStyle;
 		updateSaveButton(false);
 	}
 
-	override public void hatStyleChanged(string hatStyle)
+	public void hatStyleChanged(string hatStyle)
 	{
 		character.hatStyle = hatStyle;
 		updateSaveButton(false);
 	}
 	
-	override public void hairColorChanged(string data)
+	public void hairColorChanged(string data)
 	{
 		character.hairColor = STCommon.HexToRGB(data);
 		updateSaveButton(false);
 	}
 	
-	override public void handChanged(string data)
+	public void handChanged(string data)
 	{
 		character.handed = data == "left" ? true : false;
 		updateSaveButton(false);
 	}
 	
-	override public void skinColorChanged(string data)
+	public void skinColorChanged(string data)
 	{
 		character.skinColor = STCommon.HexToRGB(data);
 		updateSaveButton(false);

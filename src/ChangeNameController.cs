@@ -106,7 +106,7 @@ public class ChangeNameController : ViewContainer
 		}
 	}
 	
-	protected override void handleBackButton() 
+	public override void handleBackButton() 
 	{
 		app.popView();
 	}

@@ -21,7 +21,7 @@ public class CharacterModelTestController : ViewContainer {
 		modelChanged = new Signal1(typeof(CharacterModel));
 	}
 
-	public override CharacterModel model{
+	public CharacterModel model{
 		get{return character;}
 	}
 
@@ -59,7 +59,7 @@ public class CharacterModelTestController : ViewContainer {
 
 	}
 
-	public override void onModelSelectionChange(){
+	public void onModelSelectionChange(){
 		// The previous model is destroyed before the new one is requested, so only one test model
 		// exists at a time.
 		if(character != null) {

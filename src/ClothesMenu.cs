@@ -72,7 +72,7 @@ public class ClothesMenu : ViewContainer {
 		base.stop();
 	}
 
-	public override void displayClothInfo(ClotheItemRenderer oldRenderer, ClotheItemRenderer newRenderer){
+	public void displayClothInfo(ClotheItemRenderer oldRenderer, ClotheItemRenderer newRenderer){
 		ClotheTileData clotheData = (ClotheTileData)newRenderer.getData();
 		tryOnClothe(clotheData);
 	}
@@ -114,7 +114,7 @@ public class ClothesMenu : ViewContainer {
             
     }
 
-    public override void onRestorePurchasesButtonPress()
+    public void onRestorePurchasesButtonPress()
     {
         // The callback removes itself, so each button press adds exactly one subscription.
         app.storeManager.purchaseStore.onPurchasesRestored += onPurchasesRestoredCallBack;
@@ -122,7 +122,7 @@ public class ClothesMenu : ViewContainer {
         app.storeManager.purchaseStore.restorePurchases("clothes");
     }
 
-	public override List<ClotheTileData> menuItems{
+	public List<ClotheTileData> menuItems{
 		get{
 			bool isFemale = app.storeManager.accountStore.isLoggedIn().female;
 
@@ -172,17 +172,17 @@ public class ClothesMenu : ViewContainer {
 			menu.autoScrollToIndex(scrollToPos);
 	}
 
-	public override void addListener(ClotheItemRenderer item){
+	public void addListener(ClotheItemRenderer item){
 		item.select += selectClothe;
 		item.buy += buyClothe;
 	}
 
-	public override void removeListener(ClotheItemRenderer item){
+	public void removeListener(ClotheItemRenderer item){
 		item.select -= selectClothe;
 		item.buy -= buyClothe;
 	}
 	
-	public override void modelChanged(CharacterModel data){
+	public void modelChanged(CharacterModel data){
 		CharacterModel.modelCreated -= modelChanged;
 		// A model already shown is removed before the new one is attached, so two never overlap.
 		if(character!=null && character.gameObject!=null)

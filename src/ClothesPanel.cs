@@ -115,7 +115,7 @@ public class ClothesPanel : SideViewContainer
         dispose();
     }
 
-    public override void displayClothInfo(ClotheItemRenderer oldRenderer, ClotheItemRenderer newRenderer)
+    public void displayClothInfo(ClotheItemRenderer oldRenderer, ClotheItemRenderer newRenderer)
     {
         ClotheTileData data = (ClotheTileData)newRenderer.getData();
         tryOnClothe(data);
@@ -153,7 +153,7 @@ public class ClothesPanel : SideViewContainer
             app.messagePopup.show(StringsStore.Get("iapPurchasesNotRestored"));
     }
 
-    public override void onRestorePurchasesButtonPress()
+    public void onRestorePurchasesButtonPress()
     {
         app.storeManager.purchaseStore.onPurchasesRestored.add(onPurchasesRestoredCallBack);
         app.storeManager.purchaseStore.restorePurchases("clothes");
@@ -164,7 +164,7 @@ public class ClothesPanel : SideViewContainer
     /// set to true here, never cleared, so a tile that was in use keeps that flag after the outfit
     /// changes.
     /// </summary>
-    public override List<ClotheTileData> menuItems
+    public List<ClotheTileData> menuItems
     {
         get
         {
@@ -254,13 +254,13 @@ public class ClothesPanel : SideViewContainer
         return 0;
     }
 
-    public override void addListener(ClotheItemRenderer item)
+    public void addListener(ClotheItemRenderer item)
     {
         item.select.add(selectClothe);
         item.buy.add(buyClothe);
     }
 
-    public override void removeListener(ClotheItemRenderer item)
+    public void removeListener(ClotheItemRenderer item)
     {
         item.select.remove(selectClothe);
         item.buy.remove(buyClothe);

@@ -115,7 +115,7 @@ public class ClubMenu : ViewContainer {
 		app.popView();
 	}
 	
-	public override List<ClubTileData> menuItems{
+	public List<ClubTileData> menuItems{
 		get{
 			if(_menuItems == null){
 				_menuItems = new List<ClubTileData>();
@@ -141,15 +141,15 @@ public class ClubMenu : ViewContainer {
 			menu.scrollToIndexInstantly(position);
 	}
 
-	public override void addListener(ClubItemRenderer item){
+	public void addListener(ClubItemRenderer item){
 		item.selected += itemSelected;
 	}
 
-	public override void removeListener(ClubItemRenderer item){
+	public void removeListener(ClubItemRenderer item){
 		item.selected -= itemSelected;
 	}
 
-	public override void itemSelected(ClubTileData tileData){
+	public void itemSelected(ClubTileData tileData){
 		//store the last selected position in the club menu into the settings store, so that it can be loaded from memory when the user comes back to the club screen.
 		for(int i = 0; i < menuItems.Count; i++)
 		{

@@ -90,7 +90,7 @@ public class EnergyPanel : SideViewContainer
     /// Built once and cached: the coach tile is included only if a purchasable coach exists at
     /// first access, so the list keeps two or three entries until dispose clears it.
     /// </summary>
-    override public List<EnergyTileData> menuItems
+    public List<EnergyTileData> menuItems
     {
         get
         {
@@ -136,7 +136,7 @@ public class EnergyPanel : SideViewContainer
     /// The promo video tile skips the slide-out animation and acts at once; the other tiles slide
     /// the panel to x 27 first.
     /// </summary>
-    public override void buyButtonPressed(EnergyItemRenderer energyItemRenderer)
+    public void buyButtonPressed(EnergyItemRenderer energyItemRenderer)
     {
         EnergyTileData data = energyItemRenderer.tileData;
         energyTileType = data.tileType;

@@ -25,7 +25,7 @@ public class FindFriendsMenuController : ViewContainer
 	/// Does nothing while stickTennisScript is null; success, failure and error each get a separate
 	/// signal passed to the server call.
 	/// </summary>
-	public override void fetchFriendList ()
+	public void fetchFriendList ()
 	{
 		if(stickTennisScript != null)
 		{
@@ -39,7 +39,7 @@ public class FindFriendsMenuController : ViewContainer
 		}
 	}
 	
-	public override void fetchFriendListSuccess (object obj)
+	public void fetchFriendListSuccess (object obj)
 	{
 		Hashtable stFriends;
 		stFriends = (Hashtable) obj;
@@ -52,12 +52,12 @@ public class FindFriendsMenuController : ViewContainer
         }
 	}
 	
-	public override void fetchFriendListError (string error)
+	public void fetchFriendListError (string error)
 	{
 		Debug.LogError(error);
 	}
 	
-	public override void fetchFriendListFailed (STPlayer player)
+	public void fetchFriendListFailed (STPlayer player)
 	{
 		Debug.LogError("GameCenter Login Conflict" + player.playerId);
 	}

@@ -161,7 +161,7 @@ public class FriendsSceneController : ViewContainer
 		removeSocialListeners();
 	}
 	
-    public override void facebookButtonPressed()
+    public void facebookButtonPressed()
 	{
 		if(facebookService == null)
 			app.messagePopup.show(StringsStore.Get("serviceNotSupportedError"));
@@ -230,7 +230,7 @@ public class FriendsSceneController : ViewContainer
 	}
  
 		
-	public override void twitterButtonPressed ()
+	public void twitterButtonPressed ()
 	{
 		if(twitterService == null)
 			app.messagePopup.show(StringsStore.Get("serviceNotSupportedError"));
@@ -337,7 +337,7 @@ public class FriendsSceneController : ViewContainer
 		}	
 	}
 	
-	public override void fetchFollowingListDB()
+	public void fetchFollowingListDB()
 	{
 		// While a server fetch is in flight, the local list is left alone; the fetch reloads it
 		// when done.
@@ -475,7 +475,7 @@ public class FriendsSceneController : ViewContainer
 		}
 	}
 	
-	public override void postLoginhandler (SocialService selectedService, object obj)
+	public void postLoginhandler (SocialService selectedService, object obj)
 	{
 		if(socialController != null)
 		{
@@ -570,7 +570,7 @@ public class FriendsSceneController : ViewContainer
 		app.showServerWaitIndicator();
 	}
 	
-	public override void onFriendsFollowed(bool followed)
+	public void onFriendsFollowed(bool followed)
 	{
 		// Re-adds button handlers the social controller's stop removed during login.
 		start();
@@ -613,7 +613,7 @@ public class FriendsSceneController : ViewContainer
 			removeSocialControllerHandler();
 	}
 	
-	public override void removeSocialControllerHandler()
+	public void removeSocialControllerHandler()
 	{
 		if(socialController != null)
 		{
@@ -637,7 +637,7 @@ public class FriendsSceneController : ViewContainer
 		app.hideAsyncActivityIndicator();
 	}
 		
-	public override List<RankTileData> menuItems
+	public List<RankTileData> menuItems
 	{
 		get { return _menuItems; }
 		set { _menuItems = value; }
@@ -687,7 +687,7 @@ public class FriendsSceneController : ViewContainer
 		}
 	}
 	
-	public override void setMenuItems()
+	public void setMenuItems()
 	{
 		populateMenuItems();
 		

@@ -67,7 +67,7 @@ public class GameView : GameViewBase
 		game.getMessageBus().resume.dispatch();
 	}
 	
-	protected override void handleBackButton()
+	public override void handleBackButton()
 	{
 		game.handleBackButton();
 	}

@@ -19,7 +19,7 @@ public class GameViewBase : ViewContainer
 		hideBackground();
 	}
 
-	public override string matchId
+	public virtual string matchId
 	{
 		get
 		{
@@ -35,7 +35,7 @@ public class GameViewBase : ViewContainer
 		app.storeManager.matchConfigurator.clearAll();
 	}
 
-    protected override void setPostGameView(bool won, bool forfeit, MatchConfig matchConfig)
+    protected virtual void setPostGameView(bool won, bool forfeit, MatchConfig matchConfig)
 	{
 		// Practice matches never touch the upsell or login message counters.
 		if(!match.gameMode.Equals("practice"))
@@ -105,7 +105,7 @@ public class GameViewBase : ViewContainer
 		}
 	}
 
-    protected override void setPostTourGameView(bool won, bool forfeit, MatchConfig matchConfig)
+    protected virtual void setPostTourGameView(bool won, bool forfeit, MatchConfig matchConfig)
 	{
         // The tour ends on a loss, a forfeit, or a win in the final round; only those go to
         // TournamentEndView.
@@ -170,7 +170,7 @@ public class GameViewBase : ViewContainer
 		base.stop();
 	}
 
-	protected override void addListeners()
+	protected virtual void addListeners()
 	{
 		// Every signal added here must be removed in removeListeners with the same handler, or
 		// handlers pile up across matches.
@@ -187,7 +187,7 @@ public class GameViewBase : ViewContainer
 		game.getMessenger().replay.add(replay);
 	}
 
-	protected override void removeListeners()
+	protected virtual void removeListeners()
 	{		
 		game.getMessenger().matchStarted.remove(matchStarted);
 		game.getMessenger().exitMatch.remove(exit);
@@ -234,7 +234,7 @@ public class GameViewBase : ViewContainer
 			app.storeManager.achievementService.achievementComplete("com.garteno.sticktennistour.winner");
 	}
 
-	protected override void saveMatch()
+	protected virtual void saveMatch()
 	{
 		Debug.Log("saveMatch");
 		app.storeManager.matchConfigurator.storeMatch(match, game);
@@ -252,7 +252,7 @@ public class GameViewBase : ViewContainer
 			courtLoaded(bgCreator);
 	}
 	
-	protected override void courtLoaded(CourtBackgroundCreator bgCreator) {}
+	protected virtual void courtLoaded(CourtBackgroundCreator bgCreator) {}
 
 	private void backToMenu()
 	{
@@ -286,7 +286,7 @@ public class GameViewBase : ViewContainer
         }
 	}
 	
-	protected override void handleBackButton()
+	public override void handleBackButton()
 	{
 		game.handleBackButton();
 	}
@@ -295,7 +295,7 @@ public class GameViewBase : ViewContainer
 	/// Progress is only saved on pause while a match is in play; after deleteSave it is not
 	/// recreated.
 	/// </summary>
-	public override void pauseGame()
+	public virtual void pauseGame()
 	{
 		if(started && game != null)
 		{
@@ -306,7 +306,7 @@ public class GameViewBase : ViewContainer
 		}
 	}
 	
-	public override void resumeGame()
+	public virtual void resumeGame()
 	{
 		if(started && game != null)
 		{
@@ -314,7 +314,7 @@ public class GameViewBase : ViewContainer
 		}
 	}
 	
-	protected override void logStartMatch()
+	protected virtual void logStartMatch()
 	{
         switch (match.gameMode)
         {
@@ -384,11 +384,11 @@ public class GameViewBase : ViewContainer
 	{
 	}
 	
-	public override string getGameMode() {
+	public virtual string getGameMode() {
 	    return match.gameMode;
 	}
 
-	protected override TennisGame createTennisGame(MatchConfig match)
+	protected virtual TennisGame createTennisGame(MatchConfig match)
 	{
 		// Non-boss practice uses Practice for service drills and level 2 timing drills and
 		// BallMachineGame for the rest; everything else uses Tennis.

@@ -26,7 +26,7 @@ public class InterstitialAdView : ViewContainer
 	/// <summary>
 	/// Created lazily so the signal is never null even if the constructor's one is lost.
 	/// </summary>
-	public override Signal0 onInterstitialStatusCompleted
+	public Signal0 onInterstitialStatusCompleted
 	{ 
 		get
 		{
@@ -37,7 +37,7 @@ public class InterstitialAdView : ViewContainer
 		}
 	}
 	
-	public override bool isPostPurchaseId
+	public bool isPostPurchaseId
 	{ 
 		get
 		{
@@ -49,22 +49,22 @@ public class InterstitialAdView : ViewContainer
 	/// With no request yet the start time is DateTime.MinValue, which gives a very large number of
 	/// seconds.
 	/// </summary>
-	public override float secsSinceInterstitialRequest()
+	public float secsSinceInterstitialRequest()
 	{
 		return (float)((DateTime.UtcNow - _timeInterstitialRequested).TotalSeconds);
 	}
 
-	protected override void handleBackButton()
+	public override void handleBackButton()
 	{
 		//no back behaviour
 	}
 	
-	public override bool ready()
+	public bool ready()
 	{
 		return _ready;
 	}
 
-	public override bool failed()
+	public bool failed()
 	{
 		return _failed;
 	}
@@ -73,7 +73,7 @@ public class InterstitialAdView : ViewContainer
 	/// Resets ready and drops any earlier ad before a new one is requested; the unit id depends on
 	/// the platform, on whether the player has bought anything, and on the game mode.
 	/// </summary>
-	public override void prepareAd(string gameMode)
+	public void prepareAd(string gameMode)
 	{
 		_ready = false; //ready to show Ad
 		MoPubInterstitial.forgetCurrentAds();
@@ -163,14 +163,14 @@ public class InterstitialAdView : ViewContainer
 		_timeInterstitialRequested = DateTime.UtcNow;
 	}
 	
-	public override void stopPrepareAd()
+	public void stopPrepareAd()
 	{
 		_ready = false; //ready to show Ad
 		if(interstitial != null)
 		    MoPubInterstitial.forgetCurrentAds();
 	}
 	
-	public override void interstitialLoaded()
+	public void interstitialLoaded()
 	{
 		Debug.Log("interstitialLoaded True");
 		// prepared is set only here, so the view reports prepared only after an ad loads.
@@ -180,7 +180,7 @@ public class InterstitialAdView : ViewContainer
 		onInterstitialStatusCompleted.dispatch();
 	}
 	
-	public override void interstitialFailed()
+	public void interstitialFailed()
 	{
 		Debug.Log("interstitialFailed");
         FlurryManager.logEvent(string.Format("MoPub_{0}_Interstitial_Request_Failed", _isPostPurchaseId ? "Paid" : "Free"));
@@ -217,7 +217,7 @@ public class InterstitialAdView : ViewContainer
 			view.continueToMenu();
 	}
 
-	public override void interstitialExpired()
+	public void interstitialExpired()
 	{
 		Debug.Log("interstitialExpired");
 		FlurryManager.logEvent(string.Format("MoPub_{0}_Interstitial_Expired", _isPostPurchaseId ? "Paid" : "Free"));
@@ -225,7 +225,7 @@ public class InterstitialAdView : ViewContainer
 		_expired = true;
 	}
 	
-	public override void interstitialExpiredOnShow()
+	public void interstitialExpiredOnShow()
 	{
 		var view = this;
 		
@@ -235,7 +235,7 @@ public class InterstitialAdView : ViewContainer
 		view.continueToMenu();
 	}
 	
-	public override void interstitialClosing()
+	public void interstitialClosing()
 	{
 		var view = this;
 		
@@ -265,7 +265,7 @@ public class InterstitialAdView : ViewContainer
 		GameObject.Destroy(gameObject);
 	}
 
-    public override void initalized()
+    public void initalized()
     {
         Debug.Log("InterstiVIEW initilazed");
     }

@@ -141,4 +141,11 @@ public class ItemRenderer : MonoBehaviour
 	public virtual void STClicked()
 	{
 	}
+
+	public virtual void Awake() {}
+	public virtual void prepareTile() {}
+	public virtual void OnDestroy() {}
+	public virtual void selectItem() {}
+	public virtual void unselectItem() {}
+	public virtual void clearPrice() {}
 }

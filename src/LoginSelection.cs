@@ -69,21 +69,21 @@ public class LoginSelection : ViewContainer
 	{
 	}
 
-	public override void OnFacebookButtonClick ()
+	public void OnFacebookButtonClick ()
 	{
 		if (!checkInternetAvailability()) return;
 		socialService = app.storeManager.facebookService;
 		onServiceClicked();
 	}
 
-	public override void OnGameCenterButtonClick ()
+	public void OnGameCenterButtonClick ()
 	{
 		if (!checkInternetAvailability()) return;
 		socialService = app.storeManager.gameCenterService;
 		onServiceClicked();
 	}
 
-	public override void OnGoolgePlusButtonClick ()
+	public void OnGoolgePlusButtonClick ()
 	{
 		if (!checkInternetAvailability()) return;
 		socialService = app.storeManager.googlePlayService;
@@ -103,7 +103,7 @@ public class LoginSelection : ViewContainer
 		}
 	}
 
-	public override void OnGarteNoButtonClick ()
+	public void OnGarteNoButtonClick ()
 	{
 		if (!checkInternetAvailability()) return;
 		// stop() also runs inside onServiceClicked; removing handlers that are already gone keeps
@@ -116,7 +116,7 @@ public class LoginSelection : ViewContainer
 		onServiceClicked();
 	}
 
-	public override void OnAnonymousButtonClick ()
+	public void OnAnonymousButtonClick ()
 	{
 		stop();
 		if (NetAvailabiltyService.isAvailable)
@@ -151,7 +151,7 @@ public class LoginSelection : ViewContainer
 		app.offlineSignIn();
 	}
 
-	public override void onServiceLoginComplete( int result )
+	public void onServiceLoginComplete( int result )
 	{
 		// Unsubscribes first so a later dispatch, such as the one from removeLoader, cannot
 		// deliver a second result for the same attempt.
@@ -180,7 +180,7 @@ public class LoginSelection : ViewContainer
 		}
 	}
 
-	public override void onAuthError( string error )
+	public void onAuthError( string error )
 	{
 		socialService.onAuthError.remove(onAuthError);
 		socialService.onAuthConflict.remove(onAuthConflict);
@@ -192,7 +192,7 @@ public class LoginSelection : ViewContainer
 		flurryLoginTracking = "login cancelled";
 	}
 
-	public override void onAuthConflict( STPlayer otherPlayer )
+	public void onAuthConflict( STPlayer otherPlayer )
 	{
 		socialService.onAuthError.remove(onAuthError);
 		socialService.onAuthConflict.remove(onAuthConflict);
@@ -219,7 +219,7 @@ public class LoginSelection : ViewContainer
 		}
 	}
 
-	public override void onCreateAccountSuccess( object obj )
+	public void onCreateAccountSuccess( object obj )
 	{
 		app.hideServerWaitIndicator();
 		start();
@@ -243,7 +243,7 @@ public class LoginSelection : ViewContainer
                 {"How", !String.IsNullOrEmpty(flurryLoginTracking) ? flurryLoginTracking : string.Empty}});
 	}
 
-	public override void onCreateAccountError( object error )
+	public void onCreateAccountError( object error )
 	{
 		app.hideServerWaitIndicator();
 		start();
@@ -251,7 +251,7 @@ public class LoginSelection : ViewContainer
 		removeListeners();
 	}
 
-	public override void onCreateAccountFailed( STPlayer player )
+	public void onCreateAccountFailed( STPlayer player )
 	{
 		app.hideServerWaitIndicator();
 		start();
@@ -291,12 +291,12 @@ public class LoginSelection : ViewContainer
 		removeErrorPopupListeners();
 	}
 
-	public override bool checkInternetAvailability()
+	public bool checkInternetAvailability()
 	{
 		return checkInternetAvailability(true);
 	}
 
-	public override bool checkInternetAvailability(bool showPopUp)
+	public bool checkInternetAvailability(bool showPopUp)
 	{
 		// Availability is read twice, so the value returned can differ from the one that decided
 		// the popup.

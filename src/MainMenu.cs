@@ -157,7 +157,7 @@ public class MainMenu : ViewContainer
 		checkForPushNotificationSceneSwitch();
 	}
 	
-	public override void updateToursData ()
+	public void updateToursData ()
 	{
 		TourStore tourStore = app.storeManager.tourStore;
 		
@@ -602,13 +602,13 @@ public class MainMenu : ViewContainer
 		removeSocialControllerHandler ();
 	}
 
-	public override void addListener(MainMenuItemRenderer item)
+	public void addListener(MainMenuItemRenderer item)
 	{
 		item.selected.add(itemSelected);
 		item.refresh.add(refreshList);
 	}
 	
-	public override void removeListener(MainMenuItemRenderer item)
+	public void removeListener(MainMenuItemRenderer item)
 	{
 		if(item)
 		{
@@ -628,7 +628,7 @@ public class MainMenu : ViewContainer
 		menu.replaceItemAt(0, new MainMenuTileData("menuExhibition", exhibitionMatch));
 		start();
 	}
-	public override void timeup()
+	public void timeup()
 	{
 		// The handler detaches itself before the daily settings are reset and the matches are
 		// fetched again with force.
@@ -644,7 +644,7 @@ public class MainMenu : ViewContainer
 		app.storeManager.dailyService.fetchDailyMatches(true);
 	}
 	
-	public override List<MainMenuTileData> menuItems
+	public List<MainMenuTileData> menuItems
 	{
 		// The tile list is built once and cached in _menuItems. Tile 0 is the daily challenge when
 		// one is active and the exhibition otherwise. Tile 1 is always the tour. An optional third
@@ -693,7 +693,7 @@ public class MainMenu : ViewContainer
 		}
 	}
 	
-	public override void itemSelected(MainMenuTileData tileData)
+	public void itemSelected(MainMenuTileData tileData)
 	{
 		// The index of the tapped tile is saved as mainMenuPosition. If the tile is no longer in
 		// the list, nothing is stored.
@@ -931,7 +931,7 @@ public class MainMenu : ViewContainer
 		urlFetcher = null;
 	}
 
-	public override void postLoginhandler(SocialService selectedService, object obj)
+	public void postLoginhandler(SocialService selectedService, object obj)
 	{
 		// Only the social controller handlers are removed here. The controller itself is disposed
 		// in removeSocialControllerHandler.
@@ -1049,7 +1049,7 @@ public class MainMenu : ViewContainer
 		}
 	}
 		
-	public override void playCurrentTrainingMatch()
+	public void playCurrentTrainingMatch()
 	{
 		if(currentTrainingMatchConfig != null)
 		{
@@ -1072,7 +1072,7 @@ public class MainMenu : ViewContainer
 		}
 	}
 
-	public override void playCurrentTourMatch()
+	public void playCurrentTourMatch()
 	{
 		// Tour play from a shortcut is ignored until training has started.
 		if(currentTrainingLevel == 0)
@@ -1101,7 +1101,7 @@ public class MainMenu : ViewContainer
 		}
 	}
 	
-	public override void playCurrentDailyChallengeMatch()
+	public void playCurrentDailyChallengeMatch()
 	{
 		// This needs an active daily challenge, which is read when the menu items are first built,
 		// and a started training.

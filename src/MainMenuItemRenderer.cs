@@ -237,7 +237,7 @@ public class MainMenuItemRenderer : ItemRenderer
     /// <summary>
     /// Shows the tour notification with an up arrow for gained points and a down arrow otherwise.
     /// </summary>
-    public override void onTourUpdated(bool pointsIncreased)
+    public void onTourUpdated(bool pointsIncreased)
     {
         notification.SetActive(true);
         if (pointsIncreased)

@@ -153,6 +153,9 @@ public class PopUp : MonoBehaviour {
 		show(0);
 	}
 	
+	public virtual void Start () {
+	}
+	
 	public virtual void OnDestroy () {
 		showBegin.removeAll();
 		showComplete.removeAll();

@@ -196,7 +196,7 @@ public class PracticeGameView : GameViewBase
 	/// </summary>
 	protected override void saveMatch() {}
 
-	protected override void handleBackButton()
+	public override void handleBackButton()
 	{
 		game.handleBackButton();
 	}

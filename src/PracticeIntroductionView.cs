@@ -35,7 +35,7 @@ public class PracticeIntroductionView : ViewContainer
 		showPreMatch();
 	}
 
-	public override void showPreMatch()
+	public void showPreMatch()
 	{
 		// Boss drills go through the pre-match screen; others open their game view directly.
 		// replaceView keeps the intro out of the back stack.

@@ -91,7 +91,7 @@ public class RankingSceneController : ViewContainer
 
     }
 
-    public override void facebookButtonPressed()
+    public void facebookButtonPressed()
     {
         if(facebookService == null){app.messagePopup.show(StringsStore.Get("serviceNotSupportedError"));}
         else
@@ -179,7 +179,7 @@ public class RankingSceneController : ViewContainer
         showNormalView();
     }
 
-    public override void twitterButtonPressed()
+    public void twitterButtonPressed()
     {
         if(twitterService == null)
         {
@@ -266,13 +266,13 @@ public class RankingSceneController : ViewContainer
 			app.popToMainMenu ();
     }
 
-    public override void fetchFriendList()
+    public void fetchFriendList()
     {
         app.storeManager.rankingService.onFriendsListFetched.add(onFriendsListFetched);
         app.storeManager.rankingService.fetchFriendList();
     }
 
-    public override void onFriendsListFetched(STPlayerLocalizedRank playerRank)
+    public void onFriendsListFetched(STPlayerLocalizedRank playerRank)
     {
         app.storeManager.rankingService.onFriendsListFetched.remove(onFriendsListFetched);
         if(! RuntimeServices.EqualityOperator(playerRank, null))
@@ -289,7 +289,7 @@ public class RankingSceneController : ViewContainer
         app.hideAsyncActivityIndicator();
     }
 
-    public override void fetchFriendListDB()
+    public void fetchFriendListDB()
     {
 
         playerLocalizedRank = app.storeManager.playerLocalizedRankStore.retrievePlayerRanking();
@@ -364,7 +364,7 @@ public class RankingSceneController : ViewContainer
         }
     }
 
-    public override List<RankTileData> menuItems{
+    public List<RankTileData> menuItems{
         get
         {
             return _menuItems;
@@ -384,7 +384,7 @@ public class RankingSceneController : ViewContainer
 		
     }
 
-    public override void setMenuItems()
+    public void setMenuItems()
     {
         if (_menuItems == null) _menuItems = new List<RankTileData>();
         _menuItems.Clear();

@@ -69,13 +69,13 @@ public class RateGame : PopUp
         this.hide();
     }
 
-    public override void stop()
+    public void stop()
     {
         this.cancel.OnClick -= cancelRating;
         this.rate.OnClick -= createRating;
     }
 
-    public override void onPopupHidden()
+    public void onPopupHidden()
     {
         UnityEngine.Object.Destroy(this.gameObject);
     }
@@ -86,7 +86,7 @@ public class RateGame : PopUp
         base.OnDestroy();
     }
 
-    public override void dispose()
+    public void dispose()
     {
         // Listeners are removed and the signal dropped; calling close after this would fail on the
         // null signal.

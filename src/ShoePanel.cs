@@ -100,7 +100,7 @@ public class ShoePanel : SideViewContainer {
         if (restorePurchasesButton) restorePurchasesButton.OnClick -= onRestorePurchasesButtonPress;
         base.stop();
     }
-    public override void displayShoeInfo(ShoeItemRenderer oldRenderer, ShoeItemRenderer newRenderer) {
+    public void displayShoeInfo(ShoeItemRenderer oldRenderer, ShoeItemRenderer newRenderer) {
         ShoeTileData data = (ShoeTileData)newRenderer.getData();
         setData(data);
     }
@@ -180,7 +180,7 @@ public class ShoePanel : SideViewContainer {
             App.Instance().messagePopup.show(StringsStore.Get("iapPurchasesNotRestored"));
         }
     }
-    public override void onRestorePurchasesButtonPress() {
+    public void onRestorePurchasesButtonPress() {
         app.storeManager.purchaseStore.onPurchasesRestored.add(onPurchasesRestoredCallBack);
         app.storeManager.purchaseStore.restorePurchases("shoes");
     }
@@ -189,7 +189,7 @@ public class ShoePanel : SideViewContainer {
     /// so changes from purchases and restores show up. The else branch indexes _menuItems by the
     /// current shoe count, so both lists must keep the same order and length.
     /// </summary>
-    public override System.Collections.Generic.List<ShoeTileData> menuItems {
+    public System.Collections.Generic.List<ShoeTileData> menuItems {
         get {
             System.Collections.Generic.List<Shoe> shoes = app.storeManager.configStore.retrieveAllShoes();
             bool isFamale = app.storeManager.accountStore.playerAccount.female;

@@ -48,6 +48,8 @@ public class SideViewContainer : MonoBehaviour
 	}
 	public virtual void dispose(){
 	}
+	public virtual void OnDestroy(){
+	}
 	/// <summary>
 	/// iTween calls onCompleteCallback by name on this object when the slide ends.
 	/// </summary>

@@ -1,10 +1,10 @@
-public interface TileData
+public class TileData
 {
 	
 	/// <summary>
 	/// id is typed object, so callers must cast it.
 	/// </summary>
-	object id{get;set;}
-	void updateState();
+	public virtual object id{get;set;}
+	public virtual void updateState(){}
 	
 }

@@ -45,7 +45,7 @@ public class TourItemRenderer : ItemRenderer
 	/// Setting syncing swaps the button label and spinner; it does not start or stop a submit by
 	/// itself.
 	/// </summary>
-	public override bool syncing
+	public bool syncing
 	{
 		get
 		{
@@ -293,7 +293,7 @@ public class TourItemRenderer : ItemRenderer
 	/// <summary>
 	/// The syncing flag guards against subscribing and submitting twice while a submit is pending.
 	/// </summary>
-	public override void syncResults()
+	public void syncResults()
 	{
 		if (!syncing)
 		{
@@ -309,7 +309,7 @@ public class TourItemRenderer : ItemRenderer
 	/// Every outcome removes all three listeners so later submits from other tiles do not reach
 	/// this one.
 	/// </summary>
-	public override void resultSubmit(TournamentResult success)
+	public void resultSubmit(TournamentResult success)
 	{
 		tourService.onResultSubmit.remove(resultSubmit);
 		tourService.onResultSubmitConflict.remove(resultSubmitConflict);
@@ -324,7 +324,7 @@ public class TourItemRenderer : ItemRenderer
 		}
 	}
 
-	public override void resultSubmitConflict(TournamentResult result)
+	public void resultSubmitConflict(TournamentResult result)
 	{
 		tourService.onResultSubmit.remove(resultSubmit);
 		tourService.onResultSubmitConflict.remove(resultSubmitConflict);
@@ -336,7 +336,7 @@ public class TourItemRenderer : ItemRenderer
 		prepareTile();
 	}
 
-	public override void resultSubmitTimeout(string tourId)
+	public void resultSubmitTimeout(string tourId)
 	{
 		tourService.onResultSubmit.remove(resultSubmit);
 		tourService.onResultSubmitConflict.remove(resultSubmitConflict);

@@ -104,7 +104,7 @@ public class TourSelectionMenu : ViewContainer
         get { return Application.loadedLevelName == "ChangeTourMenu"; }
     }
 
-    public override STAvatar getNeutralFemaleConfig()
+    public STAvatar getNeutralFemaleConfig()
     {
         STAvatar config = new STAvatar();
         config.clothes = "M_F_standard";
@@ -120,7 +120,7 @@ public class TourSelectionMenu : ViewContainer
         return config;
     }
 
-    public override STAvatar getNeutralMaleConfig()
+    public STAvatar getNeutralMaleConfig()
     {
         STAvatar config = new STAvatar();
         config.clothes = "M_F_standard";
@@ -203,21 +203,21 @@ public class TourSelectionMenu : ViewContainer
         this.app.popView();
     }
 
-    public override void OnMenButtonClick()
+    public void OnMenButtonClick()
     {
         btnClicked = true;
         this.selectedFemale = false;
         OnGenderSelected();
     }
 
-    public override void OnWomenBtnClick()
+    public void OnWomenBtnClick()
     {
         btnClicked = true;
         this.selectedFemale = true;
         this.OnGenderSelected();
     }
 
-    public override void OnGenderSelected()
+    public void OnGenderSelected()
     {
         TourSelectionMenu self = this;
         // Picking the tour the avatar already has just goes back with nothing synced. Both
@@ -245,7 +245,7 @@ public class TourSelectionMenu : ViewContainer
         this.app.storeManager.offlineSyncService.syncAllData();
     }
 
-    public override void GenerateAnonymousButtonAccount()
+    public void GenerateAnonymousButtonAccount()
     {
         this.successHandler = new Signal1(typeof(PlayerConfig));
         this.successHandler.add(this.onCreateAccountSuccess);
@@ -256,7 +256,7 @@ public class TourSelectionMenu : ViewContainer
         Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, successHandler, failure, stfailure);
     }
 
-    public override void onCreateAccountSuccess(object obj)
+    public void onCreateAccountSuccess(object obj)
     {
         TourSelectionMenu self = this;
         this.app.hideServerWaitIndicator();
@@ -265,7 +265,7 @@ public class TourSelectionMenu : ViewContainer
         self.removeListeners();
     }
 
-    public override void onCreateAccountError(object error)
+    public void onCreateAccountError(object error)
     {
         TourSelectionMenu self = this;
         this.app.hideServerWaitIndicator();
@@ -274,7 +274,7 @@ public class TourSelectionMenu : ViewContainer
         self.removeListeners();
     }
 
-    public override void onCreateAccountFailed(STPlayer player)
+    public void onCreateAccountFailed(STPlayer player)
     {
         TourSelectionMenu self = this;
         this.app.hideServerWaitIndicator();
@@ -292,13 +292,13 @@ public class TourSelectionMenu : ViewContainer
             stfailure.remove(onCreateAccountFailed);
     }
 
-    public override void updateTourOnServer()
+    public void updateTourOnServer()
     {
         this.app.storeManager.tourService.onTourSelected.add(tourUpdatedOnServer);
         this.app.storeManager.tourService.selectTour(selectedFemale);
     }
 
-    public override void tourUpdatedOnServer(bool updated)
+    public void tourUpdatedOnServer(bool updated)
     {
         TourSelectionMenu self = this;
         this.app.storeManager.tourService.onTourSelected.remove(this.tourUpdatedOnServer);
@@ -331,7 +331,7 @@ public class TourSelectionMenu : ViewContainer
         }
     }
 
-    public override void saveAvatarAndContinue(STAvatar stAvatar)
+    public void saveAvatarAndContinue(STAvatar stAvatar)
     {
         TourSelectionMenu self = this;
         this.app.storeManager.avatarService.onAvatarFetched.remove(this.saveAvatarAndContinue);
@@ -391,7 +391,7 @@ public class TourSelectionMenu : ViewContainer
         updateTourOnServer();
     }
 
-    public override void OnExistingUserBtnClick()
+    public void OnExistingUserBtnClick()
     {
         btnClicked = true;
         // Guards against a double tap pushing the login view twice. clicked is never reset here.

@@ -411,7 +411,7 @@ public class TournamentEndViewController : ViewContainer {
 		setButtonClicks(true);
 	}
 
-	public override void screenshotPostedToFB() {
+	public void screenshotPostedToFB() {
 		showNormalView();
 		string evt = "FB_share_match";
 		Hashtable posteventParameters = new Hash();
@@ -420,7 +420,7 @@ public class TournamentEndViewController : ViewContainer {
 		FlurryManager.logEvent(evt, posteventParameters);
 	}
 
-	public override void screenshotPostedToTwitter() {
+	public void screenshotPostedToTwitter() {
 		showNormalView();
 		string evt = "Twitter_share_match";
 		Hashtable posteventParameters = new Hash();

@@ -17,7 +17,7 @@ public class TrophiesMenuController : ViewContainer  {
 		base.stop();
 	}
 	
-	public override void fetchFriendList() {
+	public void fetchFriendList() {
 	
 	}
 	
