@@ -21,4 +21,17 @@ public class RequiredFBPermissions : UnityEngine.MonoBehaviour
         requiredPermission = PermissionTypes.None;
         return requiredPermission;
     }
+
+    // Permissions are never granted here, so asking for them changes nothing.
+    public void getPermissions()
+    {
+    }
+
+    public void requestPublishPermissions()
+    {
+    }
+
+    public void requestUserFriendsPermissions()
+    {
+    }
 }
