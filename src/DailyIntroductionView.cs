@@ -19,7 +19,7 @@ public class DailyIntroductionView : ViewContainer {
 		dailyChallenge = args["dailyChallenge"] as DailyMatchChallenge;
 		matchConfig = args["matchConfig"] as MatchConfig;
 		dailyIntroduction = DailyIntroduction.create(dailyChallenge, matchConfig);
-		dailyIntroduction.enter += enterButtonPressed;
+		dailyIntroduction.enter.add(enterButtonPressed);
 		setBackgroundColour(dailyChallenge.backgroundColour);
 	}
 	

@@ -26,7 +26,6 @@ public class ViewContainer : MonoBehaviour
 	/// </summary>
 	public void Awake()
 	{
-		app = App.Instance();
 		enabled = false;
 		prepare();
 	}
