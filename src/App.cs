@@ -1580,7 +1580,7 @@ public class App : MonoBehaviour
         {
             // On the splash scene the post-splash target is rewritten to tour selection. Elsewhere
             // the stack is reset to it.
-            if (Application.loadedLevelName == "0Splash")
+            if (Application.loadedLevelName == "Splash")
             {
                 postSplashView = new Hashtable();
                 postSplashView["view"] = "TourSelectionMenu";
@@ -2024,6 +2024,7 @@ public class App : MonoBehaviour
 
     public virtual void OnApplicationPause(bool pause)
     {
+        if (pause) enterBackground(); else returnFromBackground();
         if (pause)
         {
             scheduleLocalNotifications();
