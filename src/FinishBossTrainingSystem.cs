@@ -27,28 +27,28 @@ public class FinishBossTrainingSystem : FinishBaseSystem
         // the target.
         endStatesBragg = new List<SequenceState>(new SequenceState[]
         {
-            new SequenceState(1.9f, new Action<FinishTrainingNode, double>(blurCourt), false),
-            new SequenceState(2f, new Action<FinishTrainingNode, double>(showMessage1), true),
-            new SequenceState(2.3f, new Action<FinishTrainingNode, double>(showMessage2), true),
-            new SequenceState(2.6f, new Action<FinishTrainingNode, double>(showMessage3), true),
-            new SequenceState(2.9f, new Action<FinishTrainingNode, double>(waitMessage), false),
-            new SequenceState(9999f, new Action<FinishTrainingNode, double>(hideMessage), true),
-            new SequenceState(9999.3f, new Action<FinishTrainingNode, double>(showScorecard), true),
-            new SequenceState(9999.5f, new Action<FinishTrainingNode, double>(base.showBragging), true),
-            new SequenceState(10000f, new Action<FinishTrainingNode, double>(waitAtEnd), false)
+            new SequenceState(1.9f, new CallableDelegate(new Action<FinishTrainingNode, double>(blurCourt)), false),
+            new SequenceState(2f, new CallableDelegate(new Action<FinishTrainingNode, double>(showMessage1)), true),
+            new SequenceState(2.3f, new CallableDelegate(new Action<FinishTrainingNode, double>(showMessage2)), true),
+            new SequenceState(2.6f, new CallableDelegate(new Action<FinishTrainingNode, double>(showMessage3)), true),
+            new SequenceState(2.9f, new CallableDelegate(new Action<FinishTrainingNode, double>(waitMessage)), false),
+            new SequenceState(9999f, new CallableDelegate(new Action<FinishTrainingNode, double>(hideMessage)), true),
+            new SequenceState(9999.3f, new CallableDelegate(new Action<FinishTrainingNode, double>(showScorecard)), true),
+            new SequenceState(9999.5f, new CallableDelegate(new Action<FinishTrainingNode, double>(base.showBragging)), true),
+            new SequenceState(10000f, new CallableDelegate(new Action<FinishTrainingNode, double>(waitAtEnd)), false)
         });
         // Same sequence without the bragging step. Awake always selects this list, so
         // endStatesBragg is never assigned here.
         endStatesNoBragg = new List<SequenceState>(new SequenceState[]
         {
-            new SequenceState(1.9f, new Action<FinishTrainingNode, double>(blurCourt), false),
-            new SequenceState(2f, new Action<FinishTrainingNode, double>(showMessage1), true),
-            new SequenceState(2.3f, new Action<FinishTrainingNode, double>(showMessage2), true),
-            new SequenceState(2.6f, new Action<FinishTrainingNode, double>(showMessage3), true),
-            new SequenceState(2.9f, new Action<FinishTrainingNode, double>(waitMessage), false),
-            new SequenceState(9999f, new Action<FinishTrainingNode, double>(hideMessage), true),
-            new SequenceState(9999.3f, new Action<FinishTrainingNode, double>(showScorecard), true),
-            new SequenceState(9999.8f, new Action<FinishTrainingNode, double>(waitAtEnd), false)
+            new SequenceState(1.9f, new CallableDelegate(new Action<FinishTrainingNode, double>(blurCourt)), false),
+            new SequenceState(2f, new CallableDelegate(new Action<FinishTrainingNode, double>(showMessage1)), true),
+            new SequenceState(2.3f, new CallableDelegate(new Action<FinishTrainingNode, double>(showMessage2)), true),
+            new SequenceState(2.6f, new CallableDelegate(new Action<FinishTrainingNode, double>(showMessage3)), true),
+            new SequenceState(2.9f, new CallableDelegate(new Action<FinishTrainingNode, double>(waitMessage)), false),
+            new SequenceState(9999f, new CallableDelegate(new Action<FinishTrainingNode, double>(hideMessage)), true),
+            new SequenceState(9999.3f, new CallableDelegate(new Action<FinishTrainingNode, double>(showScorecard)), true),
+            new SequenceState(9999.8f, new CallableDelegate(new Action<FinishTrainingNode, double>(waitAtEnd)), false)
         });
     }
 
@@ -109,9 +109,9 @@ public class FinishBossTrainingSystem : FinishBaseSystem
             // Add the levelProgress sequence states
             endStates.AddRange(new List<SequenceState>(new SequenceState[]
             {
-                new SequenceState(999999f, new Action<FinishTrainingNode, double>(hideScorecard), true),
-                new SequenceState(999999.3f, new Action<FinishTrainingNode, double>(showLevelProgress2), false),
-                new SequenceState(999999.8f, new Action<FinishTrainingNode, double>(waitAfterLevelProgress), false)
+                new SequenceState(999999f, new CallableDelegate(new Action<FinishTrainingNode, double>(hideScorecard)), true),
+                new SequenceState(999999.3f, new CallableDelegate(new Action<FinishTrainingNode, double>(showLevelProgress2)), false),
+                new SequenceState(999999.8f, new CallableDelegate(new Action<FinishTrainingNode, double>(waitAfterLevelProgress)), false)
             }));
             // Must equal the showLevelProgress2 start time above so the jump lands at the start of
             // that state.
@@ -500,5 +500,5 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 
     protected override string flurryGameMode => "training";
 
-    protected override ICallable continueButtonCallback => new Action(skipToLevelProgress);
+    protected override ICallable continueButtonCallback => new CallableDelegate(new Action(skipToLevelProgress));
 }

@@ -18,22 +18,22 @@ public class FinishDailySystem : FinishBaseSystem
         // Full message-then-scorecard sequence with bragging. Awake never selects it.
         endStatesBragg = new List<SequenceState>(new SequenceState[]
         {
-            new SequenceState(1.9f, new Action<FinishDailyNode, double>(blurCourt), false),
-            new SequenceState(2f, new Action<FinishDailyNode, double>(showMessage1), true),
-            new SequenceState(2.3f, new Action<FinishDailyNode, double>(showMessage2), true),
-            new SequenceState(2.6f, new Action<FinishDailyNode, double>(showMessage3), true),
-            new SequenceState(2.9f, new Action<FinishDailyNode, double>(waitMessage), false),
-            new SequenceState(10005.8f, new Action<FinishDailyNode, double>(hideMessage), true),
-            new SequenceState(10006f, new Action<FinishDailyNode, double>(showScorecard), true),
-            new SequenceState(10006.2f, new Action<FinishDailyNode, double>(base.showBragging), true),
-            new SequenceState(10006.7f, new Action<FinishDailyNode, double>(waitAtEnd), false)
+            new SequenceState(1.9f, new CallableDelegate(new Action<FinishDailyNode, double>(blurCourt)), false),
+            new SequenceState(2f, new CallableDelegate(new Action<FinishDailyNode, double>(showMessage1)), true),
+            new SequenceState(2.3f, new CallableDelegate(new Action<FinishDailyNode, double>(showMessage2)), true),
+            new SequenceState(2.6f, new CallableDelegate(new Action<FinishDailyNode, double>(showMessage3)), true),
+            new SequenceState(2.9f, new CallableDelegate(new Action<FinishDailyNode, double>(waitMessage)), false),
+            new SequenceState(10005.8f, new CallableDelegate(new Action<FinishDailyNode, double>(hideMessage)), true),
+            new SequenceState(10006f, new CallableDelegate(new Action<FinishDailyNode, double>(showScorecard)), true),
+            new SequenceState(10006.2f, new CallableDelegate(new Action<FinishDailyNode, double>(base.showBragging)), true),
+            new SequenceState(10006.7f, new CallableDelegate(new Action<FinishDailyNode, double>(waitAtEnd)), false)
         });
         // Sequence in use: the scorecard fades in at 2s and the message states never run.
         endStatesNoBragg = new List<SequenceState>(new SequenceState[]
         {
-            new SequenceState(1.9f, new Action<FinishDailyNode, double>(blurCourt), false),
-            new SequenceState(2f, new Action<FinishDailyNode, double>(showScorecard), true),
-            new SequenceState(2.2f, new Action<FinishDailyNode, double>(waitAtEnd), false)
+            new SequenceState(1.9f, new CallableDelegate(new Action<FinishDailyNode, double>(blurCourt)), false),
+            new SequenceState(2f, new CallableDelegate(new Action<FinishDailyNode, double>(showScorecard)), true),
+            new SequenceState(2.2f, new CallableDelegate(new Action<FinishDailyNode, double>(waitAtEnd)), false)
         });
     }
 

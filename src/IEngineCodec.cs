@@ -10,13 +10,13 @@ public interface IEngineCodec
 	void decodeEngine(object encodedData, UnityEngine.GameObject engine);
 	void decodeOverEngine(object encodedData, Engine engine);
 	
-	object encodeComplete
+	Signal1 encodeComplete
 	{
 		[Boo.Lang.DuckTyped]
 		get;
 			
 	}
-	object decodeComplete
+	Signal1 decodeComplete
 	{
 		[Boo.Lang.DuckTyped]
 		get;

@@ -203,9 +203,10 @@ public class MatchConfigurator
 
                 // The tour and draw status are passed back so the draw view can be rebuilt after
                 // the match.
-                result.additionalData = new Boo.Lang.Hash();
-                result.additionalData.Add("tour", tour);
-                result.additionalData.Add("drawStatus", drawStatus);
+                var additionalData = new Boo.Lang.Hash();
+                additionalData.Add("tour", tour);
+                additionalData.Add("drawStatus", drawStatus);
+                result.additionalData = additionalData;
 
                 result.oldView = "DrawView";
                 break;

@@ -119,6 +119,10 @@ public class Tennis : TennisGame
 		tennis.initTestButtons();
 	}
 	
+	public virtual void setVisibleObjectsFortip(bool visible)
+	{
+	}
+	
 	public virtual int getMatchStartTime()
 	{
 		return matchStartTime;

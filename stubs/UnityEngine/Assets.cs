@@ -39,6 +39,8 @@ namespace UnityEngine
     {
         readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
 
+        public Texture mainTexture { get; set; }
+
         public Vector2 mainTextureOffset { get; set; }
 
         public void SetFloat(string propertyName, float value)

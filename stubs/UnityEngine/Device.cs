@@ -1,4 +1,4 @@
-// Stand-in for the engine's device services: Input (state settable by tests), KeyCode, Screen, SystemInfo,
+// Stand-in for the engine's device services: Input (keys, mouse and touches; state settable by tests), KeyCode, Screen, SystemInfo,
 // Caching, TouchScreenKeyboard and the immediate-mode GUI (draws nothing; buttons are never pressed).
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,45 @@ namespace UnityEngine
         {
             return keysUp.Contains(name);
         }
+
+        // Mouse buttons go down and up through keysDown / keysUp under the engine's key names "mouse 0", "mouse 1", ...
+        public static bool GetMouseButtonDown(int button)
+        {
+            return keysDown.Contains("mouse " + button);
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return keysUp.Contains("mouse " + button);
+        }
+
+        public static Vector3 mousePosition { get; set; }
+
+        // The fingers on the screen; the host (or a test) sets them.
+        public static Touch[] touches { get; set; } = new Touch[0];
+
+        public static int touchCount => touches.Length;
+
+        public static Touch GetTouch(int index)
+        {
+            return touches[index];
+        }
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public Vector2 position { get; set; }
+
+        public TouchPhase phase { get; set; }
     }
 
     public static class Screen
