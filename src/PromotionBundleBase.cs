@@ -37,6 +37,9 @@ public class PromotionBundleBase : MonoBehaviour
 		{ PromotionName.Beacher, new[] { "BeacherPack", "9", "ultimaX900", "stickResponders" } }
 	};
 
+	// The pack a subclass shows; each subclass declares its own.
+	protected static PromotionName promotionPackName = PromotionName.None;
+
 	public PopUp popUp;
 	public string purcahseId;
 	public tk2dTextMesh racquetTitleValue;
