@@ -148,7 +148,7 @@ public class Counter : MonoBehaviour
 		return (int)currentTime;
 	}
 
-	public virtual void reset(long startTime, long endTime, float timeStep)
+	public virtual void reset(long startTime, long endTime = 0, float timeStep = 1)
 	{
 		countFrom = startTime;
 		countTo = endTime;

@@ -167,7 +167,7 @@ public class EnergyDrinkPanel : SideViewContainer
 		// The listener is added on every tap and removed only in the callback, so taps that
 		// overlap each add a listener.
 		app.storeManager.purchaseStore.onItemPurchased.add(this.onEnergyPurchaseCallBack);
-		app.storeManager.purchaseStore.purchaseItem(energyDrinkItemData.id);		
+		app.storeManager.purchaseStore.purchaseItem((string)energyDrinkItemData.id);		
 		FlurryManager.logEvent("IAP_energy_initiated",  new Boo.Lang.Hash() { 
 			{ "Game Mode", viewData["Game Mode"] },
 		   { "Upsell", false }

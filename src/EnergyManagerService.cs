@@ -231,12 +231,12 @@ public class EnergyManagerService
 		int currentEnergyDrinksCount = getCurrentUserEnergyDrinkCount();
 		
 		if(currentEnergyDrinksCount <= 0)
-			return ConsumeEnergyDrinkStatus.NO_DRINKS;
+			return ConsumeEnergyDrinkStatus.NoEnergyDrinkAvialable;
 
 		var currentUserEnergy = getCurrentUserEnergy();
 		
 		if (currentUserEnergy >= 100)
-			return ConsumeEnergyDrinkStatus.ENERGY_LIMIT_REACHED;
+			return ConsumeEnergyDrinkStatus.EnergyAlreadyFull;
 		
 		currentEnergyDrinksCount = currentEnergyDrinksCount - 1;
 		setUserEnergyDrinkCount(currentEnergyDrinksCount);
@@ -248,7 +248,7 @@ public class EnergyManagerService
 		RegenerateUserEnergy(100 / energyRegenerateFactor);
 		App.Instance().storeManager.pushNotificationManager.cancelNotification(Convert.ToInt32(LocalUTNotification.FullEnergy));
 		
-		return ConsumeEnergyDrinkStatus.SUCCESS;
+		return ConsumeEnergyDrinkStatus.Success;
 	}
 
 	public void AwardRewardVideoEnergy()

@@ -86,7 +86,7 @@ public static class GAManager
 	{
 		// Only the first purchase produces a business event, and purchaseManager must be set. The
 		// amount is truncated to int.
-		if(purchaseManager.isFirstPurchase())
+		if((bool)purchaseManager.isFirstPurchase())
 	    	GameAnalytics.NewBusinessEventGooglePlay(
 	    				purchaseManager.getLocalizedProductCurrency(inAppId),
 	    				(int)purchaseManager.getLocalizedProductAmount(inAppId),

@@ -281,7 +281,7 @@ public class STAvatar : CommonPlayerConfig
 	/// syncRequired is copied last so the clone keeps the source's flag rather than the
 	/// constructor's true.
 	/// </summary>
-	override public void copyTo(STAvatar avatar)
+	virtual public void copyTo(STAvatar avatar)
 	{
 		base.copyTo(avatar);
 		avatar.shoes = shoes;
