@@ -303,6 +303,12 @@ public class SettingsStore
 		}
 	}
 
+	public virtual string getLastLanguage()
+	{
+		int num = (int)(double)retrieve("appLanguageIndex");
+		return (string)AppConfig.availableLanguages[(num < AppConfig.availableLanguages.length) ? num : 0];
+	}
+
 	private void initializeAppLanguage()
 	{
 		int num = (int)(double)retrieve("appLanguageIndex");

@@ -97,6 +97,7 @@ public class StoreManager {
 		dbScript.init();
 		Debug.Log("XX StoreManager");
 		settingsStore = new SettingsStore();
+		string str = settingsStore.getLastLanguage();
 		// Settings come first because the strings, players and most services below take the
 		// settings store.
 		stringsStore = new StringsStoreSqlite(settingsStore);
