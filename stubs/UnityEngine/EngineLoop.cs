@@ -265,11 +265,25 @@ namespace UnityEngine
             }
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (required.m_Type0 != null && go.GetComponent(required.m_Type0) == null) addComponent(go, required.m_Type0);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = create(type);
             c.gameObject = go;
             go.components.Add(c);
             if (go.activeInHierarchy) awake(c);
             return c;
+        }
+
+        // A component with no parameterless constructor is made without running its own
+        // constructor; the engine's base classes are still initialised.
+        static Component create(Type type)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (type.GetConstructor(any, null, Type.EmptyTypes, null) != null)
+                return (Component)Activator.CreateInstance(type, true);
+            var c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            var baseType = type.BaseType;
+            while (baseType.GetConstructor(any, null, Type.EmptyTypes, null) == null) baseType = baseType.BaseType;
+            baseType.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(c, null);
+            return (Component)c;
         }
 
         static void awake(Component c)
@@ -434,7 +448,7 @@ namespace UnityEngine
                 foreach (Component c in g.components)
                 {
                     if (c is Transform || c.destroyed) continue;
-                    var cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                    var cc = create(c.GetType());
                     cc.gameObject = copy;
                     if (c is Behaviour b) ((Behaviour)cc).enabledFlag = b.enabledFlag;
                     copy.components.Add(cc);
