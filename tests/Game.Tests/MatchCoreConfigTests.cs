@@ -1,11 +1,13 @@
+// Kept out of the build until MatchConfig.cs compiles (it needs PlayerConfig, which needs App): delete
+// this #if and its #endif then.
+#if MATCH_CONFIG_BUILDS
 using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // A match's engine built from a MatchConfig the way Tennis.createEntities builds it, and its save and
-// restore through the match codecs. Needs MatchConfig, hence PlayerConfig and so App: kept out of the
-// test build (Game.Tests.csproj) until those compile.
+// restore through the match codecs.
 [Collection("Engine")]
 public class MatchCoreConfigTests : IDisposable
 {
@@ -168,3 +170,4 @@ public class MatchCoreConfigTests : IDisposable
         Assert.Equal(new[] { "4", "6" }, new[] { card.score1.text, card.score2.text });
     }
 }
+#endif

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The match engine's registry and save codec, the court builder and the swipe controls. Tests that need
-// a MatchConfig (EntityCreator, Participants) are in MatchCoreConfigTests.cs.
+// a MatchConfig (EntityCreator, Participants) are in MatchCoreConfigTests.cs, kept out until it compiles.
 [Collection("Engine")]
 public class MatchCoreTests : IDisposable
 {
