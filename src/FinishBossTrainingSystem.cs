@@ -500,5 +500,5 @@ public class FinishBossTrainingSystem : FinishBaseSystem
 
     protected override string flurryGameMode => "training";
 
-    protected override ICallable continueButtonCallback => new CallableDelegate(new Action(skipToLevelProgress));
+    protected override Boo.Lang.ICallable continueButtonCallback => new CallableDelegate(new Action(skipToLevelProgress));
 }

@@ -166,7 +166,7 @@ public class FinishTrainingSystem : FinishBaseSystem
 		if ((bool)practiceResult)
 		{
 			practiceResult.replayMatch.remove(new CallableDelegate(new Action(replay)));
-			practiceResult.exit.remove(new CallableDelegate(new Action(exit)));
+			practiceResult.exit.remove(new CallableDelegate(new Action(exit2)));
 		}
 		messageBus.exitMatch.dispatch();
 	}
