@@ -127,17 +127,15 @@ public class FinishBaseSystem : MonoBehaviour
 	/// </summary>
 	protected void facbookButtonClicked()
 	{
-		FacebookService facebook = storeManager.facebookService;
-		if (!facebook.canPostScreenshotToFB()) return;
-		facebook.postScreenshotToFB(formattedLocalizationStr(StringsStore.Get("bragMessage" + matchType + "Facebook")), AppConfig.bragUrl, gameObject.name, "screenshotPosted");
+		if (!storeManager.facebookService.canPostScreenshotToFB()) return;
+		storeManager.facebookService.postScreenshotToFB(formattedLocalizationStr(StringsStore.Get("bragMessage" + matchType + "Facebook")), AppConfig.bragUrl, gameObject.name, "screenshotPosted");
 		logShare("FB_share_match");
 	}
 
 	protected void twitterButtonClicked()
 	{
-		TwitterService twitter = storeManager.twitterService;
-		if (!twitter.canPostScreenshotToTwitter()) return;
-		twitter.postScreenshotToTwitter(formattedLocalizationStr(StringsStore.Get("bragMessage" + matchType + "Twitter")), AppConfig.bragUrl, gameObject.name, "screenshotPosted");
+		if (!storeManager.twitterService.canPostScreenshotToTwitter()) return;
+		storeManager.twitterService.postScreenshotToTwitter(formattedLocalizationStr(StringsStore.Get("bragMessage" + matchType + "Twitter")), AppConfig.bragUrl, gameObject.name, "screenshotPosted");
 		logShare("Twitter_share_match");
 	}
 

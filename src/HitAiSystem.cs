@@ -90,7 +90,7 @@ public class HitAiSystem : MonoBehaviour
 			return new Point3d(box * between(1.2, 3.4, (UnityEngine.Random.value + placement) / 2), -player.courtSide * between(4.2, 5.7, (UnityEngine.Random.value + placement) / 2), 0);
 		}
 		double side = UnityEngine.Random.value < 0.5 ? -1 : 1;
-		return new Point3d(side * between(0.6, 3.3, (UnityEngine.Random.value + placement) / 2), -player.courtSide * between(7.5, 10.8, (UnityEngine.Random.value + placement) / 2), 0);
+		return new Point3d(side * between(1.2, 3.8, (UnityEngine.Random.value + placement) / 2), -player.courtSide * between(8.5, 11.2, (UnityEngine.Random.value + placement) / 2), 0);
 	}
 
 	public virtual void afterHit()

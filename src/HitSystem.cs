@@ -151,7 +151,7 @@ public class HitSystem : MonoBehaviour
 		string stroke = serving ? "serve" : ball.z > smashHeight ? "smash" : (ball.x - at.x) * right >= 0 ? "forehand" : "backhand";
 		double kmh = stroke == "serve" ? config.serveSpeed : stroke == "smash" ? config.smashSpeed : stroke == "forehand" ? config.forehandSpeed : config.backhandSpeed;
 		double speed = kmh / 3.6 * racquet.powerFactor * (0.7 + 0.3 * quality);
-		double spread = (1 - config.accuracy * racquet.accuracyFactor * quality) * (serving ? 2.5 : 4);
+		double spread = (1 - config.accuracy * racquet.accuracyFactor * quality) * (serving ? 8 : 12);
 		aim.x += spread * noise();
 		aim.y += spread * noise();
 		Vector3d velocity = entity.GetComponent<Hitting>().forceHitNet ? intoNet(ball, aim, speed) : over(ball, aim, speed, 0.15 - (1 - quality) * UnityEngine.Random.value);
