@@ -1,11 +1,13 @@
+// Kept out of the build until Tennis.cs compiles (it needs App, and MatchConfig needs PlayerConfig, which
+// needs App): delete this #if and its #endif then.
+#if TENNIS_BUILDS
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 // Match play: points played by the systems Tennis adds, the rules and the score they keep, the end of a
-// match through the post-match score handler and the finish system, and a forfeit. Needs MatchConfig and
-// Tennis, hence App: kept out of the test build (Game.Tests.csproj) until App compiles.
+// match through the post-match score handler and the finish system, and a forfeit.
 [Collection("Engine")]
 public class MatchPlayTests : IDisposable
 {
@@ -291,3 +293,4 @@ public class MatchPlayTests : IDisposable
         Assert.Equal(new[] { 0, 3 }, new[] { one.state.GetComponent<Score>().totalPoints, two.state.GetComponent<Score>().totalPoints });
     }
 }
+#endif
