@@ -23,7 +23,8 @@ public class RunningSystem : MonoBehaviour
 		{
 			Player player = entity.GetComponent<Player>();
 			PlayerConfigComponent config = entity.GetComponent<PlayerConfigComponent>();
-			if (!player || !config || entity.GetComponent<Pause>().paused) continue;
+			Pause pause = entity.GetComponent<Pause>();
+			if (!player || !config || (pause && pause.paused)) continue;
 			HitAiSystem ai = entity.GetComponent<HitAiSystem>();
 			HitUserSystem user = entity.GetComponent<HitUserSystem>();
 			Point3d target = ai ? ai.runTarget : user ? user.runTarget : null;
