@@ -136,32 +136,32 @@ public class AttributeEnhanced : MonoBehaviour
 			AttributePanelValues.AttributeType type = attributes[i].attribute;
 			if(type == AttributePanelValues.AttributeType.speed)
 			{
-				baseValue = previousBaseValues.runSpeed;
+				baseValue = (float)previousBaseValues.runSpeed;
 				attribute = attributePanel.speed;
 			}
 			else if(type == AttributePanelValues.AttributeType.serveSpeed)
 			{
-				baseValue = previousBaseValues.serveSpeed;
+				baseValue = (float)previousBaseValues.serveSpeed;
 				attribute = attributePanel.serveSpeed;
 			}
 			else if(type == AttributePanelValues.AttributeType.forhandSpeed)
 			{
-				baseValue = previousBaseValues.forehandSpeed;
+				baseValue = (float)previousBaseValues.forehandSpeed;
 				attribute = attributePanel.forhandSpeed;
 			}
 			else if(type == AttributePanelValues.AttributeType.backhandSpeed)
 			{
-				baseValue = previousBaseValues.backhandSpeed;
+				baseValue = (float)previousBaseValues.backhandSpeed;
 				attribute = attributePanel.backhandSpeed;
 			}
 			else if(type == AttributePanelValues.AttributeType.reactionTime)
 			{
-				baseValue =  previousBaseValues.reactionTime;
+				baseValue =  (float)previousBaseValues.reactionTime;
 				attribute = attributePanel.reactionTime;
 			}
 			else if(type == AttributePanelValues.AttributeType.accuracy)
 			{
-				baseValue =  previousBaseValues.accuracy;
+				baseValue =  (float)previousBaseValues.accuracy;
 				attribute = attributePanel.accuracy;
 			}
 			
