@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it reads the sound setting through App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -48,3 +50,4 @@ public class AudioManager : MonoBehaviour
 		playing = false;
 	}
 }
+#endif

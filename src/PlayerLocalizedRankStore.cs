@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it needs StoreManager, which needs App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -173,3 +175,4 @@ public class PlayerLocalizedRankStore
 		}
 	}
 }
+#endif

@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it needs StoreManager, which needs App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -138,3 +140,4 @@ public class PlayerTourRankStore
 		}
 	}
 }
+#endif

@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it needs SettingsStore, PromoService and Promo, which need App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -165,3 +167,4 @@ public class PromoStore
 		}
 	}
 }
+#endif

@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it needs App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using System.Collections;
 using UnityEngine;
@@ -152,3 +154,4 @@ public class SocialController
 		app = null;
 	}
 }
+#endif

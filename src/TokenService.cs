@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it needs PurchaseStoreEncryptedDb and Server, which need App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -97,3 +99,4 @@ public class TokenService
 		}
 	}
 }
+#endif

@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it needs StoreManager, which needs App): delete this #if and its #endif then.
+#if APP_BUILDS
 /**
  * @class TourStore
  * @brief keeps the tours of the player's tour (mensTour.json / womensTour.json) and the draws of
@@ -601,3 +603,4 @@ public class TourStore
 	}
 	#endregion
 }
+#endif

@@ -48,7 +48,7 @@ public class WildCardService
 	{
 		this.wildCardSyncSuccess.add(new SignalCallable<bool>(this.updateWildCardSuccess));
 		this.wildCardSyncFailure.add(new SignalCallable<string>(this.updateWildCardFailure));
-		this.wildCardSyncStFailure.add(new SignalCallable<JsonData>(this.updateWildCardStFailure));
+		this.wildCardSyncStFailure.add(new SignalCallable<string>(this.updateWildCardStFailure));
 	}
 	
 	private void removeListeners()
@@ -56,7 +56,7 @@ public class WildCardService
 		// Removal works because SignalCallable equality compares the wrapped delegates.
 		this.wildCardSyncSuccess.remove(new SignalCallable<bool>(this.updateWildCardSuccess));
 		this.wildCardSyncFailure.remove(new SignalCallable<string>(this.updateWildCardFailure));
-		this.wildCardSyncStFailure.remove(new SignalCallable<JsonData>(this.updateWildCardStFailure));
+		this.wildCardSyncStFailure.remove(new SignalCallable<string>(this.updateWildCardStFailure));
 	}
 	
 	private void updateWildCardSuccess(bool status)
@@ -80,7 +80,7 @@ public class WildCardService
 		this.onWildCardSynced.dispatch(false);
 	}
 	
-	private void updateWildCardStFailure(JsonData jsonData)
+	private void updateWildCardStFailure(string jsonData)
 	{
 		Debug.Log(Boo.Lang.Runtime.RuntimeServices.Coerce(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition", "UpdateTokenStFailure: ", jsonData.ToString()), typeof(string)));
 		this.removeListeners();

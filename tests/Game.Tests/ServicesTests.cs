@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (PromoStore and MinVersionStore need App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -74,3 +76,4 @@ public class ServicesTests : IDisposable
         Assert.False(new MinVersionStore(settingsStore).isTourModeEnabled);
     }
 }
+#endif

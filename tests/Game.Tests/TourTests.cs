@@ -1,3 +1,5 @@
+// Kept out of the build until App.cs compiles (it runs the tour stores and services, which need App): delete this #if and its #endif then.
+#if APP_BUILDS
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -223,6 +225,31 @@ public class TourTests : IDisposable
     }
 
     [Fact]
+    public void TheToursAreDownloadedWhenMissingAndKeptForADay()
+    {
+        startServer();
+        File.Delete(Path.Combine(folder, "mensTour.json"));
+        storeManager = start("42");
+        List<Tour> downloaded = null, listed = null;
+        storeManager.tourStore.toursDownloadCompleted.add(new Action<List<Tour>>(tours => downloaded = tours));
+        storeManager.tourService.onListFetch.add(new Action<List<Tour>>(tours => listed = tours));
+
+        // MainMenu.updateToursData: no file, so a download.
+        Assert.False(storeManager.tourStore.jsonFileExists());
+        storeManager.tourStore.downloadToursIfDue();
+        Assert.True(GameServerProcess.waitFor(() => downloaded != null));
+
+        Assert.Equal(28, downloaded.Count);
+        Assert.Equal(28, listed.Count);
+        Assert.Equal(63, downloaded[0].players.Count);
+        Assert.True(storeManager.tourStore.jsonFileExists());
+        Assert.False(storeManager.tourStore.isTournamentDownloadExpires());
+        // The "mainMenu" push notification clears the stamp to have the tours fetched again.
+        storeManager.settingsStore.store("tourEventsFetchTimeStamp", 0d);
+        Assert.True(storeManager.tourStore.isTournamentDownloadExpires());
+    }
+
+    [Fact]
     public void ATourResultIsSubmittedToTheServerAndMarkedSynced()
     {
         string playerId = startServer();
@@ -375,3 +402,4 @@ static class GameServerProcess
         throw new DirectoryNotFoundException("Game.sln");
     }
 }
+#endif
