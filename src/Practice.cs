@@ -4,9 +4,10 @@ using UnityEngine;
 
 /// <summary>
 /// Plays a practice drill against an opponent: the service drills and the level-2 timing drills.
-/// It follows Tennis's life cycle (initialise, loadCourt, loadEngine, start, finish, exit) but builds
-/// its entities with PracticeEntityCreator and ends when the drill's judge dispatches
-/// practiceComplete, not on a match score.
+/// It follows Tennis's life cycle (initialise, loadCourt, loadEngine, start, finish, exit, replay) but
+/// builds its entities with PracticeEntityCreator, judges the drill with PracticeSystem and ends when
+/// that dispatches practiceComplete, not on a match score. The practice display counts the score and
+/// attempts, and the finish system is started with init(MessageBus).
 /// </summary>
 [Serializable]
 public class Practice : TennisGame
@@ -23,10 +24,12 @@ public class Practice : TennisGame
 	protected GameObject player;
 	protected GameObject opponent;
 	protected GameObject match;
-	protected GameObject practiceDisplay;
 	protected GameObject pauseButton;
 	protected GameObject pauseHeartBeat;
 	protected GameObject scorecardEntity;
+	protected UserControl hitControl;
+	private ScorecardSystem scorecard;
+	private CourtBlurSystem courtBlurSystem;
 	protected bool playing;
 	private int matchStartTime;
 	// The displays hidden while the drill's tip covers the court, shown again after it.
@@ -68,9 +71,9 @@ public class Practice : TennisGame
 		this.matchConfig = matchConfig;
 		GameConfig.init(matchConfig);
 		messageBus = new MessageBus();
-		messageBus.exitMatch.add(exit);
-		messageBus.forfeitMatch.add(forfeit);
-		messageBus.practiceComplete.add(finishMatch);
+		messageBus.exitMatch.add(new Action(exit));
+		messageBus.forfeitMatch.add(new Action(forfeit));
+		messageBus.practiceComplete.add(new Action(finishMatch));
 		bgCreator = new CourtBackgroundCreator(matchConfig.venue);
 	}
 
@@ -79,39 +82,57 @@ public class Practice : TennisGame
 	/// </summary>
 	public virtual void loadCourt()
 	{
-		bgCreator.onDisplayCreated.addOnce(delegate(bool courtCreated)
+		bgCreator.onDisplayCreated.addOnce(new Action<bool>(delegate(bool courtCreated)
 		{
 			messenger.courtLoaded.dispatch(courtCreated ? bgCreator : null);
-		});
+		}));
 		bgCreator.createDisplays();
 	}
 
+	/// <summary>
+	/// The entities are hidden until the drill's tip has gone (setVisibleObjectsFortip).
+	/// </summary>
 	public virtual void loadEngine()
 	{
 		entityGroup = new GameObject("entities");
 		entityCreator = new PracticeEntityCreator(messageBus, messenger);
 		createEntities();
 		gameEngine.entityParent = entityGroup.transform;
-		systems = new GameObject("systems");
-		messageBus.replay.add(replay);
+		createSystems();
+		messageBus.replay.add(new Action(replay));
 		setVisibleObjectsFortip(false);
 	}
 
 	protected virtual void createEntities()
 	{
 		ball = add(entityCreator.createBall(matchConfig.venue.surface, matchConfig));
+		add(entityCreator.createBounceIndicator());
+		add(entityCreator.createBallFlame(ball, matchConfig));
 		add(entityCreator.createNet(bgCreator));
 		opponent = add(createOpponent());
 		player = add(entityCreator.createPlayer(ball, -1, matchConfig.player, matchConfig.playerRacquet, matchConfig));
 		opponent.GetComponent<Player>().opponent.entity = player;
 		player.GetComponent<Player>().opponent.entity = opponent;
+		HitUserSystem hitUserSystem = player.AddComponent<HitUserSystem>();
+		hitControl = addUserControl(player);
+		hitUserSystem.setControl(hitControl);
 		match = add(entityCreator.createMatch(matchConfig, player, opponent, true, ball, bgCreator));
 		add(entityCreator.createCourt(bgCreator, matchConfig));
-		practiceDisplay = add(entityCreator.createPracticeDisplay(matchConfig));
+		add(entityCreator.createPracticeDisplay(matchConfig));
+		if (matchConfig.placementTarget != null && matchConfig.placementTarget.targets.Length > 0)
+		{
+			add(entityCreator.createPlacementTarget(matchConfig));
+		}
 		pauseHeartBeat = add(entityCreator.createPauseButtonHeartbeat());
-		pauseButton = add(entityCreator.createPauseButton(null, null));
+		pauseButton = add(entityCreator.createPauseButton(null, hitControl));
 		scorecardEntity = add(entityCreator.createScorecard(matchConfig, pauseButton.GetComponent<STDisplay>(), pauseHeartBeat.GetComponent<PauseButtonHeartbeat>()));
-		add(entityCreator.createCourtBlur(bgCreator));
+		scorecard = scorecardEntity.AddComponent<ScorecardSystem>();
+		scorecard.setMessageBus(messageBus);
+		scorecard.setMessenger(messenger);
+		scorecard.setControl(hitControl);
+		GameObject courtBlur = add(entityCreator.createCourtBlur(bgCreator));
+		courtBlurSystem = courtBlur.AddComponent<CourtBlurSystem>();
+		courtBlurSystem.setMessageBus(messageBus);
 		if (matchConfig.pracometer)
 		{
 			add(entityCreator.createPracometer(player));
@@ -119,11 +140,13 @@ public class Practice : TennisGame
 	}
 
 	/// <summary>
-	/// The far side: an opponent player here, the ball machine in BallMachineGame.
+	/// The far side: the opponent, played by the computer here, the ball machine in BallMachineGame.
 	/// </summary>
 	protected virtual GameObject createOpponent()
 	{
-		return entityCreator.createPlayer(ball, 1, matchConfig.opponent, matchConfig.opponentRacquet, matchConfig);
+		GameObject opponent = entityCreator.createPlayer(ball, 1, matchConfig.opponent, matchConfig.opponentRacquet, matchConfig);
+		opponent.AddComponent<HitAiSystem>();
+		return opponent;
 	}
 
 	protected GameObject add(GameObject entity)
@@ -133,7 +156,48 @@ public class Practice : TennisGame
 	}
 
 	/// <summary>
-	/// While the tip shows (false) the visible entities are hidden; true shows them again.
+	/// The control of the configured method, as Tennis chooses it.
+	/// </summary>
+	private UserControl addUserControl(GameObject go)
+	{
+		if (matchConfig.userControlMethod == UserControlOptions.mouse || matchConfig.userControlMethod == UserControlOptions.trackpad)
+		{
+			return go.AddComponent<UserMouseControl>();
+		}
+		if (matchConfig.userControlMethod == UserControlOptions.keyboard)
+		{
+			return go.AddComponent<UserKeyboardControl>();
+		}
+		return go.AddComponent<UserTouchControl>();
+	}
+
+	/// <summary>
+	/// Tennis's systems less the score keeping, which the judge and the practice display do here.
+	/// </summary>
+	protected virtual void createSystems()
+	{
+		systems = new GameObject("systems");
+		systems.AddComponent<HitSystem>().init("setRunTargetWaiting", string.Empty, messageBus, gameEngine);
+		systems.AddComponent<BallPhysicsSystem>().init(messageBus, gameEngine);
+		systems.AddComponent<StateTransitionSystem>().init(gameEngine);
+		systems.AddComponent<UpdatePlaySystem>().init(messageBus, gameEngine);
+		AudioSystem audioSystem = systems.AddComponent<AudioSystem>();
+		audioSystem.init(gameEngine);
+		audioSystem.SetInitialVolume(matchConfig.initialVolume);
+		messageBus.pause.add(new Action(audioSystem.fadeOutDefault));
+		messageBus.resume.add(new Action(audioSystem.fadeInDefault));
+		messageBus.soundOff.add(new Action(audioSystem.mute));
+		messageBus.soundOn.add(new Action(audioSystem.unMute));
+		systems.AddComponent<MatchSystem>().init(messageBus, gameEngine);
+		systems.AddComponent<RunningSystem>().init(gameEngine);
+		systems.AddComponent<FlameTrailSystem>().init(gameEngine);
+		systems.AddComponent<OverlayTextSystem>().init(matchConfig.venue.french, gameEngine);
+		systems.AddComponent<RenderSystem>().init(gameEngine);
+		systems.AddComponent<PracticeSystem>().init(messageBus, matchConfig);
+	}
+
+	/// <summary>
+	/// While the tip shows (false) the entities on show are hidden; true shows them again.
 	/// </summary>
 	public virtual void setVisibleObjectsFortip(bool visible)
 	{
@@ -141,7 +205,7 @@ public class Practice : TennisGame
 		{
 			foreach (STDisplay display in gameEngine.getComponents<STDisplay>())
 			{
-				if (display.visible && !display.noUpdate)
+				if (display.visible)
 				{
 					display.visible = false;
 					hiddenForTip.Add(display);
@@ -167,13 +231,23 @@ public class Practice : TennisGame
 	}
 
 	/// <summary>
-	/// A drill is never restored, so a restart starts it again.
+	/// Drills are not saved, so none is restored; a restart starts the drill paused, as Tennis does.
 	/// </summary>
 	public virtual void restart()
 	{
-		start();
+		playing = true;
+		scorecard.pauseInstantaneously();
+		courtBlurSystem.blurInstantaneously();
+		systems.GetComponent<AudioSystem>().muteInstantly();
+		messageBus.restartMatch.dispatch();
+		messageBus.pause.dispatch();
+		messenger.matchStarted.dispatch();
 	}
 
+	/// <summary>
+	/// As in Tennis: when paused the back button cancels an open forfeit dialogue or else closes the
+	/// scorecard; otherwise it pauses.
+	/// </summary>
 	public virtual void handleBackButton()
 	{
 		if (playing)
@@ -181,14 +255,14 @@ public class Practice : TennisGame
 			messageBus.backButton.dispatch();
 			if (match.GetComponent<Pause>().paused)
 			{
-				Scorecard scorecard = scorecardEntity.GetComponent<Scorecard>();
-				if (scorecard.forfeitDialogue && scorecard.forfeitDialogue.gameObject.active)
+				Scorecard card = scorecardEntity.GetComponent<Scorecard>();
+				if (card.forfeitDialogue && card.forfeitDialogue.gameObject.active)
 				{
-					scorecard.forfeitCancelled = true;
+					card.forfeitCancelled = true;
 				}
 				else
 				{
-					scorecard.container.removeScorecard();
+					card.container.removeScorecard();
 				}
 			}
 			else
@@ -202,39 +276,46 @@ public class Practice : TennisGame
 	{
 		if (playing)
 		{
+			scorecard.pauseInstantaneously();
+			courtBlurSystem.blurInstantaneously();
 			messageBus.pause.dispatch();
+		}
+		if (systems)
+		{
+			systems.GetComponent<AudioSystem>().muteInstantly();
 		}
 	}
 
 	public virtual void resume()
 	{
+		if (!playing && systems)
+		{
+			systems.GetComponent<AudioSystem>().fadeInDefault();
+		}
 	}
 
 	/// <summary>
-	/// The drill is over: the score is stored before the finish system starts and before
-	/// matchFinished goes out. A forfeited drill leaves at once.
+	/// The drill is over: as in Tennis the score is stored before the finish system starts and before
+	/// matchFinished goes out, and a forfeited drill leaves at once.
 	/// </summary>
 	public virtual void finishMatch()
 	{
-		if (!playing)
-		{
-			return;
-		}
 		playing = false;
 		matchConfig.postMatchScoreHandler.storeScore(matchConfig, player.GetComponent<ScoreConfig>(), opponent.GetComponent<ScoreConfig>(), player.GetComponent<Score>(), opponent.GetComponent<Score>(), timestamp.timeSpanElapsedSince((uint)matchStartTime));
+		if (!matchConfig.finishComponent.forfeit)
+		{
+			match.AddComponent<FinishComponentWrapper>().finish = matchConfig.finishComponent;
+			FinishBaseSystem finishSystem = systems.AddComponent(matchConfig.finishSystem) as FinishBaseSystem;
+			finishSystem.init(messageBus);
+		}
 		messenger.matchFinished.dispatch(matchConfig.finishComponent.won, matchConfig.finishComponent.forfeit);
 		if (matchConfig.finishComponent.forfeit)
 		{
 			messageBus.exitMatch.dispatch();
-			return;
 		}
-		match.AddComponent<FinishComponentWrapper>().finish = matchConfig.finishComponent;
-		if (pauseButton)
+		else
 		{
 			pauseButton.GetComponent<STDisplay>().visible = false;
-		}
-		if (pauseHeartBeat)
-		{
 			pauseHeartBeat.SetActive(false);
 		}
 	}
@@ -244,7 +325,30 @@ public class Practice : TennisGame
 		messenger.exitMatch.dispatch(matchConfig.finishComponent.won, matchConfig.finishComponent.forfeit);
 	}
 
+	/// <summary>
+	/// As in Tennis, users who have bought nothing see an interstitial before the forfeit.
+	/// </summary>
 	public virtual void forfeit()
+	{
+		App app = App.Instance();
+		if (!app.storeManager.purchaseStore.hasPurchasedAnything())
+		{
+			app.onInterstitialRequestCompleted.add(new Action(onInterstitialRequestCompleted));
+			app.blockingRequestInterstitialForMatch(matchConfig);
+		}
+		else
+		{
+			forfeitMatch();
+		}
+	}
+
+	private void onInterstitialRequestCompleted()
+	{
+		App.Instance().onInterstitialRequestCompleted.remove(new Action(onInterstitialRequestCompleted));
+		forfeitMatch();
+	}
+
+	private void forfeitMatch()
 	{
 		matchConfig.finishComponent.forfeit = true;
 		messenger.matchForfeit.dispatch();
@@ -252,15 +356,21 @@ public class Practice : TennisGame
 	}
 
 	/// <summary>
-	/// The drill starts again from its first ball with the full count of attempts.
+	/// The drill starts again from its first ball with no score and every attempt: the finish
+	/// system and its wrapper go, so the next finish adds fresh ones.
 	/// </summary>
 	protected virtual void replay()
 	{
 		matchConfig.finishComponent.reset();
+		FinishBaseSystem finishSystem = systems.GetComponent<FinishBaseSystem>();
+		finishSystem.dispose();
+		UnityEngine.Object.Destroy(finishSystem);
 		UnityEngine.Object.Destroy(match.GetComponent<FinishComponentWrapper>());
 		PracticeComponent practice = matchConfig.practiceComponent;
-		practice.currentScore = 0;
+		practice.resetScore();
 		practice.remainingAttempts = practice.maxAttempts;
+		pauseButton.GetComponent<STDisplay>().visible = true;
+		pauseHeartBeat.SetActive(true);
 		matchStartTime = (int)timestamp.now();
 		playing = true;
 		messenger.replay.dispatch();
@@ -272,6 +382,10 @@ public class Practice : TennisGame
 
 	public virtual void prepareToHide()
 	{
+		if (systems)
+		{
+			systems.GetComponent<AudioSystem>().fadeOut(0.2f);
+		}
 		messageBus.pause.dispatch();
 	}
 
@@ -297,6 +411,10 @@ public class Practice : TennisGame
 		if (entityCreator != null)
 		{
 			entityCreator.disposeAll();
+		}
+		if (hitControl != null)
+		{
+			hitControl.detach();
 		}
 	}
 }
