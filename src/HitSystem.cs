@@ -11,7 +11,8 @@ using UnityEngine;
 /// the swing misses (missBall); inside, the shot's quality falls from 1 at the optimum to 0.3 at the
 /// maximum. The shot goes at the player's stroke speed (km/h, times the racquet's power, slower
 /// when poorly struck) towards the aim the player chose, spread by the player's accuracy (times the
-/// racquet's) and the quality, clearing the net unless poorly struck or Hitting.forceHitNet. After
+/// racquet's) and the quality, clearing the net unless poorly struck or, for the computer's returns,
+/// Hitting.forceHitNet (practice drills, where each point is one ball to the user). After
 /// a hit the hitter's animation plays the stroke and then goes to afterHitState; opponentState, when
 /// set, goes to the other player at once.
 /// </summary>
@@ -154,7 +155,8 @@ public class HitSystem : MonoBehaviour
 		double spread = (1 - config.accuracy * racquet.accuracyFactor * quality) * (serving ? 8 : 12);
 		aim.x += spread * noise();
 		aim.y += spread * noise();
-		Vector3d velocity = entity.GetComponent<Hitting>().forceHitNet ? intoNet(ball, aim, speed) : over(ball, aim, speed, 0.15 - (1 - quality) * UnityEngine.Random.value);
+		bool forcedIntoNet = entity.GetComponent<Hitting>().forceHitNet && !serving && entity.GetComponent<HitAiSystem>();
+		Vector3d velocity = forcedIntoNet ? intoNet(ball, aim, speed) : over(ball, aim, speed, 0.15 - (1 - quality) * UnityEngine.Random.value);
 		physics.launch(ball, velocity, clock - time);
 
 		ParticipantNode receiver = other(participants, hitter);
@@ -168,6 +170,25 @@ public class HitSystem : MonoBehaviour
 		serving = false;
 		messageBus.hitBall.dispatch(entity.GetComponent<HitUserSystem>() != null);
 		if (armed) plan(receiver, time);
+	}
+
+	/// <summary>
+	/// A shot from a player the system does not swing for (the practice ball machine): from the
+	/// hitter's hand towards the aim at the given pace (metres a second), the other player to hit it.
+	/// </summary>
+	public virtual void feed(Point3d aim, double speed)
+	{
+		Participants participants = this.participants;
+		ParticipantNode hitter = participants.toHit;
+		Point3d at = hitter.state.GetComponent<Position>().point;
+		Point3d from = new Point3d(at.x, at.y, handHeight);
+		physics.launch(from, over(from, aim, speed, 0.3), 0);
+		ParticipantNode receiver = other(participants, hitter);
+		participants.lastHitBy = hitter;
+		participants.toHit = receiver;
+		serving = false;
+		messageBus.hitBall.dispatch(false);
+		if (armed) plan(receiver, clock);
 	}
 
 	/// <summary>

@@ -172,7 +172,8 @@ public class Practice : TennisGame
 	}
 
 	/// <summary>
-	/// Tennis's systems less the score keeping, which the judge and the practice display do here.
+	/// Tennis's systems less the score keeping, which the judge (PracticeSystem) and the practice
+	/// display do here.
 	/// </summary>
 	protected virtual void createSystems()
 	{
@@ -180,7 +181,7 @@ public class Practice : TennisGame
 		systems.AddComponent<HitSystem>().init("setRunTargetWaiting", string.Empty, messageBus, gameEngine);
 		systems.AddComponent<BallPhysicsSystem>().init(messageBus, gameEngine);
 		systems.AddComponent<StateTransitionSystem>().init(gameEngine);
-		systems.AddComponent<UpdatePlaySystem>().init(messageBus, gameEngine);
+		addPointRules();
 		AudioSystem audioSystem = systems.AddComponent<AudioSystem>();
 		audioSystem.init(gameEngine);
 		audioSystem.SetInitialVolume(matchConfig.initialVolume);
@@ -193,7 +194,15 @@ public class Practice : TennisGame
 		systems.AddComponent<FlameTrailSystem>().init(gameEngine);
 		systems.AddComponent<OverlayTextSystem>().init(matchConfig.venue.french, gameEngine);
 		systems.AddComponent<RenderSystem>().init(gameEngine);
-		systems.AddComponent<PracticeSystem>().init(messageBus, matchConfig);
+		systems.AddComponent<PracticeSystem>().init(messageBus, gameEngine);
+	}
+
+	/// <summary>
+	/// The rules of a point, for the opponent's and the user's serves and returns.
+	/// </summary>
+	protected virtual void addPointRules()
+	{
+		systems.AddComponent<UpdatePlaySystem>().init(messageBus, gameEngine);
 	}
 
 	/// <summary>
@@ -295,12 +304,14 @@ public class Practice : TennisGame
 	}
 
 	/// <summary>
-	/// The drill is over: as in Tennis the score is stored before the finish system starts and before
-	/// matchFinished goes out, and a forfeited drill leaves at once.
+	/// The drill is over and no more points are played (matchComplete): as in Tennis the score is
+	/// stored before the finish system starts and before matchFinished goes out, and a forfeited
+	/// drill leaves at once.
 	/// </summary>
 	public virtual void finishMatch()
 	{
 		playing = false;
+		messageBus.matchComplete.dispatch();
 		matchConfig.postMatchScoreHandler.storeScore(matchConfig, player.GetComponent<ScoreConfig>(), opponent.GetComponent<ScoreConfig>(), player.GetComponent<Score>(), opponent.GetComponent<Score>(), timestamp.timeSpanElapsedSince((uint)matchStartTime));
 		if (!matchConfig.finishComponent.forfeit)
 		{

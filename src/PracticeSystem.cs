@@ -2,13 +2,18 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The judge of a practice drill (MatchConfig.practiceSystem names the drill). A ball is good when the
-/// first bounce after the user's shot lands where the drill asks: anywhere in the far court for the
-/// timing drills, in the current target for placement and service drills (a lost serve is never
-/// good). The one-ball drills spend an attempt on every ball and score the good ones. The level-2
-/// timing drills count the run of good shots in a rally; a rally the user loses costs a life and, if
-/// lives are left, starts the run again. The drill is complete when the score reaches the required
-/// score or no attempts are left.
+/// The judge of a practice drill. A ball is good when the first bounce after the user's shot lands
+/// where the drill asks: in the far singles court for the timing drills, in the current target for
+/// placement and service drills; a lost serve is never good, and a Flamer serve must also fly at
+/// flame speed. The one-ball drills spend an attempt on every ball (every serve in service drills),
+/// score the good ones and move to the next target; when the user serves at targets the serve side
+/// follows the target. The level-2 timing drills count the run of good shots in a rally: a point the
+/// user loses costs a life and, if lives are left, starts the run again. The drill is complete
+/// (practiceComplete) when the score reaches the required score or no attempts are left.
+/// Outside the rallies the computer is told at each point to put its return into the net
+/// (forceHitNet). With the ball machine serving no match rules run, so the judge ends each ball: at
+/// the first bounce of the user's shot, a second bounce on the user's side or the ball leaving the
+/// court (stopPoint, pointComplete).
 /// </summary>
 [Serializable]
 public class PracticeSystem : MonoBehaviour
@@ -19,89 +24,145 @@ public class PracticeSystem : MonoBehaviour
 	private const double baseline = 11.885;
 
 	private MessageBus messageBus;
+	private Participants participants;
 	private PracticeComponent practice;
 	private PlacementTargetComponent placementTarget;
 	private bool rally;
-	// The user hit last and the shot has not bounced yet.
+	private bool flamer;
+	private bool refereeing;
+	// The point's ball is still to be judged.
+	private bool ballLive;
+	// The user's shot has not bounced yet.
 	private bool userShotInFlight;
-	private bool userHitLast;
+	private int bounces;
 	private bool good;
+	private bool fast;
 	private bool complete;
 
-	public virtual void init(MessageBus messageBus, MatchConfig matchConfig)
+	public virtual void init(MessageBus messageBus, Engine engine)
 	{
 		this.messageBus = messageBus;
+		GameObject match = engine.getEntityByName("match");
+		MatchConfig matchConfig = match.GetComponent<MatchConfigComponent>().matchConfig;
+		participants = match.GetComponent<Participants>();
 		practice = matchConfig.practiceComponent;
-		placementTarget = practice is PracticeTiming ? null : matchConfig.placementTarget;
 		PracticeTiming timing = practice as PracticeTiming;
+		PracticeService service = practice as PracticeService;
+		placementTarget = timing == null && matchConfig.placementTarget != null && matchConfig.placementTarget.targets.Length > 0 ? matchConfig.placementTarget : null;
 		rally = timing != null && timing.level2;
-		messageBus.preparePoint.add(preparePoint);
-		messageBus.hitBall.add(ballHit);
-		messageBus.bounce.add(ballBounce);
-		messageBus.serveLost.add(serveLost);
-		messageBus.stopPoint.add(ballOver);
-		messageBus.replay.add(reset);
+		flamer = service != null && service.type == PracticeService.Type.Flamer;
+		refereeing = participants.server.state.GetComponent<BallMachine>();
+		messageBus.preparePoint.add(new Action(preparePoint));
+		messageBus.startPoint.add(new Action(startPoint));
+		messageBus.hitBall.add(new Action<bool>(ballHit));
+		messageBus.bounce.add(new Action<Point3d, int, bool>(ballBounce));
+		messageBus.outOfBounds.add(new Action(outOfBounds));
+		messageBus.serveLost.add(new Action(serveLost));
+		messageBus.stopPoint.add(new Action(stopPoint));
+		messageBus.replay.add(new Action(reset));
+		aimServe();
 	}
 
-	/// <summary>
-	/// Outside the rallies the opponent is told to put its next shot into the net, so every point is
-	/// one ball.
-	/// </summary>
 	private void preparePoint()
 	{
-		userShotInFlight = false;
-		userHitLast = false;
-		good = false;
 		if (!rally && !complete)
 		{
 			messageBus.forceHitNet.dispatch();
 		}
 	}
 
+	private void startPoint()
+	{
+		ballLive = !complete;
+		userShotInFlight = false;
+		bounces = 0;
+		good = false;
+	}
+
 	private void ballHit(bool userHit)
 	{
 		userShotInFlight = userHit;
-		userHitLast = userHit;
+		bounces = 0;
 		if (userHit)
 		{
 			good = false;
+			BallPhysicsSystem physics = GetComponent<BallPhysicsSystem>();
+			fast = physics && physics.speed >= FlameTrailSystem.flameSpeed;
 		}
 	}
 
 	private void ballBounce(Point3d position, int playerBounced, bool onGround)
 	{
-		if (!onGround || !userShotInFlight)
+		if (!ballLive || !onGround)
 		{
 			return;
 		}
-		userShotInFlight = false;
-		good = inTarget(position);
-		if (rally && good)
+		bounces++;
+		if (userShotInFlight)
 		{
-			messageBus.incrementPracticeScore.dispatch();
-			checkComplete();
+			userShotInFlight = false;
+			good = inTarget(position) && (!flamer || fast);
+			if (rally && good)
+			{
+				messageBus.incrementPracticeScore.dispatch();
+				checkComplete();
+			}
+			if (refereeing)
+			{
+				endBall();
+			}
+		}
+		else if (refereeing && bounces > 1)
+		{
+			endBall();
 		}
 	}
 
-	private void serveLost()
+	private void outOfBounds()
 	{
-		userShotInFlight = false;
-		good = false;
+		if (ballLive && refereeing)
+		{
+			endBall();
+		}
 	}
 
 	/// <summary>
-	/// The point is over: a one-ball drill spends its attempt and scores a good ball; a rally lost on
-	/// the user's shot costs a life.
+	/// In the one-ball drills a fault is a ball spent; in a rally only the lost point counts.
 	/// </summary>
+	private void serveLost()
+	{
+		if (ballLive && !rally)
+		{
+			good = false;
+			ballOver();
+		}
+	}
+
+	private void stopPoint()
+	{
+		if (ballLive)
+		{
+			ballOver();
+		}
+	}
+
+	private void endBall()
+	{
+		ballOver();
+		messageBus.stopPoint.dispatch();
+		messageBus.pointComplete.dispatch();
+	}
+
 	private void ballOver()
 	{
+		ballLive = false;
 		if (complete)
 		{
 			return;
 		}
 		if (rally)
 		{
-			if (userHitLast && good)
+			if (participants.lastHitBy == participants.player1)
 			{
 				return;
 			}
@@ -118,9 +179,10 @@ public class PracticeSystem : MonoBehaviour
 			{
 				messageBus.incrementPracticeScore.dispatch();
 			}
-			if (placementTarget != null && placementTarget.targets.Length > 0)
+			if (placementTarget != null)
 			{
 				placementTarget.currentTarget = (placementTarget.currentTarget + 1) % placementTarget.targets.Length;
+				aimServe();
 			}
 		}
 		checkComplete();
@@ -131,28 +193,38 @@ public class PracticeSystem : MonoBehaviour
 		if (!complete && (practice.currentScore >= practice.requiredScore || practice.remainingAttempts == 0))
 		{
 			complete = true;
+			ballLive = false;
 			messageBus.practiceComplete.dispatch();
+		}
+	}
+
+	/// <summary>
+	/// A user serving at targets serves from the right (serviceSide 1) at a target on the left, the
+	/// diagonal box, and from the left at one on the right.
+	/// </summary>
+	private void aimServe()
+	{
+		if (placementTarget != null && participants.server == participants.player1)
+		{
+			participants.server.state.serviceSide = (int)placementTarget.targets[placementTarget.currentTarget] % 2 == 0 ? 1 : -1;
 		}
 	}
 
 	private bool inTarget(Point3d position)
 	{
-		if (placementTarget == null || placementTarget.targets.Length == 0)
-		{
-			return GameSize.farBounceBounds.Contains(new Vector2((float)position.x, (float)position.y));
-		}
-		return targetArea(placementTarget.targets[placementTarget.currentTarget]).Contains(new Vector2((float)position.x, (float)position.y));
+		Rect area = placementTarget == null ? new Rect((float)-sideline, 0, (float)(2 * sideline), (float)baseline) : targetArea(placementTarget.targets[placementTarget.currentTarget]);
+		return area.Contains(new Vector2((float)position.x, (float)position.y));
 	}
 
 	/// <summary>
-	/// The zone of a target on the far side, seen from the user: left is negative x. Net targets are
-	/// the half of the service box by the net, near targets the service box, far targets the court
-	/// behind the service line and far-back ones its back half; side targets are the outer half of the
-	/// court along its whole length.
+	/// The zone of a target on the far side, seen from the user: left is negative x (even targets).
+	/// Net targets are the half of the service box by the net, near targets the service box, far
+	/// targets the court behind the service line and far-back ones its back half; side targets are
+	/// the outer half of the court along its whole length.
 	/// </summary>
 	private static Rect targetArea(PlacementTarget target)
 	{
-		bool left = ((int)target % 2) == 0;
+		bool left = (int)target % 2 == 0;
 		double from = 0;
 		double width = sideline;
 		double near = 0;
@@ -186,13 +258,16 @@ public class PracticeSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A replayed drill is judged from its first ball again.
+	/// A replayed drill is judged from its first ball again (the targets start again on replay too).
 	/// </summary>
 	private void reset()
 	{
 		complete = false;
-		userShotInFlight = false;
-		userHitLast = false;
-		good = false;
+		ballLive = false;
+		if (placementTarget != null)
+		{
+			placementTarget.currentTarget = 0;
+			aimServe();
+		}
 	}
 }
