@@ -11,7 +11,7 @@ using UnityEngine;
 /// the swing misses (missBall); inside, the shot's quality falls from 1 at the optimum to 0.3 at the
 /// maximum. The shot goes at the player's stroke speed (km/h, times the racquet's power, slower
 /// when poorly struck) towards the aim the player chose, spread by the player's accuracy (times the
-/// racquet's) and the quality, clearing the net unless poorly struck or, for the computer's returns,
+/// racquet's) and the quality, clearing the net unless poorly struck or, for the opponent's returns,
 /// Hitting.forceHitNet (practice drills, where each point is one ball to the user). After
 /// a hit the hitter's animation plays the stroke and then goes to afterHitState; opponentState, when
 /// set, goes to the other player at once.
@@ -155,7 +155,7 @@ public class HitSystem : MonoBehaviour
 		double spread = (1 - config.accuracy * racquet.accuracyFactor * quality) * (serving ? 8 : 12);
 		aim.x += spread * noise();
 		aim.y += spread * noise();
-		bool forcedIntoNet = entity.GetComponent<Hitting>().forceHitNet && !serving && entity.GetComponent<HitAiSystem>();
+		bool forcedIntoNet = entity.GetComponent<Hitting>().forceHitNet && !serving && hitter == participants.player2;
 		Vector3d velocity = forcedIntoNet ? intoNet(ball, aim, speed) : over(ball, aim, speed, 0.15 - (1 - quality) * UnityEngine.Random.value);
 		physics.launch(ball, velocity, clock - time);
 

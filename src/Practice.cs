@@ -113,9 +113,16 @@ public class Practice : TennisGame
 		player = add(entityCreator.createPlayer(ball, -1, matchConfig.player, matchConfig.playerRacquet, matchConfig));
 		opponent.GetComponent<Player>().opponent.entity = player;
 		player.GetComponent<Player>().opponent.entity = opponent;
-		HitUserSystem hitUserSystem = player.AddComponent<HitUserSystem>();
-		hitControl = addUserControl(player);
-		hitUserSystem.setControl(hitControl);
+		if (matchConfig.player.userControlled)
+		{
+			HitUserSystem hitUserSystem = player.AddComponent<HitUserSystem>();
+			hitControl = addUserControl(player);
+			hitUserSystem.setControl(hitControl);
+		}
+		else
+		{
+			player.AddComponent<HitAiSystem>();
+		}
 		match = add(entityCreator.createMatch(matchConfig, player, opponent, true, ball, bgCreator));
 		add(entityCreator.createCourt(bgCreator, matchConfig));
 		add(entityCreator.createPracticeDisplay(matchConfig));
@@ -192,7 +199,6 @@ public class Practice : TennisGame
 		systems.AddComponent<MatchSystem>().init(messageBus, gameEngine);
 		systems.AddComponent<RunningSystem>().init(gameEngine);
 		systems.AddComponent<FlameTrailSystem>().init(gameEngine);
-		systems.AddComponent<OverlayTextSystem>().init(matchConfig.venue.french, gameEngine);
 		systems.AddComponent<RenderSystem>().init(gameEngine);
 		systems.AddComponent<PracticeSystem>().init(messageBus, gameEngine);
 	}

@@ -79,11 +79,14 @@ public class PracticeSystem : MonoBehaviour
 		good = false;
 	}
 
+	/// <summary>
+	/// The drill's player is player1 (the user, or the computer in the user's place).
+	/// </summary>
 	private void ballHit(bool userHit)
 	{
-		userShotInFlight = userHit;
+		userShotInFlight = participants.lastHitBy == participants.player1;
 		bounces = 0;
-		if (userHit)
+		if (userShotInFlight)
 		{
 			good = false;
 			BallPhysicsSystem physics = GetComponent<BallPhysicsSystem>();
@@ -127,11 +130,11 @@ public class PracticeSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// In the one-ball drills a fault is a ball spent; in a rally only the lost point counts.
+	/// In the one-ball drills the user's fault is a ball spent; in a rally only the lost point counts.
 	/// </summary>
 	private void serveLost()
 	{
-		if (ballLive && !rally)
+		if (ballLive && !rally && participants.server == participants.player1)
 		{
 			good = false;
 			ballOver();

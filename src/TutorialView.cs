@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial screen (scene "TutorialView"): a few guided points against the coach at the training
-/// venue, with the scene's "TutorialOverlay" showing how to swipe. The view plays the match itself
+/// venue, the coach serving, with the scene's "TutorialOverlay" showing how to swipe. The view plays the match itself
 /// with a TutorialEntityCreator; when the tutorial's points are played, or the user goes back, it
 /// ends through app.endTutorial. Like GameViewBase it is prepared only once the court is built.
 /// </summary>
@@ -82,7 +82,8 @@ public class TutorialView : ViewContainer
 		hitControl = addUserControl(player);
 		hitUserSystem.setControl(hitControl);
 		opponent.AddComponent<HitAiSystem>();
-		GameObject matchEntity = entityCreator.createMatch(match, player, opponent, true, ball, bgCreator);
+		// The coach serves every point, so the user learns to return.
+		GameObject matchEntity = entityCreator.createMatch(match, player, opponent, false, ball, bgCreator);
 		state = matchEntity.GetComponent<TutorialState>();
 		messageBus.hitBall.add(new Action<bool>(state.ballHit));
 		state.complete.add(new Action(endTutorial));
