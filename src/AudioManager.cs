@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it reads the sound setting through App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -50,4 +48,3 @@ public class AudioManager : MonoBehaviour
 		playing = false;
 	}
 }
-#endif

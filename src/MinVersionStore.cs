@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs SettingsStore and MinVersionService, which need App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -148,4 +146,3 @@ public class MinVersionStore
 		}
 	}
 }
-#endif

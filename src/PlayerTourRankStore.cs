@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs StoreManager, which needs App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -140,4 +138,3 @@ public class PlayerTourRankStore
 		}
 	}
 }
-#endif

@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs SettingsStore, PromoService and Promo, which need App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -167,4 +165,3 @@ public class PromoStore
 		}
 	}
 }
-#endif

@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Collections;
 using UnityEngine;
@@ -154,4 +152,3 @@ public class SocialController
 		app = null;
 	}
 }
-#endif

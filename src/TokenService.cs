@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs PurchaseStoreEncryptedDb and Server, which need App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using UnityEngine;
 
@@ -99,4 +97,3 @@ public class TokenService
 		}
 	}
 }
-#endif

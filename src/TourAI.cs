@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs SlamMatchResult (STEntities), which needs App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Collections.Generic;
 
@@ -43,4 +41,3 @@ public static class TourAI
 		result.score2.setScore((player1Wins ? loserGames : winnerGames).ToArray());
 	}
 }
-#endif

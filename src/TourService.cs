@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs the stores and Server, which need App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Collections.Generic;
 using SimpleJSON;
@@ -307,4 +305,3 @@ public class TourService
 		progressStore.clearTourCachedStats();
 	}
 }
-#endif

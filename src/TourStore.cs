@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs StoreManager, which needs App): delete this #if and its #endif then.
-#if APP_BUILDS
 /**
  * @class TourStore
  * @brief keeps the tours of the player's tour (mensTour.json / womensTour.json) and the draws of
@@ -603,4 +601,3 @@ public class TourStore
 	}
 	#endregion
 }
-#endif

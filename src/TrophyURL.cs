@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it needs ImageDownloader, which needs App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 
 /// <summary>
@@ -85,4 +83,3 @@ public class TrophyURL
 		return at > hands ? url.Substring(0, hands) + url.Substring(at) : url.Substring(0, hands);
 	}
 }
-#endif

@@ -1,6 +1,3 @@
-// Kept out of the build until App.cs compiles (CharacterModel needs it through SmartSprite, the
-// popups through PurchaseManager and the views): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -144,4 +141,3 @@ public class CharacterTests : IDisposable
         Assert.Empty(created);
     }
 }
-#endif

@@ -1,6 +1,3 @@
-// Kept out of the build until MatchConfig.cs compiles (it needs PlayerConfig, which needs App): delete
-// this #if and its #endif then.
-#if MATCH_CONFIG_BUILDS
 using System;
 using System.Linq;
 using UnityEngine;
@@ -170,4 +167,3 @@ public class MatchCoreConfigTests : IDisposable
         Assert.Equal(new[] { "4", "6" }, new[] { card.score1.text, card.score2.text });
     }
 }
-#endif

@@ -1,6 +1,3 @@
-// Kept out of the build until Tennis.cs compiles (it needs App, and MatchConfig needs PlayerConfig, which
-// needs App): delete this #if and its #endif then.
-#if TENNIS_BUILDS
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -293,4 +290,3 @@ public class MatchPlayTests : IDisposable
         Assert.Equal(new[] { 0, 3 }, new[] { one.state.GetComponent<Score>().totalPoints, two.state.GetComponent<Score>().totalPoints });
     }
 }
-#endif

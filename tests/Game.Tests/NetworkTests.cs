@@ -89,8 +89,6 @@ public partial class NetworkTests : IDisposable
     }
 }
 
-// Kept out of the build until App.cs compiles (JsonRequest and Server need App): delete this #if and its #endif then.
-#if APP_BUILDS
 public partial class NetworkTests
 {
     System.Diagnostics.Process server;
@@ -228,4 +226,3 @@ public partial class NetworkTests
         Assert.False(NetAvailabiltyService.isAvailable);
     }
 }
-#endif

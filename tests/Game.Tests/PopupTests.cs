@@ -1,6 +1,3 @@
-// Kept out of the build until App.cs compiles (CharacterModel needs it through SmartSprite, the
-// popups through PurchaseManager and the views): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -249,4 +246,3 @@ public class PopupTests : IDisposable
         Assert.IsType<TrophyCabinet>(app.currentView);
     }
 }
-#endif

@@ -1,6 +1,3 @@
-// Kept out of the build until Tennis.cs compiles (the drills need App, and MatchConfig needs
-// PlayerConfig, which needs App): delete this #if and its #endif then.
-#if TENNIS_BUILDS
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -271,4 +268,3 @@ public class PracticeTests : IDisposable
         Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("tutorialCompleted"));
     }
 }
-#endif

@@ -1,6 +1,3 @@
-// Kept out of the build until PurchaseManager.cs compiles (it needs StoreManager and App): delete
-// this #if and its #endif then.
-#if PURCHASE_MANAGER_BUILDS
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,4 +74,3 @@ public class PurchaseTests
         Assert.True(purchases.isPurchased("stickReact"));
     }
 }
-#endif

@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (PromoStore and MinVersionStore need App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -76,4 +74,3 @@ public class ServicesTests : IDisposable
         Assert.False(new MinVersionStore(settingsStore).isTourModeEnabled);
     }
 }
-#endif

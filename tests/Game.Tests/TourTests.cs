@@ -1,5 +1,3 @@
-// Kept out of the build until App.cs compiles (it runs the tour stores and services, which need App): delete this #if and its #endif then.
-#if APP_BUILDS
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -402,4 +400,3 @@ static class GameServerProcess
         throw new DirectoryNotFoundException("Game.sln");
     }
 }
-#endif
