@@ -16,6 +16,10 @@ public static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
+        // No request leaves this machine: by default they go to the server stand-in.
+        if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null)
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:8089");
+
         var seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
         var home = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Path.GetTempPath(), "game-data");
         Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(home, "persistent")).FullName;
