@@ -17,20 +17,20 @@ public class Practice : TennisGame
 	public Messenger messenger;
 	protected MatchConfig matchConfig;
 	protected PracticeEntityCreator entityCreator;
-	protected CourtBackgroundCreator bgCreator;
-	protected GameObject entityGroup;
+	private CourtBackgroundCreator bgCreator;
+	private GameObject entityGroup;
 	protected GameObject systems;
 	protected GameObject ball;
-	protected GameObject player;
-	protected GameObject opponent;
-	protected GameObject match;
-	protected GameObject pauseButton;
-	protected GameObject pauseHeartBeat;
-	protected GameObject scorecardEntity;
-	protected UserControl hitControl;
+	private GameObject player;
+	private GameObject opponent;
+	private GameObject match;
+	private GameObject pauseButton;
+	private GameObject pauseHeartBeat;
+	private GameObject scorecardEntity;
+	private UserControl hitControl;
 	private ScorecardSystem scorecard;
 	private CourtBlurSystem courtBlurSystem;
-	protected bool playing;
+	private bool playing;
 	private int matchStartTime;
 	// The displays hidden while the drill's tip covers the court, shown again after it.
 	private readonly List<STDisplay> hiddenForTip = new List<STDisplay>();
@@ -103,7 +103,7 @@ public class Practice : TennisGame
 		setVisibleObjectsFortip(false);
 	}
 
-	protected virtual void createEntities()
+	private void createEntities()
 	{
 		ball = add(entityCreator.createBall(matchConfig.venue.surface, matchConfig));
 		add(entityCreator.createBounceIndicator());
@@ -156,7 +156,7 @@ public class Practice : TennisGame
 		return opponent;
 	}
 
-	protected GameObject add(GameObject entity)
+	private GameObject add(GameObject entity)
 	{
 		entity.transform.parent = entityGroup.transform;
 		return entity;
@@ -376,7 +376,7 @@ public class Practice : TennisGame
 	/// The drill starts again from its first ball with no score and every attempt: the finish
 	/// system and its wrapper go, so the next finish adds fresh ones.
 	/// </summary>
-	protected virtual void replay()
+	private void replay()
 	{
 		matchConfig.finishComponent.reset();
 		FinishBaseSystem finishSystem = systems.GetComponent<FinishBaseSystem>();

@@ -221,6 +221,29 @@ public class PracticeTests : IDisposable
     }
 
     [Fact]
+    public void ADrillForfeitedFromThePauseCardIsLeftAtOnceAsLost()
+    {
+        UnityEngine.Random.seed = 3;
+        MatchConfig match = level(GameModes.serviceNoviceMale, true);
+        var finished = new List<(bool, bool)>();
+        var exits = new List<(bool, bool)>();
+        TennisGame game = start(match, finished, exits);
+        EngineLoop.runFor(3);
+        Engine engine = game.getEngine();
+
+        engine.getEntityByName("pauseButton").GetComponent<STDisplay>().displayObject.GetComponent<tk2dUIItem>().simulateClick();
+        EngineLoop.runFor(1);
+        Scorecard scorecard = engine.getEntityByName("scorecard").GetComponent<Scorecard>();
+        scorecard.forfeitBtn.simulateClick();
+        scorecard.forfeitYes.simulateClick();
+
+        Assert.True(EngineLoop.runUntil(() => exits.Count > 0, 10));
+        Assert.Equal(new[] { (false, true) }, finished);
+        Assert.Equal(new[] { (false, true) }, exits);
+        Assert.Null(app.storeManager.progressStore.retrievePractice(GameModes.serviceNoviceMale));
+    }
+
+    [Fact]
     public void ALostBossTrainingMatchStoresNoStarsAndIsReplayedFromTheFinish()
     {
         UnityEngine.Random.seed = 4;
