@@ -57,6 +57,7 @@ public class PracticeTests : IDisposable
         app.storeManager = new StoreManager();
         app.storeManager.init(app);
         PlayerAccount account = app.storeManager.accountStore.playerAccount;
+        account.playerId = "42";
         account.female = false;
         account.avatar = new STAvatar();
     }
