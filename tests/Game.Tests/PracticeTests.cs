@@ -57,6 +57,7 @@ public class PracticeTests : IDisposable
         app.storeManager = new StoreManager();
         app.storeManager.init(app);
         PlayerAccount account = app.storeManager.accountStore.playerAccount;
+        account.playerId = "42";
         account.female = false;
         account.avatar = new STAvatar();
     }
@@ -215,6 +216,29 @@ public class PracticeTests : IDisposable
 
         UnityEngine.Object.FindObjectOfType<PracticeResult>().continueButton.simulateClick();
         Assert.Equal(new[] { (false, false) }, exits);
+    }
+
+    [Fact]
+    public void ADrillForfeitedFromThePauseCardIsLeftAtOnceAsLost()
+    {
+        UnityEngine.Random.seed = 3;
+        MatchConfig match = level(GameModes.serviceNoviceMale, true);
+        var finished = new List<(bool, bool)>();
+        var exits = new List<(bool, bool)>();
+        TennisGame game = start(match, finished, exits);
+        EngineLoop.runFor(3);
+        Engine engine = game.getEngine();
+
+        engine.getEntityByName("pauseButton").GetComponent<STDisplay>().displayObject.GetComponent<tk2dUIItem>().simulateClick();
+        EngineLoop.runFor(1);
+        Scorecard scorecard = engine.getEntityByName("scorecard").GetComponent<Scorecard>();
+        scorecard.forfeitBtn.simulateClick();
+        scorecard.forfeitYes.simulateClick();
+
+        Assert.True(EngineLoop.runUntil(() => exits.Count > 0, 10));
+        Assert.Equal(new[] { (false, true) }, finished);
+        Assert.Equal(new[] { (false, true) }, exits);
+        Assert.Null(app.storeManager.progressStore.retrievePractice(GameModes.serviceNoviceMale));
     }
 
     [Fact]
