@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Boo.Lang;
 using Unibill;
 using UnityEngine;
 using Xunit;
 
-public class PurchaseTests
+// The purchase job through the program's own join: App.init builds StoreManager and every store
+// in a fresh data folder, and the purchases go through its PurchaseManager.
+[Collection("Engine")]
+public class PurchaseTests : IDisposable
 {
     private const string shoeStoreId = "com.garteno.sticktennistour.shoe2";
 
@@ -19,20 +23,32 @@ public class PurchaseTests
         }
     }
 
+    private readonly string dataFolder = Path.Combine(Path.GetTempPath(), "purchase-tests-" + Guid.NewGuid().ToString("N"));
     private readonly PurchaseManager purchases;
     private readonly System.Collections.Generic.List<string> reports = new System.Collections.Generic.List<string>();
 
     public PurchaseTests()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Application.persistentDataPath = dataFolder;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         EngineLoop.resourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        EngineLoop.reset();
+        App app = App.Instance();
+        app.init();
+        // The start-up's requests (network check, config download) fail here, as offline.
+        EngineLoop.runFor(2);
+        app.storeManager.iapVerificationService = new AcceptingVerification();
         NetAvailabiltyService.isAvailable = true;
-        var storeManager = new StoreManager();
-        storeManager.configStore = new ConfigStore(storeManager);
-        storeManager.accountStore = new AccountStore(storeManager);
-        storeManager.iapVerificationService = new AcceptingVerification();
-        purchases = new PurchaseManager(storeManager);
+        purchases = app.storeManager.purchaseStore;
         purchases.removeAllPurchases();
         purchases.onItemPurchased.add(new Action<PurchaseManager.PurchaseState, string>((state, id) => reports.Add(state + " " + id)));
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.reset();
+        Directory.Delete(dataFolder, true);
     }
 
     [Fact]
