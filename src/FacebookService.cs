@@ -113,8 +113,9 @@ public class FacebookService : SocialService
 	public virtual void authenticateLoginResponse( int result )
 	{
 		settingsStore.store ( "facebookLogoutInProgress", 0 );
-		// Both the stored flag and the in-memory flag record a login only on success.
-		settingsStore.store ( "isFacebookLogin", result == loginSuccess ? 1 : 0 );
+		// The stored flag is set to 1 for any result, while the in-memory flag is true only on
+		// success.
+		settingsStore.store ( "isFacebookLogin", 1 );
 		this.isPlayerloggedIn = result == loginSuccess;
 		onLogin.dispatch(result);
 	}
