@@ -1,18 +1,25 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Match play: points played by the systems Tennis adds, the rules and the score they keep, the end of a
-// match through the post-match score handler and the finish system, and a forfeit.
+// match through the post-match score handler and the finish system (a boss training match in sets, a
+// daily challenge in points or games), and a forfeit.
 [Collection("Engine")]
 public class MatchPlayTests : IDisposable
 {
     private readonly App app;
+    private readonly string dataFolder = Path.Combine(Path.GetTempPath(), "match-play-tests-" + Guid.NewGuid().ToString("N"));
 
     public MatchPlayTests()
     {
         EngineLoop.reset();
+        Application.persistentDataPath = dataFolder;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        EngineLoop.resourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         EngineLoop.prefabBuilders["Components/ForfeitDialogue"] = prefab =>
         {
             new GameObject("Message").AddComponent<CCText>().transform.parent = prefab.transform;
@@ -20,9 +27,12 @@ public class MatchPlayTests : IDisposable
             new GameObject("NoButton").AddComponent<tk2dUIItem>().transform.parent = prefab.transform;
             prefab.AddComponent<ForfeitDialogue>();
         };
+        // The stores as the start-up makes them, for a signed-in player.
         app = App.Instance();
-        app.storeManager = new StoreManager();
-        app.storeManager.init(app);
+        app.init();
+        PlayerAccount account = app.storeManager.accountStore.playerAccount;
+        account.playerId = "42";
+        account.female = false;
         // Points take seconds of game time: long frames keep the tests short (the ball's flight is
         // worked out exactly between frames).
         EngineLoop.frameTime = 0.1f;
@@ -33,6 +43,7 @@ public class MatchPlayTests : IDisposable
         EngineLoop.reset();
         EngineLoop.prefabBuilders.Clear();
         EngineLoop.frameTime = 1f / 30f;
+        Directory.Delete(dataFolder, true);
     }
 
     // A computer player with the attributes of the shipped players.
@@ -46,7 +57,8 @@ public class MatchPlayTests : IDisposable
     }
 
     // A club boss match played again (isReplay), as PracticeMenu builds one, between two computer players.
-    private MatchConfig bossMatch(string scoreType, int gameLength)
+    // Training matches are played in sets.
+    private MatchConfig bossMatch()
     {
         var finish = new FinishTraining();
         var config = new MatchConfig
@@ -57,7 +69,33 @@ public class MatchPlayTests : IDisposable
             forfeitDialogue = ForfeitDialogue.create(), finishComponent = finish, finishSystem = typeof(FinishBossTrainingSystem),
             postMatchScoreHandler = new PostBossPracticeScoreHandler(app.storeManager, finish),
         };
-        new GameType { scoreType = scoreType, gameLength = gameLength }.assign(config);
+        new GameType(1).assign(config);
+        config.forfeitDialogue.gameObject.SetActive(false);
+        return config;
+    }
+
+    // A daily challenge, the mode whose events set a game type of points or games: the server stand-in's
+    // first event, stored as the daily service stores it and configured as MatchConfigurator does, between
+    // two computer players.
+    private MatchConfig dailyMatch(string scoreType, int gameLength)
+    {
+        string file = Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "dailyEvents.json");
+        var json = (SimpleJSON.JSONClass)SimpleJSON.JSON.Parse(File.ReadAllText(file))["events"].Childs.First();
+        DailyMatchChallenge daily = DailyMatchChallenge.parseJSON(json);
+        daily.eventType = "daily";
+        daily.gameType = new GameType { scoreType = scoreType, gameLength = gameLength };
+        app.storeManager.dailyStore.storeDailyEvents(new List<DailyMatchChallenge> { daily });
+        daily = app.storeManager.dailyStore.retrieveDailyEvent(daily.matchId);
+        var finish = new FinishDaily();
+        var config = new MatchConfig
+        {
+            id = daily.matchId, gameMode = "daily", gameModeLogoName = "daily", title = daily.title, isDaily = true, isToken = true,
+            venue = daily.venueConfig, player = computer("youMale"), opponent = computer(daily.opponent.id),
+            playerRacquet = new Racquet(), opponentRacquet = new Racquet(), forfeitDialogue = ForfeitDialogue.create(),
+            celebrationLevel = CelebrationLevel.Minimal, finishComponent = finish, finishSystem = typeof(FinishDailySystem),
+            postMatchScoreHandler = new PostDailyScoreHandler(app.storeManager, finish),
+        };
+        daily.gameType.assign(config);
         config.forfeitDialogue.gameObject.SetActive(false);
         return config;
     }
@@ -75,15 +113,15 @@ public class MatchPlayTests : IDisposable
     }
 
     [Theory]
-    [InlineData("points", 5, 1)]
+    [InlineData("points", 5, 2)]
     [InlineData("games", 3, 2)]
-    [InlineData("sets", 1, 3)]
+    [InlineData("sets", 1, 7)]
     public void AMatchBetweenComputerPlayersIsPlayedToAWinnerThenStoredAndFinished(string scoreType, int gameLength, int seed)
     {
         UnityEngine.Random.seed = seed;
         var finished = new List<(bool, bool)>();
         var exits = new List<(bool, bool)>();
-        MatchConfig config = bossMatch(scoreType, gameLength);
+        MatchConfig config = scoreType == GameType.sets ? bossMatch() : dailyMatch(scoreType, gameLength);
         Tennis tennis = start(config, finished, exits);
         int points = 0;
         tennis.getMessenger().scoreChanged.add(new Action(() => points++));
@@ -117,7 +155,8 @@ public class MatchPlayTests : IDisposable
         // The handler decided the result and stored it before matchFinished.
         Assert.Equal(new[] { (player.won, false) }, finished);
         Assert.Equal(player.won, config.finishComponent.won);
-        Assert.Equal(player.won, app.storeManager.progressStore.retrievePractice("club2").complete);
+        if (scoreType == GameType.sets) Assert.Equal(player.won, app.storeManager.progressStore.retrievePractice("club2").complete);
+        else Assert.Equal(player.won, app.storeManager.progressStore.retrieveDailyResult(config.id).hasWon);
 
         // The finish system shows its message once the character has loaded; leaving goes through
         // exitMatch to the messenger.
@@ -133,7 +172,7 @@ public class MatchPlayTests : IDisposable
         UnityEngine.Random.seed = 5;
         var finished = new List<(bool, bool)>();
         var exits = new List<(bool, bool)>();
-        MatchConfig config = bossMatch("sets", 1);
+        MatchConfig config = bossMatch();
         Tennis tennis = start(config, finished, exits);
         EngineLoop.runFor(5);
         Engine engine = tennis.getEngine();
