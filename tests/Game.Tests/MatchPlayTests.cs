@@ -13,6 +13,7 @@ public class MatchPlayTests : IDisposable
 {
     private readonly App app;
     private readonly string dataFolder = Path.Combine(Path.GetTempPath(), "match-play-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string[] folders = { Application.persistentDataPath, Application.streamingAssetsPath, EngineLoop.resourcesFolder };
 
     public MatchPlayTests()
     {
@@ -43,6 +44,9 @@ public class MatchPlayTests : IDisposable
         EngineLoop.reset();
         EngineLoop.prefabBuilders.Clear();
         EngineLoop.frameTime = 1f / 30f;
+        Application.persistentDataPath = folders[0];
+        Application.streamingAssetsPath = folders[1];
+        EngineLoop.resourcesFolder = folders[2];
         Directory.Delete(dataFolder, true);
     }
 
