@@ -91,14 +91,14 @@ public class AnonymousLoginController : ViewContainer
     
     private void googlePlusButtonClick()
     {
-        socialServiceButtonClick(app.storeManager.googlePlayService);
         app.showServerWaitIndicator();
+        socialServiceButtonClick(app.storeManager.googlePlayService);
     }
     
     private void gameCenterButtonClick()
     {
-        socialServiceButtonClick(app.storeManager.gameCenterService);
         app.showServerWaitIndicator();
+        socialServiceButtonClick(app.storeManager.gameCenterService);
     }
     
     /// <summary>

@@ -1278,7 +1278,7 @@ public abstract class Server
 
 	public static void parseFetchAvatarStFailure(JSONClass error, Signal1 failure)
 	{
-		if (failure != null) failure.dispatch (error["error"]);
+		if (failure != null) failure.dispatch ((string)error["error"]);
 	}	
 
 	/// <summary>

@@ -481,8 +481,8 @@ public class TourStore
 			sqlStatement.text = "UPDATE drawStatus SET playerId = :newPlayerId, data = REPLACE(data, :oldQuoted, :newQuoted) WHERE playerId = :oldPlayerId";
 			sqlStatement.parameters[":newPlayerId"] = newPlayerId;
 			sqlStatement.parameters[":oldPlayerId"] = oldPlayerId;
-			sqlStatement.parameters[":oldQuoted"] = JsonMapper.ToJson(oldPlayerId);
-			sqlStatement.parameters[":newQuoted"] = JsonMapper.ToJson(newPlayerId);
+			sqlStatement.parameters[":oldQuoted"] = "\"" + oldPlayerId + "\"";
+			sqlStatement.parameters[":newQuoted"] = "\"" + newPlayerId + "\"";
 			sqlStatement.execute();
 		}
 		catch (Exception ex)

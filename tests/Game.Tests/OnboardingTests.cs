@@ -1,0 +1,494 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The first-run and account screens, each driven through its own controller as App shows it: the tour
+// choice with its anonymous account, the tour switch, the name and appearance screens, linking the
+// account, the login screen, the password reset and the forced logout. Requests go to the server
+// stand-in on this machine; each test starts on a fresh data folder.
+[Collection("Engine")]
+public class OnboardingTests : IDisposable
+{
+    // The data folder lives in memory where it can: the first start writes every default setting.
+    private readonly string folder = Path.Combine(Directory.Exists("/dev/shm") ? "/dev/shm" : Path.GetTempPath(), "onboarding-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string serverUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+    private readonly string deviceId = SystemInfo.deviceUniqueIdentifier;
+    private readonly List<string> requests = new List<string>();
+    private Process server;
+    private App app;
+
+    // A screen a job ends on or starts from, standing for the real one.
+    private class Destination : ViewContainer
+    {
+    }
+
+    public OnboardingTests()
+    {
+        EngineLoop.reset();
+        Application.persistentDataPath = folder;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        EngineLoop.resourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        // Nothing may leave this machine: until a test starts the server stand-in, requests go to a closed port.
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + GameServerProcess.freePort());
+        SystemInfo.deviceUniqueIdentifier = "onboarding-" + Guid.NewGuid().ToString("N");
+        Server.clearUrls();
+        NetAvailabiltyService.isAvailable = false;
+        EngineLoop.sceneBuilders["Splash"] = () => new GameObject("Splash").AddComponent<Splash>();
+        EngineLoop.sceneBuilders["TourSelectionMenu"] = () => tourSelectionScene("TourSelectionMenu");
+        EngineLoop.sceneBuilders["ChangeTourMenu"] = () => tourSelectionScene("ChangeTourMenu");
+        EngineLoop.sceneBuilders["ChangeNameScreen"] = changeNameScene;
+        EngineLoop.sceneBuilders["ChangeAppearanceScene"] = changeAppearanceScene;
+        EngineLoop.sceneBuilders["AnonymousLogin"] = () => loginScene<AnonymousLoginController>("AnonymousLogin");
+        EngineLoop.sceneBuilders["Login"] = () => loginScene<LoginSelection>("Login");
+        EngineLoop.sceneBuilders["ResetPasswordScene"] = () =>
+        {
+            part<tk2dUITextInput>("EmailInput");
+            part<tk2dUIItem>("ResetPasswordButton");
+            controller<ResetPasswordSceneController>("ResetPasswordScene", null);
+        };
+        foreach (string view in new[] { "MainMenu", "ClubMenu", "Gartenologin" })
+            EngineLoop.sceneBuilders[view] = () => controller<Destination>(view, null);
+        EngineLoop.prefabBuilders["Components/MessagePopup"] = prefab =>
+        {
+            child(prefab, "Message").AddComponent<CCText>();
+            child(prefab, "okButton").AddComponent<tk2dUIItem>();
+        };
+        EngineLoop.prefabBuilders["Components/ResetPasswordConfirmation"] = prefab =>
+        {
+            child(prefab, "Message").AddComponent<CCText>();
+            child(prefab, "OkButton").AddComponent<tk2dUIItem>();
+            prefab.AddComponent<ResetPasswordConfirmation>();
+        };
+        EngineLoop.prefabBuilders["Components/ForceLogoutPopup"] = prefab =>
+        {
+            child(prefab, "Message").AddComponent<CCText>();
+            child(prefab, "OkButton").AddComponent<tk2dUIItem>();
+            prefab.AddComponent<ForceLogoutPopup>();
+        };
+        EngineLoop.prefabBuilders["Components/EmailMessagePopup"] = prefab =>
+        {
+            EmailMessagePopup popup = prefab.AddComponent<EmailMessagePopup>();
+            popup.fromText = child(prefab, "From").AddComponent<tk2dTextMesh>();
+            popup.toText = child(prefab, "To").AddComponent<tk2dTextMesh>();
+            popup.messageText = child(prefab, "Message").AddComponent<CCText>();
+            popup.actionButton = child(prefab, "ActionButton").AddComponent<tk2dUIItem>();
+            popup.actionButtonText = child(prefab, "ActionButtonText").AddComponent<CCText>();
+            popup.closeButton = child(prefab, "CloseButton").AddComponent<tk2dUIItem>();
+        };
+    }
+
+    public void Dispose()
+    {
+        if (server != null && !server.HasExited) server.Kill();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+        SystemInfo.deviceUniqueIdentifier = deviceId;
+        Server.clearUrls();
+        EngineLoop.reset();
+        EngineLoop.sceneBuilders.Clear();
+        EngineLoop.prefabBuilders.Clear();
+        CharacterModel.modelCreated.removeAll();
+        CharacterModel.modelCreatedMultiple.removeAll();
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    // ---- the scenes, with what each screen's scene holds ----
+
+    private static GameObject child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    private static T part<T>(string name) where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+
+    // The controller is set up before it wakes, as a scene's inspector fields are.
+    private static void controller<T>(string view, Action<T> setUp) where T : ViewContainer
+    {
+        GameObject go = new GameObject(view + "Controller");
+        go.SetActive(false);
+        T container = go.AddComponent<T>();
+        container.backButton = part<tk2dUIItem>("BackButton");
+        setUp?.Invoke(container);
+        go.SetActive(true);
+    }
+
+    private static void tourSelectionScene(string level)
+    {
+        part<tk2dUIItem>("MenTour");
+        part<tk2dUIItem>("WomenTour");
+        controller<TourSelectionMenu>(level, menu =>
+        {
+            menu.maleTransform = new GameObject("Male").transform;
+            menu.femaleTransform = new GameObject("Female").transform;
+        });
+    }
+
+    private static void changeNameScene()
+    {
+        part<CCText>("cctext");
+        controller<ChangeNameController>("ChangeNameScreen", screen =>
+        {
+            screen.titleTrans = new GameObject("Title").transform;
+            screen.firstNameTrans = new GameObject("FirstName").transform;
+            screen.lastNameTrans = new GameObject("LastName").transform;
+            screen.characterTransform = new GameObject("Character").transform;
+            screen.nextButton = part<tk2dUIItem>("NextButton");
+            screen.firstNameText = part<tk2dUITextInput>("FirstNameInput");
+            screen.lastNameText = part<tk2dUITextInput>("LastNameInput");
+        });
+    }
+
+    // A choice control: its arrows and a ring of dots, one for each choice.
+    private static void appearanceControl(string name, int choices)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        CustomizeAppearanceControl control = go.AddComponent<CustomizeAppearanceControl>();
+        control.nextbutton = child(go, name + "Next").AddComponent<tk2dUIItem>();
+        control.prevButton = child(go, name + "Prev").AddComponent<tk2dUIItem>();
+        var dots = new CustomizeAppearanceDot[choices];
+        for (int i = 0; i < choices; i++)
+        {
+            GameObject dot = child(go, "Dot" + i);
+            child(dot, "Selected");
+            child(dot, "Dot").AddComponent<tk2dSprite>();
+            dots[i] = dot.AddComponent<CustomizeAppearanceDot>();
+        }
+        for (int i = 0; i < choices; i++)
+        {
+            dots[i].next = dots[(i + 1) % choices];
+            dots[i].prev = dots[(i + choices - 1) % choices];
+        }
+        control.firstDot = dots[0];
+        go.SetActive(true);
+    }
+
+    private static void changeAppearanceScene()
+    {
+        appearanceControl("HeadConfig", 6);
+        appearanceControl("HatStyle", 4);
+        appearanceControl("HairColor", 6);
+        appearanceControl("SkinColor", 6);
+        appearanceControl("Hand", 2);
+        part<tk2dUIItem>("ClothesButton");
+        part<tk2dUIItem>("SaveButton");
+        new GameObject("CharacterTransform");
+        controller<ChangeAppearanceSceneController>("ChangeAppearanceScene", screen =>
+        {
+            screen.playerName = part<TextMesh>("PlayerName");
+            screen.updateNameButton = part<tk2dUIItem>("UpdateNameButton");
+            screen.nextButton = part<tk2dUIItem>("NextButton");
+        });
+    }
+
+    private static void loginScene<T>(string view) where T : ViewContainer
+    {
+        foreach (string button in new[] { "GarteNoButton", "FacebookButton", "GooglePlusButton", "GameCenterButton", "AnonymousButton" })
+            part<tk2dUIItem>(button);
+        controller<T>(view, null);
+    }
+
+    // ---- running the app ----
+
+    // The server stand-in, with the requests it receives noted from its log.
+    private void startServer()
+    {
+        server = GameServerProcess.start(null);
+        server.OutputDataReceived += (sender, line) => { lock (requests) requests.Add(line.Data); };
+        server.BeginOutputReadLine();
+        Server.clearUrls();
+    }
+
+    private bool received(string method, string pathEnd)
+    {
+        return waitFor(() => { lock (requests) return requests.Any(line => line != null && line.StartsWith(method + " ") && line.Split('?')[0].EndsWith(pathEnd)); });
+    }
+
+    // The app as the splash starts it.
+    private void startApp()
+    {
+        app = App.Instance();
+        app.init();
+    }
+
+    // Runs frames until the condition holds, giving the requests' threads real time between frames.
+    private static bool waitFor(Func<bool> condition)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!condition() && clock.ElapsedMilliseconds < 5000)
+        {
+            EngineLoop.runFrame();
+            Thread.Sleep(2);
+        }
+        return condition();
+    }
+
+    private bool shows<T>() where T : ViewContainer
+    {
+        return waitFor(() => app.currentView is T && app.currentView.enabled);
+    }
+
+    private bool shows(string view)
+    {
+        return waitFor(() => app.currentView && app.currentView.name == view + "Controller" && app.currentView.enabled);
+    }
+
+    private static void press(string button)
+    {
+        GameObject.Find(button).GetComponent<tk2dUIItem>().simulateClick();
+    }
+
+    private static Signal1 on<T>(Action<T> listener)
+    {
+        var signal = new Signal1(typeof(T));
+        signal.add(listener);
+        return signal;
+    }
+
+    /// <summary>
+    /// A player who chose the men's tour on this device before: signed in anonymously, with the men's
+    /// avatar, and with the name and appearance screens done or not.
+    /// </summary>
+    private PlayerAccount existingPlayer(bool named, bool customised)
+    {
+        STPlayer player = null;
+        Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, on<STPlayer>(p => player = p), on<object>(e => { }), on<object>(e => { }));
+        Assert.True(waitFor(() => player != null));
+        if (named)
+        {
+            player.firstName = "Ann";
+            player.lastName = "Smith";
+        }
+        AccountStore accounts = app.storeManager.accountStore;
+        accounts.savePlayer(player);
+        accounts.switchAvatar(false);
+        accounts.markPlayerTourSelection(false);
+        app.storeManager.settingsStore.store("nameUpdationCompleted", named ? 1 : 0);
+        app.storeManager.settingsStore.store("customizationCompleted", customised ? 1 : 0);
+        return accounts.retrievePlayer();
+    }
+
+    // The server's record of a device's player, as a device login answers it.
+    private static SimpleJSON.JSONNode serverPlayer()
+    {
+        using var client = new HttpClient();
+        string reply = client.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/api/tennistour/player/auth",
+            new StringContent("{\"method\":\"device\",\"deviceId\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}", Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result;
+        return SimpleJSON.JSON.Parse(reply);
+    }
+
+    // ---- the jobs ----
+
+    [Fact]
+    public void OnFirstRunTheWomensTourMakesAnAnonymousAccountAndAsksForTheName()
+    {
+        startServer();
+        startApp();
+        app.pushView("TourSelectionMenu");
+        Assert.True(shows<TourSelectionMenu>());
+
+        press("WomenTour");
+
+        Assert.True(shows<ChangeNameController>());
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.isAnonymous);
+        Assert.Equal((string)serverPlayer()["playerId"], player.playerId);
+        Assert.True(player.avatar.female);
+        Assert.False(player.switchTourSyncRequired);
+        Assert.True(received("POST", "/tour/selection"));
+        Assert.Equal(0, app.storeManager.settingsStore.retrieve("customizationCompleted"));
+    }
+
+    [Fact]
+    public void ChangingTourSwitchesThePlayersAvatarAndReturnsToTheMainMenu()
+    {
+        startServer();
+        startApp();
+        existingPlayer(true, true);
+        app.pushView("ClubMenu");
+        Assert.True(shows("ClubMenu"));
+        app.pushView("ChangeTourMenu");
+        Assert.True(shows<TourSelectionMenu>());
+
+        press("WomenTour");
+
+        Assert.True(shows("MainMenu"));
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.female);
+        Assert.True(player.avatar.female);
+        Assert.False(player.switchTourSyncRequired);
+        Assert.True(received("POST", "/tour/selection"));
+        Assert.Equal(0, app.storeManager.settingsStore.retrieve("resetInProgress"));
+    }
+
+    [Fact]
+    public void OnFirstRunTheNameIsStoredSentAndTheAppearanceScreenFollows()
+    {
+        startServer();
+        startApp();
+        existingPlayer(false, false);
+        app.pushView("ChangeNameScreen");
+        Assert.True(shows<ChangeNameController>());
+        ChangeNameController screen = (ChangeNameController)app.currentView;
+        Assert.False(screen.backButton.gameObject.activeSelf);
+
+        screen.firstNameText.Text = "ann";
+        screen.lastNameText.Text = "smith";
+        EngineLoop.runFor(1);
+        press("NextButton");
+
+        Assert.True(shows<ChangeAppearanceSceneController>());
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.Equal(("Ann", "Smith"), (player.firstName, player.lastName));
+        Assert.Equal(1, app.storeManager.settingsStore.retrieve("nameUpdationCompleted"));
+        Assert.True(received("POST", "/name"));
+        Assert.Equal("Ann Smith", (string)serverPlayer()["displayName"]);
+    }
+
+    [Fact]
+    public void OnFirstRunTheChosenLookIsSavedAndTheMainMenuFollows()
+    {
+        startServer();
+        startApp();
+        existingPlayer(true, false);
+        app.pushView("ChangeAppearanceScene");
+        Assert.True(shows<ChangeAppearanceSceneController>());
+        Assert.True(waitFor(() => GameObject.Find("CharacterTransform").transform.childCount == 1));
+
+        press("HeadConfigNext");
+        press("HandNext");
+        press("NextButton");
+
+        Assert.True(shows("MainMenu"));
+        Assert.Equal(1, app.storeManager.settingsStore.retrieve("customizationCompleted"));
+        STAvatar stored = new AccountStore(app.storeManager).retrievePlayerAvatar();
+        Assert.Equal(CharacterConfig.maleCurly, stored.hairStyle);
+        Assert.True(stored.leftHanded);
+        Assert.True(received("POST", "/avatar"));
+    }
+
+    [Fact]
+    public void EditingTheLookFromTheClubSavesItOnSave()
+    {
+        startServer();
+        startApp();
+        existingPlayer(true, true);
+        app.pushView("ClubMenu");
+        Assert.True(shows("ClubMenu"));
+        app.pushView("ChangeAppearanceScene");
+        Assert.True(shows<ChangeAppearanceSceneController>());
+        Assert.True(waitFor(() => GameObject.Find("CharacterTransform").transform.childCount == 1));
+        tk2dUIItem save = GameObject.Find("SaveButton").GetComponent<tk2dUIItem>();
+        Assert.False(save.enabled);
+
+        press("HatStylePrev");
+        press("HairColorNext");
+        press("SaveButton");
+
+        Assert.False(save.enabled);
+        STAvatar stored = new AccountStore(app.storeManager).retrievePlayerAvatar();
+        Assert.Equal(CharacterConfig.cap, stored.headGear);
+        Assert.Equal(CharacterConfig.hairColor2, STCommon.RGBToHex(stored.hairColour).ToUpper());
+        Assert.True(received("POST", "/avatar"));
+        Assert.Equal(CharacterConfig.cap, (string)serverPlayer()["avatar"]["headGear"]);
+        Assert.IsType<ChangeAppearanceSceneController>(app.currentView);
+    }
+
+    [Fact]
+    public void LinkingTheAccountFromTheCoachsMailFailsWithoutSignInAndStaysAnonymous()
+    {
+        startServer();
+        startApp();
+        existingPlayer(true, true);
+        app.pushView("MainMenu");
+        Assert.True(shows("MainMenu"));
+        EmailMessagePopup.create("Coach", "Ann Smith", "Link your account", "LOGIN");
+        EngineLoop.runFor(0.5f);
+
+        press("ActionButton");
+        Assert.True(shows<AnonymousLoginController>());
+        press("GooglePlusButton");
+        EngineLoop.runFor(0.5f);
+
+        Assert.Equal("loginFailedError", GameObject.Find("Message").GetComponent<CCText>().Text);
+        Assert.Equal(0, app.activityIndicator.GetComponent<AlphaChannel>().alpha);
+        Assert.IsType<AnonymousLoginController>(app.currentView);
+        Assert.True(app.storeManager.accountStore.retrievePlayer().isAnonymous);
+        press("BackButton");
+        Assert.True(shows("MainMenu"));
+    }
+
+    [Fact]
+    public void PlayingAnonymouslyFromTheLoginScreenSignsInWithTheDeviceAndOpensTourSelection()
+    {
+        startServer();
+        startApp();
+        Assert.True(waitFor(() => NetAvailabiltyService.isAvailable));
+        app.pushView("Login");
+        Assert.True(shows<LoginSelection>());
+
+        press("AnonymousButton");
+
+        Assert.True(shows<TourSelectionMenu>());
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.isAnonymous);
+        Assert.Equal((string)serverPlayer()["playerId"], player.playerId);
+        Assert.Equal(player.playerId, Server.playerId);
+    }
+
+    [Fact]
+    public void AResetMailIsAskedForAndOkReturnsToTheSignIn()
+    {
+        startServer();
+        using (var client = new HttpClient())
+            client.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/api/tennistour/player/registration",
+                new StringContent("{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}", Encoding.UTF8)).Wait();
+        startApp();
+        app.pushView("Gartenologin");
+        Assert.True(shows("Gartenologin"));
+        app.pushView("ResetPasswordScene");
+        Assert.True(shows<ResetPasswordSceneController>());
+
+        GameObject.Find("EmailInput").GetComponent<tk2dUITextInput>().Text = "ann@example.com";
+        press("ResetPasswordButton");
+
+        Assert.True(received("POST", "/player/passwordreset"));
+        ResetPasswordConfirmation confirmation = null;
+        Assert.True(waitFor(() => (confirmation = UnityEngine.Object.FindObjectOfType<ResetPasswordConfirmation>()) != null));
+        Assert.Equal("", confirmation.message.Text);
+        confirmation.okButton.simulateClick();
+        Assert.True(shows("Gartenologin"));
+    }
+
+    [Fact]
+    public void AChangedServerAddressAtStartForcesALogoutToTourSelection()
+    {
+        startServer();
+        startApp();
+        existingPlayer(true, true);
+        app.storeManager.settingsStore.storeString("buildURL", "http://old.example");
+        // The app starts again over the same files, from the splash scene.
+        EngineLoop.reset();
+        Application.LoadLevel("Splash");
+
+        ForceLogoutPopup popup = null;
+        Assert.True(waitFor(() => (popup = UnityEngine.Object.FindObjectOfType<ForceLogoutPopup>()) != null));
+        app = App.Instance();
+        popup.okButton.simulateClick();
+
+        Assert.True(shows<TourSelectionMenu>());
+        Assert.Null(app.storeManager.accountStore.isLoggedIn());
+        Assert.True(string.IsNullOrEmpty(app.storeManager.accountStore.retrievePlayer().playerId));
+    }
+}
