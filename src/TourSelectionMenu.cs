@@ -162,16 +162,16 @@ public class TourSelectionMenu : ViewContainer
     public override void start()
     {
         base.start();
-
-        // start runs again after account callbacks, so the login check repeats. The nested
-        // conditions in attemptGooglePlusLogin stop a second controller from being made.
-        if (!this.isSwitchTour && string.IsNullOrEmpty(playerAccount.playerId) && !app.storeManager.accountStore.isAnonymousOfflineLogin())
-            this.attemptGooglePlusLogin();
            
         this.menTourBtn.OnClick += this.OnMenButtonClick;
         this.womenTourBtn.OnClick += this.OnWomenBtnClick;
         if((bool)((UnityEngine.Object) this.existingPlayerBtn))
              this.existingPlayerBtn.OnClick += this.OnExistingUserBtnClick;      
+
+        // start runs again after account callbacks, so the login check repeats. The nested
+        // conditions in attemptGooglePlusLogin stop a second controller from being made.
+        if (!this.isSwitchTour && string.IsNullOrEmpty(playerAccount.playerId) && !app.storeManager.accountStore.isAnonymousOfflineLogin())
+            this.attemptGooglePlusLogin();
     }
 
     public override void stop()

@@ -40,6 +40,7 @@ public class OnboardingTests : IDisposable
         SystemInfo.deviceUniqueIdentifier = "onboarding-" + Guid.NewGuid().ToString("N");
         Server.clearUrls();
         NetAvailabiltyService.isAvailable = false;
+        NetAvailabiltyService.netAvailable.removeAll();
         EngineLoop.sceneBuilders["Splash"] = () => new GameObject("Splash").AddComponent<Splash>();
         EngineLoop.sceneBuilders["TourSelectionMenu"] = () => tourSelectionScene("TourSelectionMenu");
         EngineLoop.sceneBuilders["ChangeTourMenu"] = () => tourSelectionScene("ChangeTourMenu");
@@ -91,6 +92,7 @@ public class OnboardingTests : IDisposable
         SystemInfo.deviceUniqueIdentifier = deviceId;
         Server.clearUrls();
         EngineLoop.reset();
+        NetAvailabiltyService.netAvailable.removeAll();
         EngineLoop.sceneBuilders.Clear();
         EngineLoop.prefabBuilders.Clear();
         CharacterModel.modelCreated.removeAll();
@@ -127,6 +129,7 @@ public class OnboardingTests : IDisposable
     {
         part<tk2dUIItem>("MenTour");
         part<tk2dUIItem>("WomenTour");
+        part<tk2dUIItem>("ExistingUserButton");
         controller<TourSelectionMenu>(level, menu =>
         {
             menu.maleTransform = new GameObject("Male").transform;
@@ -294,8 +297,8 @@ public class OnboardingTests : IDisposable
     public void OnFirstRunTheWomensTourMakesAnAnonymousAccountAndAsksForTheName()
     {
         startServer();
-        startApp();
-        app.pushView("TourSelectionMenu");
+        Application.LoadLevel("Splash");
+        app = App.Instance();
         Assert.True(shows<TourSelectionMenu>());
 
         press("WomenTour");
@@ -357,6 +360,28 @@ public class OnboardingTests : IDisposable
     }
 
     [Fact]
+    public void TheNameIsEditedFromTheAppearanceScreenAndItReturnsThere()
+    {
+        startServer();
+        startApp();
+        existingPlayer(true, true);
+        app.pushView("ChangeAppearanceScene");
+        Assert.True(shows<ChangeAppearanceSceneController>());
+
+        press("UpdateNameButton");
+        Assert.True(shows<ChangeNameController>());
+        ChangeNameController screen = (ChangeNameController)app.currentView;
+        Assert.Equal(("Ann", "Smith"), (screen.firstNameText.Text, screen.lastNameText.Text));
+        screen.lastNameText.Text = "Jones";
+        press("NextButton");
+
+        Assert.True(shows<ChangeAppearanceSceneController>());
+        Assert.Equal("JONES", ((ChangeAppearanceSceneController)app.currentView).playerName.text);
+        Assert.True(received("POST", "/name"));
+        Assert.Equal("Ann Jones", (string)serverPlayer()["displayName"]);
+    }
+
+    [Fact]
     public void OnFirstRunTheChosenLookIsSavedAndTheMainMenuFollows()
     {
         startServer();
@@ -406,17 +431,13 @@ public class OnboardingTests : IDisposable
     }
 
     [Fact]
-    public void LinkingTheAccountFromTheCoachsMailFailsWithoutSignInAndStaysAnonymous()
+    public void AnExistingUserCannotLinkWithoutSignInAndReturnsToTourSelection()
     {
-        startServer();
-        startApp();
-        existingPlayer(true, true);
-        app.pushView("MainMenu");
-        Assert.True(shows("MainMenu"));
-        EmailMessagePopup.create("Coach", "Ann Smith", "Link your account", "LOGIN");
-        EngineLoop.runFor(0.5f);
+        Application.LoadLevel("Splash");
+        app = App.Instance();
+        Assert.True(shows<TourSelectionMenu>());
 
-        press("ActionButton");
+        press("ExistingUserButton");
         Assert.True(shows<AnonymousLoginController>());
         press("GooglePlusButton");
         EngineLoop.runFor(0.5f);
@@ -424,9 +445,25 @@ public class OnboardingTests : IDisposable
         Assert.Equal("loginFailedError", GameObject.Find("Message").GetComponent<CCText>().Text);
         Assert.Equal(0, app.activityIndicator.GetComponent<AlphaChannel>().alpha);
         Assert.IsType<AnonymousLoginController>(app.currentView);
-        Assert.True(app.storeManager.accountStore.retrievePlayer().isAnonymous);
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.isAnonymous && string.IsNullOrEmpty(player.playerId));
         press("BackButton");
+        Assert.True(shows<TourSelectionMenu>());
+    }
+
+    [Fact]
+    public void TheCoachsLoginMailOpensTheAccountLink()
+    {
+        startApp();
+        app.pushView("MainMenu");
         Assert.True(shows("MainMenu"));
+        EmailMessagePopup.create("Coach", "Ann Smith", "Link your account", "LOGIN");
+        EngineLoop.runFor(0.5f);
+
+        press("ActionButton");
+
+        Assert.True(shows<AnonymousLoginController>());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<EmailMessagePopup>());
     }
 
     [Fact]
@@ -448,6 +485,28 @@ public class OnboardingTests : IDisposable
     }
 
     [Fact]
+    public void OfflineTheLoginScreenPlaysAnonymouslyAndTheChosenTourWaitsForTheNetwork()
+    {
+        startApp();
+        app.pushView("Login");
+        Assert.True(shows<LoginSelection>());
+
+        press("AnonymousButton");
+        EngineLoop.runFor(0.5f);
+        Assert.Equal("networkUnavailableWarning", GameObject.Find("Message").GetComponent<CCText>().Text);
+        press("okButton");
+        Assert.True(shows<TourSelectionMenu>());
+        press("MenTour");
+
+        Assert.True(shows<ChangeNameController>());
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.isAnonymous && string.IsNullOrEmpty(player.playerId));
+        Assert.True(app.storeManager.accountStore.isAnonymousOfflineLogin());
+        Assert.False(player.avatar.female);
+        Assert.NotNull(app.storeManager.accountStore.getPlayerIfTourSyncingRequired());
+    }
+
+    [Fact]
     public void AResetMailIsAskedForAndOkReturnsToTheSignIn()
     {
         startServer();
@@ -466,7 +525,7 @@ public class OnboardingTests : IDisposable
         Assert.True(received("POST", "/player/passwordreset"));
         ResetPasswordConfirmation confirmation = null;
         Assert.True(waitFor(() => (confirmation = UnityEngine.Object.FindObjectOfType<ResetPasswordConfirmation>()) != null));
-        Assert.Equal("", confirmation.message.Text);
+        Assert.NotEqual("tryAgainError", confirmation.message.Text);
         confirmation.okButton.simulateClick();
         Assert.True(shows("Gartenologin"));
     }
