@@ -263,7 +263,7 @@ public class OnboardingTests : IDisposable
     /// A player who chose the men's tour on this device before: signed in anonymously, with the men's
     /// avatar, and with the name and appearance screens done or not.
     /// </summary>
-    private PlayerAccount existingPlayer(bool named, bool customised)
+    private void existingPlayer(bool named, bool customised)
     {
         STPlayer player = null;
         Server.sendDeviceLogin(SystemInfo.deviceUniqueIdentifier, on<STPlayer>(p => player = p), on<object>(e => { }), on<object>(e => { }));
@@ -279,16 +279,20 @@ public class OnboardingTests : IDisposable
         accounts.markPlayerTourSelection(false);
         app.storeManager.settingsStore.store("nameUpdationCompleted", named ? 1 : 0);
         app.storeManager.settingsStore.store("customizationCompleted", customised ? 1 : 0);
-        return accounts.retrievePlayer();
     }
 
-    // The server's record of a device's player, as a device login answers it.
-    private static SimpleJSON.JSONNode serverPlayer()
+    private static SimpleJSON.JSONNode post(string path, string body)
     {
         using var client = new HttpClient();
-        string reply = client.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/api/tennistour/player/auth",
-            new StringContent("{\"method\":\"device\",\"deviceId\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}", Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result;
+        string reply = client.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/api/tennistour/player/" + path,
+            new StringContent(body, Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result;
         return SimpleJSON.JSON.Parse(reply);
+    }
+
+    // The server's record of this device's player, as a device login answers it.
+    private static SimpleJSON.JSONNode serverPlayer()
+    {
+        return post("auth", "{\"method\":\"device\",\"deviceId\":\"" + SystemInfo.deviceUniqueIdentifier + "\"}");
     }
 
     // ---- the jobs ----
@@ -356,6 +360,7 @@ public class OnboardingTests : IDisposable
         Assert.Equal(("Ann", "Smith"), (player.firstName, player.lastName));
         Assert.Equal(1, app.storeManager.settingsStore.retrieve("nameUpdationCompleted"));
         Assert.True(received("POST", "/name"));
+        Assert.True(waitFor(() => app.storeManager.accountStore.getPlayerIfNameSyncingRequired() == null));
         Assert.Equal("Ann Smith", (string)serverPlayer()["displayName"]);
     }
 
@@ -426,6 +431,7 @@ public class OnboardingTests : IDisposable
         Assert.Equal(CharacterConfig.cap, stored.headGear);
         Assert.Equal(CharacterConfig.hairColor2, STCommon.RGBToHex(stored.hairColour).ToUpper());
         Assert.True(received("POST", "/avatar"));
+        Assert.True(waitFor(() => app.storeManager.accountStore.getAvatarIfSyncingRequired() == null));
         Assert.Equal(CharacterConfig.cap, (string)serverPlayer()["avatar"]["headGear"]);
         Assert.IsType<ChangeAppearanceSceneController>(app.currentView);
     }
@@ -510,9 +516,7 @@ public class OnboardingTests : IDisposable
     public void AResetMailIsAskedForAndOkReturnsToTheSignIn()
     {
         startServer();
-        using (var client = new HttpClient())
-            client.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/api/tennistour/player/registration",
-                new StringContent("{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}", Encoding.UTF8)).Wait();
+        post("registration", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}");
         startApp();
         app.pushView("Gartenologin");
         Assert.True(shows("Gartenologin"));
