@@ -1,0 +1,269 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The club house, shop, ranking, friends and settings screens, each followed from its screen through the
+// stores as StoreManager.init builds them over a fresh data folder. The project ships no scenes or prefab
+// art, so each scene and prefab is built here with the parts its inspector fields and lookups name.
+[Collection("Engine")]
+public class ClubJobTests : IDisposable
+{
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "club-job-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly List<string> errors = new List<string>();
+    private readonly App app;
+
+    public ClubJobTests()
+    {
+        EngineLoop.reset();
+        Application.persistentDataPath = folder;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        EngineLoop.resourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        NetAvailabiltyService.isAvailable = true;
+        Debug.logged += logged;
+        EngineLoop.prefabBuilders["Components/MessagePopup"] = prefab =>
+        {
+            child(prefab, "Message").AddComponent<CCText>();
+            child(prefab, "okButton").AddComponent<tk2dUIItem>();
+        };
+        EngineLoop.prefabBuilders["Components/OkContinue"] = prefab =>
+        {
+            child(prefab, "Title").AddComponent<CCText>();
+            child(prefab, "Message").AddComponent<CCText>();
+            foreach (string name in new[] { "OkButton", "CancelButton" })
+            {
+                GameObject button = child(prefab, name);
+                button.AddComponent<tk2dUIItem>();
+                child(child(button, "graphic"), "cctext").AddComponent<CCText>();
+            }
+        };
+        foreach (string tile in new[] { "Clothing", "Racquet", "Shoe", "Friend" })
+            EngineLoop.prefabBuilders["Tiles/ClubTile" + tile] = prefab => prefab.AddComponent<tk2dUIItem>();
+        app = App.Instance();
+        app.storeManager = new StoreManager();
+        app.storeManager.init(app);
+        // Nothing is owned, here or in the billing stand-in.
+        app.storeManager.purchaseStore.removeAllPurchases();
+        AccountStore accounts = app.storeManager.accountStore;
+        accounts.savePlayer(new STPlayer { playerId = "42", displayName = "Ann Smith", firstName = "Ann", lastName = "Smith" });
+        accounts.switchAvatar(false);
+    }
+
+    public void Dispose()
+    {
+        Debug.logged -= logged;
+        CharacterModel.modelCreated.removeAll();
+        CharacterModel.modelCreatedMultiple.removeAll();
+        EngineLoop.reset();
+        EngineLoop.prefabBuilders.Clear();
+        EngineLoop.sceneBuilders.Clear();
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    private void logged(LogType type, string message)
+    {
+        if (type == LogType.Error || type == LogType.Exception) errors.Add(message);
+    }
+
+    private static GameObject child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    // A component as its inspector sets it up: every object a game component refers to is a child of
+    // it, set up the same way.
+    private static void fill(Component component)
+    {
+        if (component.GetType().Assembly != typeof(App).Assembly) return;
+        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.GetValue(component) is UnityEngine.Object set && set) continue;
+            if (field.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(field.FieldType)) continue;
+            GameObject part = child(component.gameObject, field.Name);
+            if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
+            else if (field.FieldType == typeof(Transform)) field.SetValue(component, part.transform);
+            else
+            {
+                Component added = part.AddComponent(field.FieldType);
+                field.SetValue(component, added);
+                fill(added);
+            }
+        }
+    }
+
+    // The scene of a view: its "<view>Controller" with the screen's component set up before it wakes,
+    // and the named objects the screen looks up.
+    private void scene<T>(string view, Action<T> setUp, params string[] named) where T : ViewContainer
+    {
+        EngineLoop.sceneBuilders[view] = () =>
+        {
+            foreach (string name in named) objectAt(name);
+            GameObject go = new GameObject(view + "Controller");
+            go.SetActive(false);
+            T container = go.AddComponent<T>();
+            fill(container);
+            setUp?.Invoke(container);
+            go.SetActive(true);
+        };
+    }
+
+    // A named scene object (a path makes the parents too); "Scroller" objects scroll.
+    private static GameObject objectAt(string path)
+    {
+        GameObject parent = null, go = null;
+        foreach (string name in path.Split('/'))
+        {
+            go = parent == null ? new GameObject(name) : child(parent, name);
+            parent = go;
+        }
+        if (go.name == "Scroller") go.AddComponent<tk2dUIScrollableArea>();
+        else if (go.name.EndsWith("Button") || go.name.EndsWith("Tab")) go.AddComponent<tk2dUIItem>();
+        return go;
+    }
+
+    // Rows the game's config database lists besides the shipped ones.
+    private static void addToConfig(string sql)
+    {
+        var db = new SqliteDatabase();
+        db.Open(STCommon.connectionString + "config.db");
+        db.ExecuteQuery(sql);
+        db.Close();
+    }
+
+    // An item bought before, as the purchase store records it.
+    private void owned(string id)
+    {
+        app.storeManager.purchaseStore.getPurchaseStore().purchase((string)AppConfig.IAPIds[id]);
+    }
+
+    private string shownMessage()
+    {
+        return app.messagePopup.transform.Find("Message").GetComponent<CCText>().Text;
+    }
+
+    private void show(Action change)
+    {
+        change();
+        EngineLoop.runFor(1);
+    }
+
+    private static T[] shown<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>();
+    }
+
+    [Fact]
+    public void TheClubHouseShowsThePlayerAndOpensTheShopItsTilesAndButtonsName()
+    {
+        EngineLoop.prefabBuilders["Characters/" + CharacterModel.model7] = prefab => { };
+        scene<ClubMenu>("ClubMenu", null, "Scroller", "CharacterTransform");
+
+        show(() => app.pushView("ClubMenu"));
+        ClubMenu club = Assert.IsType<ClubMenu>(app.currentView);
+        Assert.True(club.enabled);
+        Assert.Equal("SMITH", club.logoutHandler.playerName.text);
+        Assert.NotNull(GameObject.Find("CharacterTransform").GetComponentInChildren<CharacterModel>());
+        ClubItemRenderer[] tiles = shown<ClubItemRenderer>();
+        Assert.Equal(new[] { "clothing", "menuRacquet", "menuShoe", "menuFriend" }, tiles.Select(tile => (string)tile.tileData.id));
+
+        show(() => tiles.Single(tile => (string)tile.tileData.id == "menuFriend").uiItem.simulateClick());
+        Assert.Equal("FriendsScene", Application.loadedLevelName);
+        Assert.Equal(3.0, app.storeManager.settingsStore.retrieve("clubMenuPosition"));
+
+        // Each button is read on a fresh club house.
+        show(() => app.replaceView("ClubMenu"));
+        show(() => ((ClubMenu)app.currentView).customiseButton.simulateClick());
+        Assert.Equal("ChangeAppearanceScene", Application.loadedLevelName);
+        Assert.Equal("clubhouse", ((Hashtable)app.getCurrentViewData())["Game Mode"]);
+        show(() => app.replaceView("ClubMenu"));
+        show(() => ((ClubMenu)app.currentView).changeTourButton.simulateClick());
+        Assert.Equal("ChangeTourMenu", Application.loadedLevelName);
+        Assert.Empty(errors);
+    }
+
+    // The clothes shop as the club house opens it, over the kits M_2 (bought before) and M_3.
+    private void openClothesShop()
+    {
+        addToConfig("INSERT INTO clothes VALUES ('M_2', 255, 16711680, 2), ('M_3', 65280, 0, 3)");
+        owned("M_2");
+        EngineLoop.prefabBuilders["Characters/" + CharacterModel.model7] = prefab => { };
+        EngineLoop.prefabBuilders["Tiles/ClotheTile"] = prefab =>
+        {
+            foreach (string name in new[] { "Buy", "Select" })
+            {
+                GameObject button = child(prefab, name);
+                button.AddComponent<tk2dUIItem>();
+                child(child(button, "graphic"), "text").AddComponent<TextMesh>();
+            }
+            GameObject clothe = child(prefab, "Clothe");
+            foreach (string part in new[] { "Male/shirt", "Male/shirtDetail", "Male/shorts", "Female/dress", "Female/dressDetail" })
+            {
+                string[] names = part.Split('/');
+                GameObject parent = clothe.transform.Find(names[0]) ? clothe.transform.Find(names[0]).gameObject : child(clothe, names[0]);
+                child(parent, names[1]).AddComponent<tk2dSprite>();
+            }
+        };
+        scene<ClothesMenu>("ClothesMenu", null, "Scroller", "CharacterTransform", "RestorePurchasesButton");
+        show(() => app.pushView("ClothesMenu", new Boo.Lang.Hash { { "Game Mode", "clubhouse" }, { "gaMode", "ClubHouse" } }));
+        Assert.True(Assert.IsType<ClothesMenu>(app.currentView).enabled);
+    }
+
+    private static ClotheItemRenderer kit(string id)
+    {
+        return shown<ClotheItemRenderer>().Single(tile => tile.tileData._id == id);
+    }
+
+    [Fact]
+    public void AKitBoughtBeforeIsPutOnSavedAndShownInUse()
+    {
+        openClothesShop();
+        Assert.Equal(StringsStore.Get("inUse"), kit("M_F_standard").selectText.text);
+        Assert.True(kit("M_2").selectButton.gameObject.activeSelf);
+        Assert.False(kit("M_2").buyButton.gameObject.activeSelf);
+
+        kit("M_2").selectButton.simulateClick();
+
+        Assert.Equal("M_2", new AccountStore(app.storeManager).retrievePlayerAvatar().clothes);
+        Assert.Equal(StringsStore.Get("inUse"), kit("M_2").selectText.text);
+        Assert.Equal(StringsStore.Get("fcSelectButton"), kit("M_F_standard").selectText.text);
+        Assert.Equal(new Color(0, 0, 1), UnityEngine.Object.FindObjectOfType<CharacterModel>().getConfig().kitColour);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AKitBoughtInTheShopStaysUnpaidAndForSale()
+    {
+        openClothesShop();
+
+        show(() => kit("M_3").buyButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("iapFailedError"), shownMessage());
+        Assert.False(app.storeManager.purchaseStore.isPurchased("M_3"));
+        Assert.True(kit("M_3").buyButton.gameObject.activeSelf);
+        Assert.Equal("M_F_standard", app.storeManager.accountStore.retrievePlayerAvatar().clothes);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void RestoringPurchasesReloadsTheClothesShopWithWhatTheStoreHolds()
+    {
+        openClothesShop();
+        ClothesMenu before = (ClothesMenu)app.currentView;
+
+        show(() => before.restorePurchasesButton.simulateClick());
+
+        ClothesMenu after = Assert.IsType<ClothesMenu>(app.currentView);
+        Assert.NotSame(before, after);
+        Assert.True(after.enabled);
+        Assert.Equal("clubhouse", ((Hashtable)app.getCurrentViewData())["Game Mode"]);
+        Assert.True(kit("M_2").selectButton.gameObject.activeSelf);
+        Assert.True(kit("M_3").buyButton.gameObject.activeSelf);
+        Assert.Empty(errors);
+    }
+}
