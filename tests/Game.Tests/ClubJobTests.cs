@@ -266,4 +266,110 @@ public class ClubJobTests : IDisposable
         Assert.True(kit("M_3").buyButton.gameObject.activeSelf);
         Assert.Empty(errors);
     }
+
+    // The side bar as the main menu holds it, beside the player's figure, with the main menu's data.
+    private MenuSideBar sideBar()
+    {
+        EngineLoop.prefabBuilders["Characters/" + CharacterModel.model3] = prefab => { };
+        CharacterModel.createAsync(app.storeManager.accountStore.retrievePlayerAvatar(), CharacterModel.model3);
+        STUtils.AddChild(new GameObject("CharacterTransform"), UnityEngine.Object.FindObjectOfType<CharacterModel>());
+        GameObject go = new GameObject("MenuSideBar");
+        go.SetActive(false);
+        MenuSideBar bar = go.AddComponent<MenuSideBar>();
+        fill(bar);
+        go.SetActive(true);
+        bar.viewData = new Boo.Lang.Hash { { "Game Mode", "main menu" }, { "gaMode", "MainMenu" } };
+        return bar;
+    }
+
+    // The racquet panel opened from the side bar, over the racquets sI135 (bought before) and cheetah.
+    private void openRacquetPanel()
+    {
+        addToConfig("INSERT INTO racquets VALUES ('sI135', 2, 255, 65280, 0.05, 1, 3, 4, 16, 1.1, 1, 2, 1), ('cheetah', 3, 16776960, 0, 0.05, 1, 3, 4, 16, 1, 1.1, 1, 2)");
+        owned("sI135");
+        EngineLoop.prefabBuilders["Components/RacquetPanel"] = prefab => fill(prefab.AddComponent<RacquetPanel>());
+        EngineLoop.prefabBuilders["Tiles/RacquetTile"] = prefab => fill(prefab.AddComponent<RacquetItemRenderer>());
+        sideBar().openSideBarWithMenu(MenuSideBar.OpenSideBarWithMenuOptions.Racquet);
+        EngineLoop.runFor(1);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<RacquetPanel>());
+    }
+
+    private static RacquetItemRenderer racquet(string id)
+    {
+        return shown<RacquetItemRenderer>().Single(tile => tile.tileData._id == id);
+    }
+
+    [Fact]
+    public void ARacquetBoughtBeforeIsTakenFromTheSideBarAndSaved()
+    {
+        openRacquetPanel();
+        Assert.Equal(StringsStore.Get("inUse"), racquet("standard").price.text);
+        Assert.Equal(StringsStore.Get("fcSelectButton"), racquet("sI135").price.text);
+
+        racquet("sI135").buyButton.simulateClick();
+
+        Assert.Equal("sI135", new AccountStore(app.storeManager).retrievePlayerAvatar().racquet);
+        Assert.Equal(StringsStore.Get("inUse"), racquet("sI135").price.text);
+        Assert.Equal(StringsStore.Get("fcSelectButton"), racquet("standard").price.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ARacquetBoughtFromTheSideBarStaysUnpaidAndForSale()
+    {
+        openRacquetPanel();
+
+        show(() => racquet("cheetah").buyButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("iapFailedError"), shownMessage());
+        Assert.False(app.storeManager.purchaseStore.isPurchased("cheetah"));
+        Assert.False(racquet("cheetah").tileData.bought);
+        Assert.Equal("standard", app.storeManager.accountStore.retrievePlayerAvatar().racquet);
+        Assert.Empty(errors);
+    }
+
+    // The shoe panel opened from the side bar, over the shoes stickReact (bought before) and stickSpeed.
+    private void openShoePanel()
+    {
+        addToConfig("INSERT INTO shoes VALUES ('stickReact', 2, 255, 65280, 0.1, 0.1, 0, 0, 1, 1, 0, 0), ('stickSpeed', 3, 16711680, 0, 0, 0, 0.1, 0.1, 0, 0, 1, 1)");
+        owned("stickReact");
+        EngineLoop.prefabBuilders["Components/ShoePanel"] = prefab => fill(prefab.AddComponent<ShoePanel>());
+        EngineLoop.prefabBuilders["Tiles/ShoeTile"] = prefab => fill(prefab.AddComponent<ShoeItemRenderer>());
+        sideBar().openSideBarWithMenu(MenuSideBar.OpenSideBarWithMenuOptions.Shoe);
+        EngineLoop.runFor(1);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ShoePanel>());
+    }
+
+    private static ShoeItemRenderer shoe(string id)
+    {
+        return shown<ShoeItemRenderer>().Single(tile => tile.tileData._id == id);
+    }
+
+    [Fact]
+    public void AShoeBoughtBeforeIsTakenFromTheSideBarAndSaved()
+    {
+        openShoePanel();
+        Assert.Equal(StringsStore.Get("inUse"), shoe("stickBasic").price.text);
+
+        shoe("stickReact").buyButton.simulateClick();
+
+        Assert.Equal("stickReact", new AccountStore(app.storeManager).retrievePlayerAvatar().shoes);
+        Assert.Equal(StringsStore.Get("inUse"), shoe("stickReact").price.text);
+        Assert.Equal(StringsStore.Get("fcSelectButton"), shoe("stickBasic").price.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AShoeBoughtFromTheSideBarStaysUnpaidAndForSale()
+    {
+        openShoePanel();
+
+        show(() => shoe("stickSpeed").buyButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("iapFailedError"), shownMessage());
+        Assert.False(app.storeManager.purchaseStore.isPurchased("stickSpeed"));
+        Assert.False(shoe("stickSpeed").tileData.bought);
+        Assert.Equal("stickBasic", app.storeManager.accountStore.retrievePlayerAvatar().shoes);
+        Assert.Empty(errors);
+    }
 }
