@@ -372,4 +372,39 @@ public class ClubJobTests : IDisposable
         Assert.Equal("stickBasic", app.storeManager.accountStore.retrievePlayerAvatar().shoes);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void AnEnergyDrinkPackBoughtFromTheSideBarStaysUnpaid()
+    {
+        EngineLoop.prefabBuilders["Components/EnergyDrinkPanel"] = prefab => fill(prefab.AddComponent<EnergyDrinkPanel>());
+        EngineLoop.prefabBuilders["Tiles/EnergyDrinkTile"] = prefab => fill(prefab.AddComponent<EnergyDrinkItemRenderer>());
+        int drinks = app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount();
+        // The main menu's tour tile with no drink left.
+        sideBar().openSideBarWithMenu(MenuSideBar.OpenSideBarWithMenuOptions.EnergyDrink);
+        EngineLoop.runFor(1);
+        EnergyDrinkItemRenderer[] packs = shown<EnergyDrinkItemRenderer>();
+        Assert.Equal(new[] { "energyPack3", "energyPack6", "energyPack20" }, packs.Select(pack => (string)pack.tileData.id));
+
+        show(() => packs[1].buyButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("iapFailedError"), shownMessage());
+        Assert.Equal(drinks, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheNextCoachIsOfferedFromTheSideBarAndStaysUnpaid()
+    {
+        EngineLoop.prefabBuilders["Components/BuyCoachPanel"] = prefab => fill(prefab.AddComponent<BuyCoachPanel>());
+        sideBar().openSideBarWithMenu(MenuSideBar.OpenSideBarWithMenuOptions.Coach);
+        EngineLoop.runFor(1);
+        BuyCoachPanel panel = UnityEngine.Object.FindObjectOfType<BuyCoachPanel>();
+        Assert.Equal(StringsStore.Get("Semi-proCoachDetail"), panel.detailText.Text);
+
+        show(() => panel.coachBuyButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("iapFailedError"), shownMessage());
+        Assert.Equal("Standard", app.storeManager.coachService.getCurrentCoach().tier);
+        Assert.Empty(errors);
+    }
 }
