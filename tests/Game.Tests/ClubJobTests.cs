@@ -77,7 +77,7 @@ public class ClubJobTests : IDisposable
     }
 
     // A component as its inspector sets it up: every object a game component refers to is a child of
-    // it, set up the same way.
+    // it, set up the same way; a reference back to a component it sits under is left empty.
     private static void fill(Component component)
     {
         if (component.GetType().Assembly != typeof(App).Assembly) return;
@@ -85,6 +85,7 @@ public class ClubJobTests : IDisposable
         {
             if (field.GetValue(component) is UnityEngine.Object set && set) continue;
             if (field.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(field.FieldType)) continue;
+            if (above(component.transform, field.FieldType)) continue;
             GameObject part = child(component.gameObject, field.Name);
             if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
             else if (field.FieldType == typeof(Transform)) field.SetValue(component, part.transform);
@@ -95,6 +96,14 @@ public class ClubJobTests : IDisposable
                 fill(added);
             }
         }
+    }
+
+    private static bool above(Transform transform, Type type)
+    {
+        if (type.Assembly != typeof(App).Assembly) return false;
+        for (; transform != null; transform = transform.parent)
+            if (transform.GetComponent(type) != null) return true;
+        return false;
     }
 
     // The scene of a view: its "<view>Controller" with the screen's component set up before it wakes,
@@ -405,6 +414,25 @@ public class ClubJobTests : IDisposable
 
         Assert.Equal(StringsStore.Get("iapFailedError"), shownMessage());
         Assert.Equal("Standard", app.storeManager.coachService.getCurrentCoach().tier);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheTrophyCabinetShowsTheWorldRankAndItsRankButtonOpensTheRanking()
+    {
+        app.storeManager.playerTourRankStore.updatePlayerRanking(new STPlayerTourRank { current = new TourRank { week = 3, points = 420, worldRank = 12 } });
+        EngineLoop.prefabBuilders["Characters/" + CharacterModel.model3_thumb] = prefab => { };
+        scene<TrophyCabinet>("TrophyCabinet", cabinet => cabinet.trophyDetailPanel.gameObject.SetActive(false), "Scroller", "CharacterPortraitTransform");
+
+        show(() => app.pushView("TrophyCabinet"));
+        TrophyCabinet shownCabinet = Assert.IsType<TrophyCabinet>(app.currentView);
+        Assert.Equal("Ann Smith", shownCabinet.playerName.text);
+        Assert.Equal("12", shownCabinet.playerRank.text);
+        Assert.Equal("0", shownCabinet.trophiesCount.text);
+        Assert.Equal(StringsStore.Get("emptyTrophyCabinetMessage"), shownCabinet.emptyCabinetMessage.text);
+
+        show(() => shownCabinet.rankInfoButton.simulateClick());
+        Assert.Equal("RankingScene", Application.loadedLevelName);
         Assert.Empty(errors);
     }
 }
