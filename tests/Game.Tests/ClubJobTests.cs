@@ -435,4 +435,94 @@ public class ClubJobTests : IDisposable
         Assert.Equal("RankingScene", Application.loadedLevelName);
         Assert.Empty(errors);
     }
+
+    // The first tour of season 1 forfeited as DrawViewController.forfeitTour does it, over the shipped
+    // men's tour: the player's match is lost, the draw played out and the standings stored.
+    private void forfeitFirstTour()
+    {
+        File.Copy(Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "mensTour.json"), Path.Combine(folder, "mensTour.json"));
+        StoreManager stores = app.storeManager;
+        Tour tour = stores.tourStore.retrieveTour(1, "1");
+        List<SeedConfig> seeds = stores.tourStore.retrieveTourSeeds(tour.matchId);
+        var draw = new TourDrawStatus(seeds, seeds.Find(seed => seed.isYou), tour.numberOfSets, true, tour.totalRounds, stores.settingsStore);
+        SlamMatchResult next = draw.getNextPlayerMatch();
+        var match = new MatchConfig { id = tour.matchId, seasonId = 1, gameLevel = draw.currentRound, totalRounds = draw.totalRounds, player = next.player1.player, opponent = next.player2.player };
+        TournamentResult result = TourPointsCalculator.calculate(1, 1, match.gameLevel, true, false, stores, tour.totalRounds);
+        draw.updatePlayerMatchResult(match, new List<int>(), new List<int>(), stores);
+        draw.playAllNextMatches(match, stores);
+        stores.progressStore.updateCumalativeTournamentPoints(1, 1, TourPointsCalculator.getPointsForAllRounds(1, 1, stores, tour.totalRounds), tour.players, result);
+    }
+
+    private void rankingScene()
+    {
+        EngineLoop.prefabBuilders["Tiles/RankTile"] = prefab => fill(prefab.AddComponent<RankItemRenderer>());
+        scene<RankingSceneController>("RankingScene", null, "RankTable/Scroller", "HelpButton");
+    }
+
+    [Fact]
+    public void TheWorldRankingListsTheTourStandingsWithThePlayersRow()
+    {
+        forfeitFirstTour();
+        rankingScene();
+
+        show(() => app.pushView("RankingScene"));
+
+        Assert.True(Assert.IsType<RankingSceneController>(app.currentView).enabled);
+        RankItemRenderer[] rows = shown<RankItemRenderer>();
+        Assert.Equal(64, rows.Length);
+        Assert.Equal(Enumerable.Range(1, 64), rows.Select(row => row.tileData.rankInt));
+        Assert.Equal(rows.Select(row => row.tileData.pointInt).OrderByDescending(points => points), rows.Select(row => row.tileData.pointInt));
+        RankItemRenderer player = Assert.Single(rows, row => (string)row.tileData.id == ProgressStore.internalPlayerId);
+        Assert.Equal("ANN SMITH", player.displayName.text);
+        Assert.Equal("0 " + StringsStore.Get("pts"), player.points.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheRankingGraphDrawsThePlayersSeasonAndLeadsToTheSchedule()
+    {
+        forfeitFirstTour();
+        rankingScene();
+        EngineLoop.prefabBuilders["Components/GraphPopup"] = prefab => fill(prefab.AddComponent<GraphPopup>());
+        foreach (string line in new[] { "Entity/BlueLine", "Entity/GreyLine" })
+            EngineLoop.prefabBuilders[line] = prefab => prefab.AddComponent<LineRenderer>();
+        show(() => app.pushView("RankingScene"));
+        RankingSceneController ranking = (RankingSceneController)app.currentView;
+
+        show(() => ranking.detailsButton.simulateClick());
+        GraphPopup graph = UnityEngine.Object.FindObjectOfType<GraphPopup>();
+        Assert.False(ranking.rankTable.activeSelf);
+        Assert.Equal("1", graph.title.text);
+        Assert.Equal("1", graph.greenLineLegendText.text);
+        // One segment for the one tour played this season, none for a season before.
+        Assert.Single(graph.greenLine.GetComponentsInChildren<LineRenderer>());
+        Assert.False(graph.greyLegend.activeSelf);
+
+        show(() => graph.scheduleButton.simulateClick());
+        Assert.Equal("TourScheduleMenu", Application.loadedLevelName);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheScheduleListsTheSeasonsToursWithThePlayersResult()
+    {
+        forfeitFirstTour();
+        EngineLoop.prefabBuilders["Tiles/TourScheduleTile"] = prefab => fill(prefab.AddComponent<TourScheduleItemRenderer>());
+        scene<TourScheduleMenu>("TourScheduleMenu", null, "Scroller", "HelpButton");
+
+        show(() => app.pushView("TourScheduleMenu"));
+
+        TourScheduleMenu schedule = Assert.IsType<TourScheduleMenu>(app.currentView);
+        Assert.Equal(StringsStore.Get("schedule") + " 1", schedule.seasonTile.Text);
+        TourScheduleItemRenderer[] tours = shown<TourScheduleItemRenderer>();
+        List<Tour> season = app.storeManager.tourStore.retrieveTours();
+        Assert.Equal(season.Select(tour => tour.title), tours.Select(tile => tile.title.text));
+        TournamentResult played = app.storeManager.progressStore.getPlayerCurrentTourStats()[0];
+        Assert.Equal(played.rank.ToString(), tours[0].status.text);
+        Assert.Equal("0", tours[0].points.text);
+
+        show(() => schedule.rankButton.simulateClick());
+        Assert.Equal("RankingScene", Application.loadedLevelName);
+        Assert.Empty(errors);
+    }
 }
