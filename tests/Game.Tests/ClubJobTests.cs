@@ -525,4 +525,67 @@ public class ClubJobTests : IDisposable
         Assert.Equal("RankingScene", Application.loadedLevelName);
         Assert.Empty(errors);
     }
+
+    private SettingsMenu openSettings()
+    {
+        scene<SettingsMenu>("SettingsMenu", null);
+        show(() => app.pushView("SettingsMenu"));
+        return Assert.IsType<SettingsMenu>(app.currentView);
+    }
+
+    private static tk2dUIItem popupButton(string name)
+    {
+        return UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find(name).GetComponent<tk2dUIItem>();
+    }
+
+    [Fact]
+    public void TheCreditsAndDisclaimerButtonsOpenTheAboutScreenOnTheirText()
+    {
+        SettingsMenu settings = openSettings();
+
+        show(() => settings.creditsButton.simulateClick());
+        Assert.Equal("AboutMenu", Application.loadedLevelName);
+        Assert.Equal(true, ((Hashtable)app.getCurrentViewData())["isCreditsScene"]);
+
+        show(() => app.popView());
+        show(() => ((SettingsMenu)app.currentView).disclaimerButton.simulateClick());
+        Assert.Equal("AboutMenu", Application.loadedLevelName);
+        Assert.Equal(false, ((Hashtable)app.getCurrentViewData())["isCreditsScene"]);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TurningNotificationsOffIsConfirmedStoredAndMarkedForTheServer()
+    {
+        SettingsMenu settings = openSettings();
+
+        show(() => settings.notificationsButton.simulateClick());
+        Assert.Equal("pushNotificationTitle", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        show(() => popupButton("OkButton").simulateClick());
+
+        Assert.Equal(0.0, app.storeManager.settingsStore.retrieve("pushNotificationStatus"));
+        Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("pushNotificationSyncRequired"));
+        Assert.False(app.storeManager.pushNotificationManager.IsNotificationsEnabled());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<OkContinue>());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ALanguageChosenIsAppliedOnLeavingAndTheSettingsShowAgain()
+    {
+        openSettings();
+        scene<SelectLanguageController>("SelectLanguage", null);
+
+        show(() => ((SettingsMenu)app.currentView).languageButton.simulateClick());
+        SelectLanguageController languages = Assert.IsType<SelectLanguageController>(app.currentView);
+        show(() => languages.french.simulateClick());
+        Assert.Equal(0, app.appLanguageIndex);
+        show(() => languages.backButton.simulateClick());
+
+        Assert.IsType<SettingsMenu>(app.currentView);
+        Assert.Equal(1, app.appLanguageIndex);
+        Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("appLanguageIndex"));
+        Assert.Equal("fr", app.storeManager.stringsStore.getDeviceLanguage());
+        Assert.Empty(errors);
+    }
 }
