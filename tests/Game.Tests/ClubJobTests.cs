@@ -16,6 +16,8 @@ public class ClubJobTests : IDisposable
     private readonly string folder = Path.Combine(Path.GetTempPath(), "club-job-tests-" + Guid.NewGuid().ToString("N"));
     private readonly List<string> errors = new List<string>();
     private readonly App app;
+    private readonly string serverUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+    private System.Diagnostics.Process server;
 
     public ClubJobTests()
     {
@@ -55,6 +57,9 @@ public class ClubJobTests : IDisposable
 
     public void Dispose()
     {
+        if (server != null && !server.HasExited) server.Kill();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
+        Server.clearUrls();
         Debug.logged -= logged;
         CharacterModel.modelCreated.removeAll();
         CharacterModel.modelCreatedMultiple.removeAll();
@@ -128,7 +133,7 @@ public class ClubJobTests : IDisposable
         GameObject parent = null, go = null;
         foreach (string name in path.Split('/'))
         {
-            go = parent == null ? new GameObject(name) : child(parent, name);
+            go = parent == null ? GameObject.Find(name) ?? new GameObject(name) : child(parent, name);
             parent = go;
         }
         if (go.name == "Scroller") go.AddComponent<tk2dUIScrollableArea>();
@@ -167,21 +172,31 @@ public class ClubJobTests : IDisposable
         return UnityEngine.Object.FindObjectsOfType<T>();
     }
 
-    [Fact]
-    public void TheClubHouseShowsThePlayerAndOpensTheShopItsTilesAndButtonsName()
+    private ClubMenu openClubMenu()
     {
         EngineLoop.prefabBuilders["Characters/" + CharacterModel.model7] = prefab => { };
         scene<ClubMenu>("ClubMenu", null, "Scroller", "CharacterTransform");
-
         show(() => app.pushView("ClubMenu"));
         ClubMenu club = Assert.IsType<ClubMenu>(app.currentView);
         Assert.True(club.enabled);
+        return club;
+    }
+
+    private static ClubItemRenderer clubTile(string id)
+    {
+        return shown<ClubItemRenderer>().Single(tile => (string)tile.tileData.id == id);
+    }
+
+    [Fact]
+    public void TheClubHouseShowsThePlayerAndOpensTheShopItsTilesAndButtonsName()
+    {
+        ClubMenu club = openClubMenu();
         Assert.Equal("SMITH", club.logoutHandler.playerName.text);
         Assert.NotNull(GameObject.Find("CharacterTransform").GetComponentInChildren<CharacterModel>());
         ClubItemRenderer[] tiles = shown<ClubItemRenderer>();
         Assert.Equal(new[] { "clothing", "menuRacquet", "menuShoe", "menuFriend" }, tiles.Select(tile => (string)tile.tileData.id));
 
-        show(() => tiles.Single(tile => (string)tile.tileData.id == "menuFriend").uiItem.simulateClick());
+        show(() => clubTile("menuFriend").uiItem.simulateClick());
         Assert.Equal("FriendsScene", Application.loadedLevelName);
         Assert.Equal(3.0, app.storeManager.settingsStore.retrieve("clubMenuPosition"));
 
@@ -586,6 +601,118 @@ public class ClubJobTests : IDisposable
         Assert.Equal(1, app.appLanguageIndex);
         Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("appLanguageIndex"));
         Assert.Equal("fr", app.storeManager.stringsStore.getDeviceLanguage());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ThePlayerStatsShowThePlayersNameAndFigure()
+    {
+        EngineLoop.prefabBuilders["Characters/" + CharacterModel.model3] = prefab => { };
+        scene<PlayerStatsController>("PlayerStats", stats =>
+        {
+            foreach (string text in new[] { "Week", "PlayerName", "Points", "SWR", "SRR" })
+                new GameObject(text).AddComponent<tk2dTextMesh>();
+        }, "FacebookShareButton", "TwitterShareButton", "PointsHelpButton", "SWRHelpButton", "SRRHelpButton", "CharacterTransform");
+
+        show(() => app.pushView("PlayerStats"));
+
+        Assert.True(Assert.IsType<PlayerStatsController>(app.currentView).enabled);
+        Assert.Equal("Ann Smith", GameObject.Find("PlayerName").GetComponent<tk2dTextMesh>().text);
+        CharacterModel figure = GameObject.Find("CharacterTransform").GetComponentInChildren<CharacterModel>();
+        Assert.Equal("M_F_standard", ((STAvatar)figure.getConfig()).clothes);
+        Assert.Empty(errors);
+    }
+
+    private static Signal1 on<T>(Action<T> listener)
+    {
+        var signal = new Signal1(typeof(T));
+        signal.add(listener);
+        return signal;
+    }
+
+    // A device's anonymous sign-in on the server stand-in, as LoginSelection makes it.
+    private STPlayer deviceLogin(string deviceId)
+    {
+        Server.clearUrls();
+        STPlayer player = null;
+        object error = null;
+        Server.sendDeviceLogin(deviceId, on<STPlayer>(p => player = p), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed"));
+        Assert.True(GameServerProcess.waitFor(() => player != null || error != null));
+        Assert.Null(error);
+        return player;
+    }
+
+    // The server stand-in holding a friend with 250 tour points, and the player, signed in there,
+    // following that friend.
+    private void signedInWithAFriend()
+    {
+        server = GameServerProcess.start(null);
+        app.netAvailabiltyService = new NetAvailabiltyService();
+        STPlayer friend = deviceLogin("friend-device");
+        var results = new TournamentResults { playerId = friend.playerId, matchId = 1, seasonId = 1, tourId = "mensTour" };
+        results.results.Add(new TournamentResult { playerId = friend.playerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
+        bool? done = null;
+        Server.submitTournamentResult(results, new JsonRequest(on<bool>(ok => done = ok), on<object>(e => done = false), on<object>(e => done = false)));
+        Assert.True(GameServerProcess.waitFor(() => done != null) && done.Value);
+
+        STPlayer me = deviceLogin("player-device");
+        AccountStore accounts = app.storeManager.accountStore;
+        accounts.savePlayer(new STPlayer { playerId = me.playerId, displayName = "Ann Smith", firstName = "Ann", lastName = "Smith", avatar = accounts.retrievePlayerAvatar() });
+        done = null;
+        Server.followPlayers("device", new List<string> { "friend-device" }, on<object>(r => done = true), on<object>(e => done = false), on<object>(e => done = false));
+        Assert.True(GameServerProcess.waitFor(() => done != null) && done.Value);
+    }
+
+    private void friendsScene()
+    {
+        EngineLoop.prefabBuilders["Characters/" + CharacterModel.model3_thumb] = prefab => { };
+        EngineLoop.prefabBuilders["Tiles/RankTile"] = prefab => fill(prefab.AddComponent<RankItemRenderer>());
+        scene<FriendsSceneController>("FriendsScene", friends => new GameObject("TableSubTitle").AddComponent<CCText>(),
+            "FriendsTable/Scroller", "SocialPanel/GarteNoButton", "SocialPanel/FacebookButton", "SocialPanel/GooglePlusButton",
+            "SocialPanel/GameCenterButton", "FacebookShareButton", "TwitterShareButton", "HelpButton");
+    }
+
+    [Fact]
+    public void TheFriendsRankingFetchesTheFollowedFriendsAndRanksThePlayerAmongThem()
+    {
+        signedInWithAFriend();
+        friendsScene();
+
+        show(() => app.pushView("FriendsScene"));
+        Assert.True(GameServerProcess.waitFor(() => shown<RankItemRenderer>().Length > 0));
+
+        RankItemRenderer[] rows = shown<RankItemRenderer>().OrderBy(row => row.tileData.rankInt).ToArray();
+        Assert.Equal(new[] { 1, 2 }, rows.Select(row => row.tileData.rankInt));
+        Assert.Equal("250 " + StringsStore.Get("pts"), rows[0].points.text);
+        Assert.Equal("ANN SMITH", rows[1].displayName.text);
+        STFriend stored = Assert.Single(app.storeManager.accountStore.loadFollowedPlayers());
+        Assert.Equal(250, stored.points);
+        Assert.True(GameObject.Find("HelpButton").activeSelf);
+        Assert.True(app.currentView.enabled);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ASocialSignInFromTheFriendsScreenIsRefusedAndTheScreenGoesOn()
+    {
+        EngineLoop.prefabBuilders["Facebook"] = prefab =>
+        {
+            prefab.AddComponent<FacebookBridge>();
+            prefab.AddComponent<RequiredFBPermissions>();
+        };
+        friendsScene();
+        openClubMenu();
+        show(() => clubTile("menuFriend").uiItem.simulateClick());
+        FriendsSceneController friends = Assert.IsType<FriendsSceneController>(app.currentView);
+
+        show(() => friends.facebookButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("loginFailedError"), shownMessage());
+        Assert.Equal("42", app.storeManager.accountStore.retrievePlayer().playerId);
+        Assert.Same(friends, app.currentView);
+        // The screen's buttons answer again: back leaves it for the club house.
+        show(() => friends.backButton.simulateClick());
+        Assert.IsType<ClubMenu>(app.currentView);
         Assert.Empty(errors);
     }
 }
