@@ -22,12 +22,10 @@ public class FindFriendsMenuController : ViewContainer
 	}
 	
 	/// <summary>
-	/// Does nothing while stickTennisScript is null; success, failure and error each get a separate
-	/// signal passed to the server call.
+	/// Success, failure and error each get a separate signal passed to the server call.
 	/// </summary>
 	public void fetchFriendList ()
 	{
-		if(stickTennisScript != null)
 		{
 			Signal1 			signal_fetchFriendListSuccess = new Signal1(typeof(PlayerConfig));
 			Signal1 			signal_fetchFriendListFailed = new Signal1(typeof(string));

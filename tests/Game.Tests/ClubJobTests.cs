@@ -715,4 +715,19 @@ public class ClubJobTests : IDisposable
         Assert.IsType<ClubMenu>(app.currentView);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void TheFindFriendTabFetchesThePlayersFriendsFromTheServer()
+    {
+        signedInWithAFriend();
+        scene<FindFriendsMenuController>("FindFriendsMenu", null, "FindFriendTab");
+        show(() => app.pushView("FindFriendsMenu"));
+        // The game learns it is back online from the next answer it gets.
+        NetAvailabiltyService.isAvailable = false;
+
+        GameObject.Find("FindFriendTab").GetComponent<tk2dUIItem>().simulateClick();
+
+        Assert.True(GameServerProcess.waitFor(() => NetAvailabiltyService.isAvailable));
+        Assert.Empty(errors);
+    }
 }
