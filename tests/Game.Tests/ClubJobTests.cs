@@ -730,4 +730,24 @@ public class ClubJobTests : IDisposable
         Assert.True(GameServerProcess.waitFor(() => NetAvailabiltyService.isAvailable));
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void LoggingOutFromTheClubHouseSyncsThenForgetsThePlayerAndGoesToTourSelection()
+    {
+        server = GameServerProcess.start(null);
+        app.netAvailabiltyService = new NetAvailabiltyService();
+        STPlayer me = deviceLogin("player-device");
+        AccountStore accounts = app.storeManager.accountStore;
+        accounts.savePlayer(new STPlayer { playerId = me.playerId, displayName = "Ann Smith", firstName = "Ann", lastName = "Smith", avatar = accounts.retrievePlayerAvatar() });
+        ClubMenu club = openClubMenu();
+
+        show(() => club.logoutHandler.logoutButton.simulateClick());
+        Assert.Equal("logoutTitle", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        popupButton("OkButton").simulateClick();
+
+        Assert.True(GameServerProcess.waitFor(() => Application.loadedLevelName == "TourSelectionMenu"));
+        Assert.True(string.IsNullOrEmpty(new AccountStore(app.storeManager).retrievePlayer().playerId));
+        Assert.Equal(string.Empty, Server.playerId);
+        Assert.Empty(errors);
+    }
 }
