@@ -750,4 +750,30 @@ public class ClubJobTests : IDisposable
         Assert.Equal(string.Empty, Server.playerId);
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void ResettingTheGameFromTheSettingsClearsTheCareerOnTheServerAndHereThenOffersTheTours()
+    {
+        server = GameServerProcess.start(null);
+        app.netAvailabiltyService = new NetAvailabiltyService();
+        STPlayer me = deviceLogin("player-device");
+        AccountStore accounts = app.storeManager.accountStore;
+        accounts.savePlayer(new STPlayer { playerId = me.playerId, displayName = "Ann Smith", firstName = "Ann", lastName = "Smith", avatar = accounts.retrievePlayerAvatar() });
+        app.storeManager.settingsStore.store("customizationCompleted", 1);
+        SettingsMenu settings = openSettings();
+
+        show(() => settings.resetGameButton.simulateClick());
+        Assert.Equal("resetGame", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        popupButton("OkButton").simulateClick();
+
+        Assert.True(GameServerProcess.waitFor(() => Application.loadedLevelName == "ChangeTourMenu"));
+        EngineLoop.runFor(1);
+        Assert.Equal("ChangeTourMenu", Application.loadedLevelName);
+        Assert.Null(accounts.retrievePlayerAvatar());
+        Assert.Equal(me.playerId, accounts.retrievePlayer().playerId);
+        Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("resetInProgress"));
+        Assert.Equal(0.0, app.storeManager.settingsStore.retrieve("customizationCompleted"));
+        Assert.Equal(0.0, app.storeManager.settingsStore.retrieve("resetTourSyncRequired"));
+        Assert.Empty(errors);
+    }
 }
