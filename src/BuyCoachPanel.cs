@@ -122,7 +122,7 @@ public class BuyCoachPanel : SideViewContainer
         {
             app.storeManager.coachService.setSyncRequired(true);
             app.storeManager.coachService.updatePlayerCoach();
-            string str = "IAP_coach_cancelled";
+            string str = "IAP_coach_confirmed";
             Hash hash = new Hash();
             hash.Add("Item", IapId);
             FlurryManager.logEvent(str, hash);

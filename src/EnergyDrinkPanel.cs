@@ -200,7 +200,7 @@ public class EnergyDrinkPanel : SideViewContainer
 		{
 			app.storeManager.energyManagerService.AwardEnergyDrinks(this.getEnergyDrinkCount(IapId));
 
-			FlurryManager.logEvent("IAP_energy_cancelled",  new Boo.Lang.Hash() { 
+			FlurryManager.logEvent("IAP_energy_confirmed",  new Boo.Lang.Hash() { 
 				{ "Item", IapId }
 			});
 			GAManager.logPurchase(viewData["gaMode"] as string, "EnergyDrink", IapId);
