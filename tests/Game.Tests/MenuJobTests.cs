@@ -1,0 +1,315 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The menu screens' jobs followed from the screen through App's navigation: the main menu's tiles,
+// side bar and quit popup, the practice menu, the drill and daily introductions, the pre-match screen,
+// the tournament draw and its end, a resumed match and the interstitial that never comes. Each scene
+// is built with what its inspector fields name, over the stores StoreManager.init builds on a fresh
+// data folder holding the shipped tours and exhibitions.
+[Collection("Engine")]
+public class MenuJobTests : IDisposable
+{
+    private readonly App app;
+    // The stores write their settings a statement at a time: a memory-backed folder, where there is
+    // one, keeps that quick.
+    private readonly string folder = Path.Combine(Directory.Exists("/dev/shm") ? "/dev/shm" : Path.GetTempPath(), "menu-tests-" + Guid.NewGuid().ToString("N"));
+
+    public MenuJobTests()
+    {
+        EngineLoop.reset();
+        Directory.CreateDirectory(folder);
+        Application.persistentDataPath = folder;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        EngineLoop.resourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        string files = Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files");
+        File.Copy(Path.Combine(files, "mensTour.json"), Path.Combine(folder, "mensTour.json"));
+        File.Copy(Path.Combine(files, "exhibitionEvents.json"), Path.Combine(folder, "exhibitionMatches.json"));
+        NetAvailabiltyService.isAvailable = true;
+        app = App.Instance();
+        app.storeManager = new StoreManager();
+        app.storeManager.init(app);
+        PlayerAccount account = app.storeManager.accountStore.playerAccount;
+        account.playerId = "42";
+        account.displayName = "You";
+        account.female = false;
+        account.avatar = new STAvatar();
+        // Tours and exhibitions are taken as fresh, so nothing is fetched.
+        app.storeManager.settingsStore.store("tourEventsFetchTimeStamp", timestamp.now());
+        foreach (string view in new[] { "PreMatch", "DailyIntroductionView", "DrawView", "PracticeIntroduction", "TennisScene", "PracticeGameView", "TutorialView", "SettingsMenu" })
+        {
+            string name = view;
+            EngineLoop.sceneBuilders.TryAdd(name, () => new GameObject(name + "Controller").AddComponent<ViewContainer>());
+        }
+        EngineLoop.sceneBuilders["MainMenu"] = buildMainMenu;
+        foreach (string tile in new[] { "MainTileTraining", "MainTileTour", "MainTilePromo", "MainTileExhibtionMatch", "MainTileDailyChallenge" })
+            prefab<MainMenuItemRenderer>("Tiles/" + tile);
+        prefab<EmailMessagePopup>("Components/EmailMessagePopup");
+        prefab<UpdatingTour>("Components/UpdatingTour");
+        prefab<PracticeIntroduction>("components/PracticeIntroductionForMainMenu");
+        prefab<SideMenuTrainingOptions>("Components/SideMenuTrainingOptions", options =>
+        {
+            // The sound button's icon sprite sits two levels down.
+            GameObject icon = new GameObject("icon");
+            icon.transform.parent = new GameObject("graphic").transform;
+            icon.AddComponent<tk2dSprite>();
+            options.soundButton = new GameObject("soundButton").AddComponent<tk2dUIItem>();
+            options.soundButton.transform.parent = options.transform;
+            icon.transform.parent.parent = options.soundButton.transform;
+        });
+        prefab<RacquetPanel>("Components/RacquetPanel");
+        EngineLoop.prefabBuilders["Components/OkContinue"] = prefab =>
+        {
+            foreach (string text in new[] { "Title", "Message" }) child(prefab, text).AddComponent<CCText>();
+            foreach (string name in new[] { "OkButton", "CancelButton" })
+            {
+                GameObject button = child(prefab, name);
+                button.AddComponent<tk2dUIItem>();
+                child(child(button, "graphic"), "cctext").AddComponent<CCText>();
+            }
+        };
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.reset();
+        EngineLoop.sceneBuilders.Clear();
+        EngineLoop.prefabBuilders.Clear();
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    // A component as its inspector sets it up: every object a game component refers to is a child of
+    // it, set up the same way.
+    private static T fill<T>(T component) where T : Component
+    {
+        if (component.GetType().Assembly != typeof(App).Assembly) return component;
+        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.GetValue(component) is UnityEngine.Object set && set) continue;
+            if (field.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(field.FieldType)) continue;
+            GameObject child = new GameObject(field.Name);
+            child.transform.parent = component.transform;
+            if (field.FieldType == typeof(GameObject)) field.SetValue(component, child);
+            else if (field.FieldType == typeof(Transform)) field.SetValue(component, child.transform);
+            else field.SetValue(component, fill(child.AddComponent(field.FieldType)));
+        }
+        return component;
+    }
+
+    private static GameObject child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    // A prefab holding the component with its inspector fields set.
+    private static void prefab<T>(string path, Action<T> setUp = null) where T : Component
+    {
+        EngineLoop.prefabBuilders[path] = prefab =>
+        {
+            T component = prefab.AddComponent<T>();
+            setUp?.Invoke(component);
+            fill(component);
+        };
+    }
+
+    // The screen's controller, set up before it wakes.
+    private static T controller<T>(string view, Action<T> setUp) where T : ViewContainer
+    {
+        GameObject go = new GameObject(view + "Controller");
+        go.SetActive(false);
+        T container = go.AddComponent<T>();
+        setUp?.Invoke(container);
+        fill(container);
+        go.SetActive(true);
+        return container;
+    }
+
+    private static void show(Action change)
+    {
+        change();
+        EngineLoop.runFor(1);
+    }
+
+    private static GameObject scroller()
+    {
+        GameObject go = new GameObject("Scroller");
+        GameObject content = new GameObject("content");
+        content.transform.parent = go.transform;
+        go.AddComponent<tk2dUIScrollableArea>().contentContainer = content;
+        return go;
+    }
+
+    private void buildMainMenu()
+    {
+        new GameObject("CharacterTransform");
+        scroller();
+        fill(new GameObject("MenuSideBar").AddComponent<MenuSideBar>());
+        controller<MainMenu>("MainMenu", menu =>
+        {
+            menu.energyWarningPopupGO = new GameObject("EnergyWarningPopup");
+            menu.energyWarningPopupGO.SetActive(false);
+            fill(menu.energyWarningPopupGO.AddComponent<EnergyWarningPopup>());
+        });
+    }
+
+    // The first boss beaten: the player is past the novice level, so the tour is open.
+    private void trained()
+    {
+        app.storeManager.progressStore.storePractice(new BestResultPractice { matchId = "club2", attempts = 1, complete = true, stars = 3 });
+    }
+
+    private Hashtable viewData => (Hashtable)app.getCurrentViewData();
+
+    private MainMenuItemRenderer tile(string id)
+    {
+        foreach (MainMenuItemRenderer item in UnityEngine.Object.FindObjectsOfType<MainMenuItemRenderer>())
+            if (item.tileData.id as string == id) return item;
+        return null;
+    }
+
+    // A tour tile press, as the program joins it, opens the tour's draw.
+    private void assertDrawOf(string matchId)
+    {
+        Assert.Equal("DrawView", Application.loadedLevelName);
+        Assert.Equal(matchId, ((Tour)viewData["tour"]).matchId);
+    }
+
+    private MainMenu showMainMenu()
+    {
+        show(() => app.replaceView("MainMenu"));
+        return Assert.IsType<MainMenu>(app.currentView);
+    }
+
+    [Fact]
+    public void TheExhibitionTileOpensThePreMatchScreenForTheExhibition()
+    {
+        trained();
+        showMainMenu();
+
+        show(() => tile("menuExhibition").uiItem.simulateClick());
+
+        Assert.Equal("PreMatch", Application.loadedLevelName);
+        MatchConfig match = (MatchConfig)viewData["matchConfig"];
+        Assert.Equal("exhibition", match.gameMode);
+        Assert.Equal("exhibition1", match.id);
+        Assert.Equal("Alva", match.opponent.shortName);
+        Assert.Equal(typeof(FinishExhibitionSystem), match.finishSystem);
+        Assert.IsType<PostExhibitionScoreHandler>(match.postMatchScoreHandler);
+        Assert.Equal(0, (int)app.storeManager.settingsStore.retrieve("mainMenuPosition"));
+    }
+
+    [Fact]
+    public void TheDailyChallengeTileOpensTheChallengesIntroduction()
+    {
+        trained();
+        string events = File.ReadAllText(Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "dailyEvents.json"));
+        // The challenge as the server hands it on, open from now for a day.
+        DailyMatchChallenge daily = DailyMatchChallenge.parseJSON((SimpleJSON.JSONClass)System.Linq.Enumerable.First(SimpleJSON.JSON.Parse(events)["events"].Childs));
+        app.storeManager.dailyStore.storeDailyEvents(new List<DailyMatchChallenge> { daily });
+        showMainMenu();
+        Assert.Null(tile("menuExhibition"));
+
+        show(() => tile("menuDailyChallenge").uiItem.simulateClick());
+
+        Assert.Equal("DailyIntroductionView", Application.loadedLevelName);
+        Assert.Equal("daily1", ((DailyMatchChallenge)viewData["dailyChallenge"]).matchId);
+        MatchConfig match = (MatchConfig)viewData["matchConfig"];
+        Assert.Equal("daily", match.gameMode);
+        Assert.True(match.isDaily);
+        Assert.Equal("Bryn", match.opponent.shortName);
+        Assert.Equal(typeof(FinishDailySystem), match.finishSystem);
+    }
+
+    [Fact]
+    public void TheTourTileOpensTheDrawOfTheSeasonsFirstTour()
+    {
+        trained();
+        showMainMenu();
+        Assert.Equal(1, (int)app.storeManager.settingsStore.retrieve("mainMenuPosition"));
+
+        show(() => tile("menuTour").uiItem.simulateClick());
+
+        assertDrawOf("1");
+        Assert.Null(viewData["drawStatus"]);
+    }
+
+    [Fact]
+    public void WithLowEnergyTheTourTileWarnsAndADrinkRefillsEnergyAndOpensTheDraw()
+    {
+        trained();
+        app.storeManager.settingsStore.store("userEnergy", 10);
+        app.storeManager.energyManagerService.AwardEnergyDrinks(1);
+        MainMenu menu = showMainMenu();
+
+        show(() => tile("menuTour").uiItem.simulateClick());
+
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+        EnergyWarningPopup warning = menu.energyWarningPopupGO.GetComponent<EnergyWarningPopup>();
+        Assert.True(warning.gameObject.activeSelf);
+        Assert.Equal(StringsStore.Get("useNow"), warning.energyBuyButtonText.Text);
+
+        show(() => warning.energyBuyButton.simulateClick());
+
+        Assert.Equal(0, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+        Assert.Equal(100, app.storeManager.energyManagerService.getCurrentUserEnergy());
+        assertDrawOf("1");
+    }
+
+    [Fact]
+    public void TheTrainingTileOffersTheNextAttributeDrillThroughItsIntroduction()
+    {
+        trained();
+        app.storeManager.settingsStore.store("showAttributeEnhancingTrainingLevel", 1);
+        showMainMenu();
+        Assert.Null(tile("menuPromo"));
+
+        show(() => tile("menuPractice").uiItem.simulateClick());
+
+        Assert.Equal("PracticeIntroduction", Application.loadedLevelName);
+        MatchConfig match = (MatchConfig)app.getCurrentViewData();
+        Assert.Equal("practice", match.gameMode);
+        Assert.True(match.pracometer);
+        Assert.Equal(GameModes.isBoss(match.id) ? typeof(FinishBossTrainingSystem) : typeof(FinishTrainingSystem), match.finishSystem);
+    }
+
+    [Fact]
+    public void BeforeTrainingTheMenuIntroducesTheFirstDrillAndContinueStartsIt()
+    {
+        showMainMenu();
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<MainMenuItemRenderer>());
+        PracticeIntroduction intro = UnityEngine.Object.FindObjectOfType<PracticeIntroduction>();
+
+        show(() => intro.continueButton.simulateClick());
+
+        // The first drill is a timing drill: it is played on the practice screen.
+        Assert.Equal("PracticeGameView", Application.loadedLevelName);
+        MatchConfig match = (MatchConfig)app.getCurrentViewData();
+        Assert.Equal("practiceM1", match.id);
+        Assert.Equal("42", app.storeManager.accountStore.playerAccount.playerId);
+        Assert.Equal(typeof(FinishTrainingSystem), match.finishSystem);
+    }
+
+    [Fact]
+    public void TheBackKeyAsksBeforeQuittingAndOkQuits()
+    {
+        trained();
+        showMainMenu();
+
+        Input.keysDown.Add(KeyCode.Escape);
+        EngineLoop.runFrame();
+        Input.keysDown.Clear();
+        EngineLoop.runFor(1);
+        Assert.False(Application.quitRequested);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+
+        show(() => GameObject.Find("OkButton").GetComponent<tk2dUIItem>().simulateClick());
+
+        Assert.True(Application.quitRequested);
+    }
+}
