@@ -61,7 +61,9 @@ public class MenuJobTests : IDisposable
             options.soundButton.transform.parent = options.transform;
             icon.transform.parent.parent = options.soundButton.transform;
         });
-        prefab<RacquetPanel>("Components/RacquetPanel");
+        prefab<EnergyPanel>("Components/EnergyPanel");
+        prefab<EnergyItemRenderer>("Tiles/EnergyTile", tile => tile.gameObject.AddComponent<BoxCollider>());
+        EngineLoop.prefabBuilders["Components/ScrollArea"] = prefab => prefab.AddComponent<tk2dUIScrollableArea>().contentContainer = child(prefab, "content");
         EngineLoop.prefabBuilders["Components/OkContinue"] = prefab =>
         {
             foreach (string text in new[] { "Title", "Message" }) child(prefab, text).AddComponent<CCText>();
@@ -311,5 +313,63 @@ public class MenuJobTests : IDisposable
         show(() => GameObject.Find("OkButton").GetComponent<tk2dUIItem>().simulateClick());
 
         Assert.True(Application.quitRequested);
+    }
+    [Fact]
+    public void WhenTheRankMissesTheNextTourTheMenuPlaysItWithoutThePlayerAndOffersTheOneAfter()
+    {
+        trained();
+        // The player's tours 4 and 5 forfeited in the first round, as DrawViewController forfeits
+        // them: the rank that leaves is below tour 6's 32.
+        UnityEngine.Random.seed = 4;
+        for (int id = 4; id <= 5; id++)
+        {
+            Tour tour = app.storeManager.tourStore.retrieveTour(1, id.ToString());
+            List<SeedConfig> seeds = app.storeManager.tourStore.retrieveTourSeeds(tour.matchId);
+            var draw = new TourDrawStatus(seeds, seeds.Find(seed => seed.isYou), tour.numberOfSets, true, tour.totalRounds, app.storeManager.settingsStore);
+            SlamMatchResult next = draw.getNextPlayerMatch();
+            var match = new MatchConfig { id = tour.matchId, seasonId = 1, gameLevel = draw.currentRound, totalRounds = draw.totalRounds, player = next.player1.player, opponent = next.player2.player };
+            TournamentResult result = TourPointsCalculator.calculate(1, id, match.gameLevel, true, false, app.storeManager, tour.totalRounds);
+            draw.updatePlayerMatchResult(match, new List<int>(), new List<int>(), app.storeManager);
+            draw.playAllNextMatches(match, app.storeManager);
+            app.storeManager.progressStore.updateCumalativeTournamentPoints(1, id, TourPointsCalculator.getPointsForAllRounds(1, id, app.storeManager, tour.totalRounds), tour.players, result);
+        }
+        app.replaceView("MainMenu");
+        // The overlay waits over the menu as it fades in.
+        Assert.True(EngineLoop.runUntil(() => app.currentView != null, 1));
+        UpdatingTour updating = UnityEngine.Object.FindObjectOfType<UpdatingTour>();
+        Assert.NotNull(updating);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<MainMenuItemRenderer>());
+        EngineLoop.runFor(1);
+
+        Assert.False(updating);
+        Assert.Equal(6, app.storeManager.progressStore.getPlayerCurrentTourStats()[0].tournamentId);
+        Assert.Contains("Lakeside Open", tile("menuTour").title1CCText.Text);
+        show(() => tile("menuTour").uiItem.simulateClick());
+        assertDrawOf("7");
+    }
+
+    [Fact]
+    public void TheSideBarOpensOnTheShortcutsAndTheEnergyShortcutSlidesInTheEnergyPanelAndBack()
+    {
+        trained();
+        showMainMenu();
+        MenuSideBar sideBar = UnityEngine.Object.FindObjectOfType<MenuSideBar>();
+        int opened = 0;
+        sideBar.onSideBarOpened.add(() => opened++);
+
+        show(() => sideBar.sliderButton.simulateClick());
+        Assert.Equal(1, opened);
+        SideMenuTrainingOptions options = sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>();
+
+        show(() => options.energyButton.simulateClick());
+        Assert.False(options);
+        EnergyPanel panel = sideBar.content.GetComponentInChildren<EnergyPanel>();
+        Assert.Equal("main menu", panel.viewData["Game Mode"]);
+
+        // The bar's button now takes the panel back to the shortcuts.
+        show(() => sideBar.sliderButton.simulateClick());
+        Assert.False(panel);
+        Assert.NotNull(sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>());
+        Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 }
