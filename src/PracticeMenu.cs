@@ -108,11 +108,16 @@ public class PracticeMenu : ViewContainer
         Hashtable allPractices = app.storeManager.progressStore.retrieveAllPractice();
 
         // Starts at -1 and counts unlocked tiles, so it ends as the index of the last unlocked
-        // tile. If tiles 0 and 1 are complete and tile 2 is not, tiles 0 to 3 unlock and it ends
+        // tile. If drills 1 and 2 are complete and drill 3 is not, tiles 0 to 3 unlock and it ends
         // at 3.
         int complete = -1;
 
         List<PracticeTileData> data = new List<PracticeTileData>();
+
+        // The tutorial tile (no match) comes first, always unlocked, so each drill's index is its
+        // gameLevel.
+        data.Add(new PracticeTileData());
+        complete++;
 
         bool previousCompleted = true;
 

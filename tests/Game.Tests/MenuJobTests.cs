@@ -40,12 +40,33 @@ public class MenuJobTests : IDisposable
         account.avatar = new STAvatar();
         // Tours and exhibitions are taken as fresh, so nothing is fetched.
         app.storeManager.settingsStore.store("tourEventsFetchTimeStamp", timestamp.now());
-        foreach (string view in new[] { "PreMatch", "DailyIntroductionView", "DrawView", "PracticeIntroduction", "TennisScene", "PracticeGameView", "TutorialView", "SettingsMenu" })
+        foreach (string view in new[] { "PreMatch", "DailyIntroductionView", "DrawView", "PracticeIntroduction", "TennisScene", "PracticeGameView", "TutorialView", "ChangeAppearanceScene" })
         {
             string name = view;
             EngineLoop.sceneBuilders.TryAdd(name, () => new GameObject(name + "Controller").AddComponent<ViewContainer>());
         }
         EngineLoop.sceneBuilders["MainMenu"] = buildMainMenu;
+        EngineLoop.sceneBuilders["PracticeMenu"] = () =>
+        {
+            new GameObject("CharacterTransform");
+            scroller();
+            controller<PracticeMenu>("PracticeMenu", null);
+        };
+        EngineLoop.prefabBuilders["Tiles/PracticeTile"] = prefab =>
+        {
+            prefab.AddComponent<BoxCollider>();
+            prefab.AddComponent<ColorComponent>();
+            GameObject play = child(prefab, "Playbg");
+            play.AddComponent<BoxCollider>();
+            play.AddComponent<tk2dUIItem>();
+            child(play, "Lock").AddComponent<tk2dSprite>();
+            child(play, "Play").AddComponent<CCText>();
+            foreach (string sprite in new[] { "Star1", "Star2", "Star3", "Tick", "Tile" }) child(prefab, sprite).AddComponent<tk2dSprite>();
+            child(child(prefab, "BlackBox"), "Icon").AddComponent<tk2dSprite>();
+            foreach (string text in new[] { "Title", "Score" }) child(prefab, text).AddComponent<tk2dTextMesh>();
+            child(prefab, "EarnToken").AddComponent<CCText>();
+            prefab.AddComponent<PracticeItemRenderer>();
+        };
         foreach (string tile in new[] { "MainTileTraining", "MainTileTour", "MainTilePromo", "MainTileExhibtionMatch", "MainTileDailyChallenge" })
             prefab<MainMenuItemRenderer>("Tiles/" + tile);
         prefab<EmailMessagePopup>("Components/EmailMessagePopup");
@@ -371,5 +392,52 @@ public class MenuJobTests : IDisposable
         Assert.False(panel);
         Assert.NotNull(sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>());
         Assert.Equal("MainMenu", Application.loadedLevelName);
+    }
+    private PracticeMenu showPracticeMenu()
+    {
+        show(() => app.replaceView("MainMenu"));
+        show(() => app.replaceView("PracticeMenu"));
+        return Assert.IsType<PracticeMenu>(app.currentView);
+    }
+
+    private static PracticeItemRenderer drillTile(Func<MatchConfig, bool> which)
+    {
+        foreach (PracticeItemRenderer item in UnityEngine.Object.FindObjectsOfType<PracticeItemRenderer>())
+            if (which(item.tileData.match)) return item;
+        return null;
+    }
+
+    private static void press(PracticeItemRenderer tile)
+    {
+        tile.transform.FindChild("Playbg").GetComponent<tk2dUIItem>().simulateClick();
+        EngineLoop.runFor(1);
+    }
+
+    [Fact]
+    public void ADrillTileOpensTheDrillsIntroductionAndKeepsItsPlaceInTheList()
+    {
+        showPracticeMenu();
+
+        press(drillTile(match => match != null && match.id == "practiceM1"));
+
+        Assert.Equal("PracticeIntroduction", Application.loadedLevelName);
+        MatchConfig drill = (MatchConfig)app.getCurrentViewData();
+        Assert.Equal("practiceM1", drill.id);
+        Assert.True(drill.pracometer);
+        Assert.Equal(typeof(FinishTrainingSystem), drill.finishSystem);
+        Assert.IsType<PostPracticeScoreHandler>(drill.postMatchScoreHandler);
+        Assert.Equal(1, (int)app.storeManager.settingsStore.retrieve("PracticeMenuPosition"));
+    }
+
+    [Fact]
+    public void TheTutorialTileOpensTheTutorial()
+    {
+        app.storeManager.settingsStore.store("PracticeMenuPosition", 5);
+        showPracticeMenu();
+
+        press(drillTile(match => match == null));
+
+        Assert.Equal("TutorialView", Application.loadedLevelName);
+        Assert.Equal(0, (int)app.storeManager.settingsStore.retrieve("PracticeMenuPosition"));
     }
 }
