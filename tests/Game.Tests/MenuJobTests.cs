@@ -37,15 +37,52 @@ public class MenuJobTests : IDisposable
         account.playerId = "42";
         account.displayName = "You";
         account.female = false;
-        account.avatar = new STAvatar();
+        account.avatar = new STAvatar { racquet = "standard", shoes = "stickBasic" };
         // Tours and exhibitions are taken as fresh, so nothing is fetched.
         app.storeManager.settingsStore.store("tourEventsFetchTimeStamp", timestamp.now());
-        foreach (string view in new[] { "PreMatch", "DailyIntroductionView", "DrawView", "PracticeIntroduction", "TennisScene", "PracticeGameView", "TutorialView", "ChangeAppearanceScene" })
+        foreach (string view in new[] { "TennisScene", "PracticeGameView", "TutorialView", "InterstitialAdView" })
         {
             string name = view;
             EngineLoop.sceneBuilders.TryAdd(name, () => new GameObject(name + "Controller").AddComponent<ViewContainer>());
         }
         EngineLoop.sceneBuilders["MainMenu"] = buildMainMenu;
+        EngineLoop.sceneBuilders["PracticeIntroduction"] = () =>
+        {
+            GameObject intro = new GameObject("PracticeIntroduction");
+            intro.SetActive(false);
+            fill(intro.AddComponent<PracticeIntroduction>());
+            intro.SetActive(true);
+            controller<PracticeIntroductionView>("PracticeIntroduction", null);
+        };
+        EngineLoop.sceneBuilders["DrawView"] = () => controller<DrawViewController>("DrawView", null);
+        foreach (string panel in new[] { "Components/DrawPanel", "Components/DrawPanel2Sided" })
+            prefab<DrawPanel>(panel, draw => draw.scrollerGameObject = scroller());
+        foreach (string content in new[] { "Components/Draw2PanelContent", "Components/Draw2Panel2SidedContent", "Components/Draw4PanelContent", "Components/Draw4Panel2SidedContent" })
+        {
+            // Only the two-sided brackets have a right-hand tree.
+            bool twoSided = content.EndsWith("2SidedContent");
+            EngineLoop.prefabBuilders[content] = prefab =>
+            {
+                prefab.AddComponent<BoxCollider>();
+                fill(prefab.AddComponent<DrawPanelContent>(), field => !twoSided && field.StartsWith("rightTree"));
+            };
+        }
+        EngineLoop.prefabBuilders["Components/ForfeitDialogue"] = prefab =>
+        {
+            child(prefab, "Message").AddComponent<CCText>();
+            child(prefab, "YesButton").AddComponent<tk2dUIItem>();
+            child(prefab, "NoButton").AddComponent<tk2dUIItem>();
+            prefab.AddComponent<ForfeitDialogue>();
+        };
+        EngineLoop.sceneBuilders["PreMatch"] = () =>
+        {
+            fill(new GameObject("MenuSideBar").AddComponent<MenuSideBar>());
+            controller<PreMatchView>("PreMatch", null);
+        };
+        EngineLoop.sceneBuilders["StandardCourtRenderer"] = () => fill(new GameObject("StandardCourtRenderer").AddComponent<StandardCourtRenderer>());
+        EngineLoop.sceneBuilders["DailyIntroductionView"] = () => controller<DailyIntroductionView>("DailyIntroductionView", null);
+        prefab<DailyIntroduction>("Components/DailyIntroduction");
+        EngineLoop.sceneBuilders["TournamentEndView"] = () => controller<TournamentEndViewController>("TournamentEndView", null);
         EngineLoop.sceneBuilders["PracticeMenu"] = () =>
         {
             new GameObject("CharacterTransform");
@@ -107,12 +144,12 @@ public class MenuJobTests : IDisposable
 
     // A component as its inspector sets it up: every object a game component refers to is a child of
     // it, set up the same way.
-    private static T fill<T>(T component) where T : Component
+    private static T fill<T>(T component, Func<string, bool> leaveOut = null) where T : Component
     {
         if (component.GetType().Assembly != typeof(App).Assembly) return component;
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (field.GetValue(component) is UnityEngine.Object set && set) continue;
+            if (field.GetValue(component) is UnityEngine.Object set && set || leaveOut != null && leaveOut(field.Name)) continue;
             if (field.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(field.FieldType)) continue;
             GameObject child = new GameObject(field.Name);
             child.transform.parent = component.transform;
@@ -162,6 +199,7 @@ public class MenuJobTests : IDisposable
     private static GameObject scroller()
     {
         GameObject go = new GameObject("Scroller");
+        go.AddComponent<BoxCollider>();
         GameObject content = new GameObject("content");
         content.transform.parent = go.transform;
         go.AddComponent<tk2dUIScrollableArea>().contentContainer = content;
@@ -194,6 +232,29 @@ public class MenuJobTests : IDisposable
         foreach (MainMenuItemRenderer item in UnityEngine.Object.FindObjectsOfType<MainMenuItemRenderer>())
             if (item.tileData.id as string == id) return item;
         return null;
+    }
+
+    // The player's first-round forfeit of a tour of season 1, as DrawViewController forfeits it.
+    private Tour forfeited(int id)
+    {
+        Tour tour = app.storeManager.tourStore.retrieveTour(1, id.ToString());
+        List<SeedConfig> seeds = app.storeManager.tourStore.retrieveTourSeeds(tour.matchId);
+        var draw = new TourDrawStatus(seeds, seeds.Find(seed => seed.isYou), tour.numberOfSets, true, tour.totalRounds, app.storeManager.settingsStore);
+        SlamMatchResult next = draw.getNextPlayerMatch();
+        var match = new MatchConfig { id = tour.matchId, seasonId = 1, gameLevel = draw.currentRound, totalRounds = draw.totalRounds, player = next.player1.player, opponent = next.player2.player };
+        TournamentResult result = TourPointsCalculator.calculate(1, id, match.gameLevel, true, false, app.storeManager, tour.totalRounds);
+        draw.updatePlayerMatchResult(match, new List<int>(), new List<int>(), app.storeManager);
+        draw.playAllNextMatches(match, app.storeManager);
+        app.storeManager.progressStore.updateCumalativeTournamentPoints(1, id, TourPointsCalculator.getPointsForAllRounds(1, id, app.storeManager, tour.totalRounds), tour.players, result);
+        return tour;
+    }
+
+    // A daily challenge as the server hands it on, open from now for a day.
+    private void dailyChallengeOpen()
+    {
+        string events = File.ReadAllText(Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "dailyEvents.json"));
+        DailyMatchChallenge daily = DailyMatchChallenge.parseJSON((SimpleJSON.JSONClass)System.Linq.Enumerable.First(SimpleJSON.JSON.Parse(events)["events"].Childs));
+        app.storeManager.dailyStore.storeDailyEvents(new List<DailyMatchChallenge> { daily });
     }
 
     // A tour tile press, as the program joins it, opens the tour's draw.
@@ -231,10 +292,7 @@ public class MenuJobTests : IDisposable
     public void TheDailyChallengeTileOpensTheChallengesIntroduction()
     {
         trained();
-        string events = File.ReadAllText(Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "dailyEvents.json"));
-        // The challenge as the server hands it on, open from now for a day.
-        DailyMatchChallenge daily = DailyMatchChallenge.parseJSON((SimpleJSON.JSONClass)System.Linq.Enumerable.First(SimpleJSON.JSON.Parse(events)["events"].Childs));
-        app.storeManager.dailyStore.storeDailyEvents(new List<DailyMatchChallenge> { daily });
+        dailyChallengeOpen();
         showMainMenu();
         Assert.Null(tile("menuExhibition"));
 
@@ -339,21 +397,11 @@ public class MenuJobTests : IDisposable
     public void WhenTheRankMissesTheNextTourTheMenuPlaysItWithoutThePlayerAndOffersTheOneAfter()
     {
         trained();
-        // The player's tours 4 and 5 forfeited in the first round, as DrawViewController forfeits
-        // them: the rank that leaves is below tour 6's 32.
+        // The player's tours 4 and 5 forfeited: the rank that leaves is below tour 6's 32.
         UnityEngine.Random.seed = 4;
-        for (int id = 4; id <= 5; id++)
-        {
-            Tour tour = app.storeManager.tourStore.retrieveTour(1, id.ToString());
-            List<SeedConfig> seeds = app.storeManager.tourStore.retrieveTourSeeds(tour.matchId);
-            var draw = new TourDrawStatus(seeds, seeds.Find(seed => seed.isYou), tour.numberOfSets, true, tour.totalRounds, app.storeManager.settingsStore);
-            SlamMatchResult next = draw.getNextPlayerMatch();
-            var match = new MatchConfig { id = tour.matchId, seasonId = 1, gameLevel = draw.currentRound, totalRounds = draw.totalRounds, player = next.player1.player, opponent = next.player2.player };
-            TournamentResult result = TourPointsCalculator.calculate(1, id, match.gameLevel, true, false, app.storeManager, tour.totalRounds);
-            draw.updatePlayerMatchResult(match, new List<int>(), new List<int>(), app.storeManager);
-            draw.playAllNextMatches(match, app.storeManager);
-            app.storeManager.progressStore.updateCumalativeTournamentPoints(1, id, TourPointsCalculator.getPointsForAllRounds(1, id, app.storeManager, tour.totalRounds), tour.players, result);
-        }
+        forfeited(4);
+        forfeited(5);
+
         app.replaceView("MainMenu");
         // The overlay waits over the menu as it fades in.
         Assert.True(EngineLoop.runUntil(() => app.currentView != null, 1));
@@ -439,5 +487,166 @@ public class MenuJobTests : IDisposable
 
         Assert.Equal("TutorialView", Application.loadedLevelName);
         Assert.Equal(0, (int)app.storeManager.settingsStore.retrieve("PracticeMenuPosition"));
+    }
+    [Fact]
+    public void ADrillsIntroductionContinuesToItsGameInItsPlace()
+    {
+        showPracticeMenu();
+        press(drillTile(match => match != null && match.id == "practiceM1"));
+
+        show(() => UnityEngine.Object.FindObjectOfType<PracticeIntroduction>().continueButton.simulateClick());
+
+        Assert.Equal("PracticeGameView", Application.loadedLevelName);
+        Assert.Equal("practiceM1", ((MatchConfig)app.getCurrentViewData()).id);
+        Assert.Equal("PracticeMenu", app.getPreviousView(2));
+    }
+
+    [Fact]
+    public void ABossIntroductionContinuesToThePreMatchScreen()
+    {
+        foreach (string drill in new[] { "practiceM1", "practiceM2", "practiceM3" })
+            app.storeManager.progressStore.storePractice(new BestResultPractice { matchId = drill, attempts = 1, complete = true, stars = 3 });
+        showPracticeMenu();
+        press(drillTile(match => match != null && match.id == "club2"));
+
+        show(() => UnityEngine.Object.FindObjectOfType<PracticeIntroduction>().continueButton.simulateClick());
+
+        Assert.Equal("PreMatch", Application.loadedLevelName);
+        Assert.Equal("club2", ((MatchConfig)viewData["matchConfig"]).id);
+        Assert.Equal(ColourConfig.blue, viewData["bgColour"]);
+        Assert.Equal("PracticeMenu", app.getPreviousView(2));
+    }
+
+    private DrawPanel showDraw()
+    {
+        trained();
+        showMainMenu();
+        show(() => tile("menuTour").uiItem.simulateClick());
+        Assert.IsType<DrawViewController>(app.currentView);
+        return UnityEngine.Object.FindObjectOfType<DrawPanel>();
+    }
+
+    [Fact]
+    public void TheDrawIsMadeAndKeptAndPlayOpensThePreMatchScreenForTheNextRound()
+    {
+        DrawPanel panel = showDraw();
+        Tour tour = (Tour)viewData["tour"];
+        TourDrawStatus draw = app.storeManager.tourStore.retrieveDrawStatus(tour);
+        Assert.NotNull(draw);
+        SlamMatchResult next = draw.getNextPlayerMatch();
+
+        show(() => panel.play.simulateClick());
+
+        Assert.Equal("PreMatch", Application.loadedLevelName);
+        MatchConfig match = (MatchConfig)viewData["matchConfig"];
+        Assert.Equal("tour", match.gameMode);
+        Assert.Equal("1", match.id);
+        Assert.Equal(draw.currentRound, match.gameLevel);
+        Assert.Equal(next.player2.player.id, match.opponent.id);
+        Assert.Equal(typeof(FinishTourSystem), match.finishSystem);
+        Assert.Equal(tour.backgroundColour, viewData["bgColour"]);
+    }
+
+    [Fact]
+    public void AForfeitConfirmedEndsTheTourForThePlayerAndReturnsToTheMainMenu()
+    {
+        DrawPanel panel = showDraw();
+        Tour tour = (Tour)viewData["tour"];
+
+        // The panel's forfeit button calls onForfeitButtonClick, as its prefab names it.
+        show(() => panel.onForfeitButtonClick());
+        show(() => GameObject.Find("YesButton").GetComponent<tk2dUIItem>().simulateClick());
+
+        Assert.IsType<MainMenu>(app.currentView);
+        Assert.Null(app.storeManager.tourStore.retrieveDrawStatus(tour));
+        TournamentResult result = app.storeManager.progressStore.retrieveTourResult(1, 1);
+        Assert.Equal(0, result.points);
+        Assert.Equal(1, (int)app.storeManager.settingsStore.retrieve("showAttributeEnhancingTrainingLevel"));
+    }
+
+    [Fact]
+    public void ThePreMatchScreenShowsTheMatchAndPlayStartsItOnceTheCourtIsIn()
+    {
+        DrawPanel panel = showDraw();
+        show(() => panel.play.simulateClick());
+        PreMatchView preMatch = Assert.IsType<PreMatchView>(app.currentView);
+        MatchConfig match = (MatchConfig)viewData["matchConfig"];
+        Assert.Equal(app.storeManager.accountStore.playerAccount.toPlayerConfig().shortName, preMatch.playerName.text);
+        Assert.Equal(match.opponent.shortName, preMatch.opponentName.text);
+        Assert.Equal("1 " + StringsStore.Get("Set"), preMatch.sets.text);
+        Assert.True(preMatch.lowerPanel.activeSelf);
+        Assert.Equal(StringsStore.Get("play"), preMatch.playButtonText.Text);
+
+        show(() => preMatch.playButton.simulateClick());
+
+        Assert.Equal("TennisScene", Application.loadedLevelName);
+        Assert.Same(match, app.getCurrentViewData());
+        Assert.Equal("DrawView", app.getPreviousView(2));
+        Assert.Equal(0, (int)app.storeManager.settingsStore.retrieve("drawTransitionShown"));
+        Assert.Equal(1, (int)app.storeManager.settingsStore.retrieve("shouldCheckForLowEnergyMessage"));
+    }
+
+    [Fact]
+    public void TheDailyIntroductionEntersThePreMatchScreenInItsPlace()
+    {
+        trained();
+        dailyChallengeOpen();
+        showMainMenu();
+        show(() => tile("menuDailyChallenge").uiItem.simulateClick());
+        DailyIntroduction intro = UnityEngine.Object.FindObjectOfType<DailyIntroduction>();
+        Assert.Equal("Morning Rally", intro.title.text);
+        MatchConfig match = (MatchConfig)viewData["matchConfig"];
+        Color background = ((DailyMatchChallenge)viewData["dailyChallenge"]).backgroundColour;
+
+        show(() => intro.continueButton.simulateClick());
+
+        Assert.Equal("PreMatch", Application.loadedLevelName);
+        Assert.Same(match, viewData["matchConfig"]);
+        Assert.Equal(background, viewData["bgColour"]);
+        Assert.Equal("MainMenu", app.getPreviousView(2));
+    }
+
+    [Fact]
+    public void TheTournamentEndShowsTheResultAndContinueReturnsToTheMainMenu()
+    {
+        trained();
+        Tour tour = forfeited(1);
+        showMainMenu();
+        // As GameViewBase hands on a lost tour match.
+        show(() => app.pushView("TournamentEndView", new Boo.Lang.Hash { { "tour", tour }, { "won", false }, { "forfeit", true }, { "totalRounds", tour.totalRounds } }));
+        TournamentEndViewController end = Assert.IsType<TournamentEndViewController>(app.currentView);
+        Assert.Equal(tour.title, end.tourName.Text);
+        Assert.Equal(TourProgress.roundTitle(app.storeManager.progressStore.retrieveTourResult(1, 1).result, tour.totalRounds), end.progress.Text);
+        Assert.Equal("0 " + StringsStore.Get("POINTS"), end.points.Text);
+        Assert.False(end.flash.gameObject.activeSelf);
+
+        show(() => end.continueButton.simulateClick());
+
+        Assert.IsType<MainMenu>(app.currentView);
+    }
+
+    [Fact]
+    public void NoInterstitialIsEverReadySoAForfeitGoesOnAtOnceAndTheMatchEndsBackOnTheMenu()
+    {
+        trained();
+        showMainMenu();
+        Tour tour = app.storeManager.tourStore.retrieveTour(1, "1");
+        var match = new MatchConfig { id = "1", gameMode = "tour", seasonId = 1, gameLevel = 0, totalRounds = tour.totalRounds };
+        show(() => app.pushView("TennisScene", match));
+        // This match is the second: one whose ad a forfeit waits for.
+        app.storeManager.settingsStore.store("matchesPlayed", 1);
+        int completed = 0;
+        app.onInterstitialRequestCompleted.add(new Action(() => completed++));
+
+        // As Tennis.forfeit asks for a free player.
+        app.blockingRequestInterstitialForMatch(match);
+        Assert.Equal(1, completed);
+        EngineLoop.runFor(1);
+        app.endMatch(false, true, match);
+        EngineLoop.runFor(1);
+
+        Assert.Equal(1, completed);
+        Assert.IsType<MainMenu>(app.currentView);
+        Assert.True(app.currentView.enabled);
     }
 }
