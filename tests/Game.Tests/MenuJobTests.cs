@@ -9,8 +9,8 @@ using Xunit;
 // The menu screens' jobs followed from the screen through App's navigation: the main menu's tiles,
 // side bar and quit popup, the practice menu, the drill and daily introductions, the pre-match screen,
 // the tournament draw and its end, a resumed match and the interstitial that never comes. Each scene
-// is built with what its inspector fields name, over the stores StoreManager.init builds on a fresh
-// data folder holding the shipped tours and exhibitions.
+// is built with what its inspector fields name, over the stores App.init builds on a fresh data
+// folder holding the shipped tours and exhibitions.
 [Collection("Engine")]
 public class MenuJobTests : IDisposable
 {
@@ -29,22 +29,21 @@ public class MenuJobTests : IDisposable
         string files = Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files");
         File.Copy(Path.Combine(files, "mensTour.json"), Path.Combine(folder, "mensTour.json"));
         File.Copy(Path.Combine(files, "exhibitionEvents.json"), Path.Combine(folder, "exhibitionMatches.json"));
-        NetAvailabiltyService.isAvailable = true;
         app = App.Instance();
-        app.storeManager = new StoreManager();
-        app.storeManager.init(app);
-        PlayerAccount account = app.storeManager.accountStore.playerAccount;
-        account.playerId = "42";
-        account.displayName = "You";
-        account.female = false;
-        account.avatar = new STAvatar { racquet = "standard", shoes = "stickBasic" };
+        app.init();
+        NetAvailabiltyService.isAvailable = true;
+        // Signed in, named and dressed.
+        app.storeManager.accountStore.savePlayer(new STPlayer { playerId = "42", displayName = "You", avatar = new STAvatar
+        {
+            clothes = "M_F_standard", racquet = "standard", shoes = "stickBasic", hairStyle = CharacterConfig.maleShort, headGear = CharacterConfig.none, hatColour = Color.white,
+        } });
+        app.storeManager.settingsStore.store("nameUpdationCompleted", 1);
+        app.storeManager.settingsStore.store("customizationCompleted", 1);
         // Tours and exhibitions are taken as fresh, so nothing is fetched.
         app.storeManager.settingsStore.store("tourEventsFetchTimeStamp", timestamp.now());
+        // Screens other helpers follow: only where App goes is seen here.
         foreach (string view in new[] { "TennisScene", "PracticeGameView", "TutorialView", "InterstitialAdView" })
-        {
-            string name = view;
-            EngineLoop.sceneBuilders.TryAdd(name, () => new GameObject(name + "Controller").AddComponent<ViewContainer>());
-        }
+            EngineLoop.sceneBuilders[view] = () => new GameObject(view + "Controller").AddComponent<ViewContainer>();
         EngineLoop.sceneBuilders["MainMenu"] = buildMainMenu;
         EngineLoop.sceneBuilders["PracticeIntroduction"] = () =>
         {
@@ -112,12 +111,8 @@ public class MenuJobTests : IDisposable
         prefab<SideMenuTrainingOptions>("Components/SideMenuTrainingOptions", options =>
         {
             // The sound button's icon sprite sits two levels down.
-            GameObject icon = new GameObject("icon");
-            icon.transform.parent = new GameObject("graphic").transform;
-            icon.AddComponent<tk2dSprite>();
-            options.soundButton = new GameObject("soundButton").AddComponent<tk2dUIItem>();
-            options.soundButton.transform.parent = options.transform;
-            icon.transform.parent.parent = options.soundButton.transform;
+            options.soundButton = child(options.gameObject, "soundButton").AddComponent<tk2dUIItem>();
+            child(child(options.soundButton.gameObject, "graphic"), "icon").AddComponent<tk2dSprite>();
         });
         prefab<EnergyPanel>("Components/EnergyPanel");
         prefab<EnergyItemRenderer>("Tiles/EnergyTile", tile => tile.gameObject.AddComponent<BoxCollider>());
@@ -139,6 +134,7 @@ public class MenuJobTests : IDisposable
         EngineLoop.reset();
         EngineLoop.sceneBuilders.Clear();
         EngineLoop.prefabBuilders.Clear();
+        EngineLoop.frameTime = 1f / 30f;
         try { Directory.Delete(folder, true); } catch (IOException) { }
     }
 
@@ -641,6 +637,7 @@ public class MenuJobTests : IDisposable
         // As Tennis.forfeit asks for a free player.
         app.blockingRequestInterstitialForMatch(match);
         Assert.Equal(1, completed);
+        Assert.True(GameObject.Find("InterstitialAdViewController").GetComponent<InterstitialAdView>().failed());
         EngineLoop.runFor(1);
         app.endMatch(false, true, match);
         EngineLoop.runFor(1);
@@ -648,5 +645,36 @@ public class MenuJobTests : IDisposable
         Assert.Equal(1, completed);
         Assert.IsType<MainMenu>(app.currentView);
         Assert.True(app.currentView.enabled);
+    }
+    [Fact]
+    public void AnInterruptedMatchIsResumedAtTheNextStart()
+    {
+        trained();
+        EngineLoop.sceneBuilders["TennisScene"] = () => controller<GameView>("TennisScene", null);
+        EngineLoop.sceneBuilders["RestartGameView"] = () => controller<RestartGameView>("RestartGameView", null);
+        EngineLoop.sceneBuilders["Splash"] = () => new GameObject("Splash").AddComponent<Splash>();
+        showMainMenu();
+        show(() => tile("menuExhibition").uiItem.simulateClick());
+        show(() => ((PreMatchView)app.currentView).playButton.simulateClick());
+        Assert.IsType<GameView>(app.currentView);
+        CurrentMatchData saved = app.storeManager.currentMatchStore.retrieve();
+        Assert.Equal("exhibition1", saved.matchId);
+
+        // The program stops mid-match and starts again from its first scene.
+        EngineLoop.reset();
+        Application.LoadLevel("Splash");
+        EngineLoop.runFrame();
+        App restarted = App.Instance();
+        Assert.NotSame(app, restarted);
+        Assert.True(EngineLoop.runUntil(() => restarted.currentView is RestartGameView view && view.enabled, 5));
+
+        Assert.True(restarted.isMatchResumed);
+        RestoredMatchData resumed = (RestoredMatchData)restarted.getCurrentViewData();
+        Assert.Equal("exhibition1", resumed.match.id);
+        Assert.Equal("Alva", resumed.match.opponent.shortName);
+        Assert.Equal("MainMenu", resumed.oldView);
+        Assert.Equal(saved.matchStartTime, resumed.matchStartTime);
+        Assert.NotNull(GameObject.Find("entities"));
+        Assert.Null(GameObject.Find("Splash"));
     }
 }
