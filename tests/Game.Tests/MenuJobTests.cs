@@ -31,7 +31,6 @@ public class MenuJobTests : IDisposable
         File.Copy(Path.Combine(files, "exhibitionEvents.json"), Path.Combine(folder, "exhibitionMatches.json"));
         app = App.Instance();
         app.init();
-        NetAvailabiltyService.isAvailable = true;
         // Signed in, named and dressed.
         app.storeManager.accountStore.savePlayer(new STPlayer { playerId = "42", displayName = "You", avatar = new STAvatar
         {
@@ -634,7 +633,8 @@ public class MenuJobTests : IDisposable
         int completed = 0;
         app.onInterstitialRequestCompleted.add(new Action(() => completed++));
 
-        // As Tennis.forfeit asks for a free player.
+        // Online, so an ad is asked for, as Tennis.forfeit asks for a free player.
+        NetAvailabiltyService.isAvailable = true;
         app.blockingRequestInterstitialForMatch(match);
         Assert.Equal(1, completed);
         Assert.True(GameObject.Find("InterstitialAdViewController").GetComponent<InterstitialAdView>().failed());
