@@ -677,4 +677,21 @@ public class MenuJobTests : IDisposable
         Assert.NotNull(GameObject.Find("entities"));
         Assert.Null(GameObject.Find("Splash"));
     }
+    [Fact]
+    public void ThePromotionTileOpensItsLink()
+    {
+        trained();
+        // A campaign as the server hands it on, running from yesterday to tomorrow.
+        string day(int days) => DateTime.UtcNow.AddDays(days).ToString("yyyy-MM-dd");
+        app.storeManager.promoStore.store(Promo.parseJSON((SimpleJSON.JSONClass)SimpleJSON.JSON.Parse(
+            "{\"campaign\":\"spring\",\"image\":{\"default\":\"http://127.0.0.1:9/spring.png\"},\"link\":{\"url\":\"http://127.0.0.1:9/spring\",\"redirect\":\"false\"}," +
+            "\"dates\":{\"start\":\"" + day(-1) + "\",\"end\":\"" + day(1) + "\"},\"colour\":\"2B4F81\"}")));
+        showMainMenu();
+
+        show(() => tile("menuPromo").uiItem.simulateClick());
+
+        Assert.Equal("http://127.0.0.1:9/spring", Application.lastOpenedUrl);
+        Assert.Equal(2, (int)app.storeManager.settingsStore.retrieve("mainMenuPosition"));
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+    }
 }
