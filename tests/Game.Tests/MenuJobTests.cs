@@ -303,19 +303,6 @@ public class MenuJobTests : IDisposable
     }
 
     [Fact]
-    public void TheTourTileOpensTheDrawOfTheSeasonsFirstTour()
-    {
-        trained();
-        showMainMenu();
-        Assert.Equal(1, (int)app.storeManager.settingsStore.retrieve("mainMenuPosition"));
-
-        show(() => tile("menuTour").uiItem.simulateClick());
-
-        assertDrawOf("1");
-        Assert.Null(viewData["drawStatus"]);
-    }
-
-    [Fact]
     public void WithLowEnergyTheTourTileWarnsAndADrinkRefillsEnergyAndOpensTheDraw()
     {
         trained();
@@ -351,7 +338,8 @@ public class MenuJobTests : IDisposable
         MatchConfig match = (MatchConfig)app.getCurrentViewData();
         Assert.Equal("practice", match.gameMode);
         Assert.True(match.pracometer);
-        Assert.Equal(GameModes.isBoss(match.id) ? typeof(FinishBossTrainingSystem) : typeof(FinishTrainingSystem), match.finishSystem);
+        Assert.Equal("practiceM1", match.id);
+        Assert.Equal(typeof(FinishTrainingSystem), match.finishSystem);
     }
 
     [Fact]
@@ -367,7 +355,7 @@ public class MenuJobTests : IDisposable
         Assert.Equal("PracticeGameView", Application.loadedLevelName);
         MatchConfig match = (MatchConfig)app.getCurrentViewData();
         Assert.Equal("practiceM1", match.id);
-        Assert.Equal("42", app.storeManager.accountStore.playerAccount.playerId);
+        Assert.Equal(app.storeManager.accountStore.playerAccount.toPlayerConfig().shortName, match.player.shortName);
         Assert.Equal(typeof(FinishTrainingSystem), match.finishSystem);
     }
 
@@ -388,6 +376,7 @@ public class MenuJobTests : IDisposable
 
         Assert.True(Application.quitRequested);
     }
+
     [Fact]
     public void WhenTheRankMissesTheNextTourTheMenuPlaysItWithoutThePlayerAndOffersTheOneAfter()
     {
@@ -436,6 +425,7 @@ public class MenuJobTests : IDisposable
         Assert.NotNull(sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>());
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
+
     private PracticeMenu showPracticeMenu()
     {
         show(() => app.replaceView("MainMenu"));
@@ -483,6 +473,7 @@ public class MenuJobTests : IDisposable
         Assert.Equal("TutorialView", Application.loadedLevelName);
         Assert.Equal(0, (int)app.storeManager.settingsStore.retrieve("PracticeMenuPosition"));
     }
+
     [Fact]
     public void ADrillsIntroductionContinuesToItsGameInItsPlace()
     {
@@ -525,7 +516,10 @@ public class MenuJobTests : IDisposable
     public void TheDrawIsMadeAndKeptAndPlayOpensThePreMatchScreenForTheNextRound()
     {
         DrawPanel panel = showDraw();
+        // The menu hands on the season's first tour with no draw yet.
         Tour tour = (Tour)viewData["tour"];
+        Assert.Equal("1", tour.matchId);
+        Assert.Null(viewData["drawStatus"]);
         TourDrawStatus draw = app.storeManager.tourStore.retrieveDrawStatus(tour);
         Assert.NotNull(draw);
         SlamMatchResult next = draw.getNextPlayerMatch();
@@ -646,6 +640,7 @@ public class MenuJobTests : IDisposable
         Assert.IsType<MainMenu>(app.currentView);
         Assert.True(app.currentView.enabled);
     }
+
     [Fact]
     public void AnInterruptedMatchIsResumedAtTheNextStart()
     {
@@ -677,6 +672,7 @@ public class MenuJobTests : IDisposable
         Assert.NotNull(GameObject.Find("entities"));
         Assert.Null(GameObject.Find("Splash"));
     }
+
     [Fact]
     public void ThePromotionTileOpensItsLink()
     {
