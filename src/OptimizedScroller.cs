@@ -210,7 +210,7 @@ public class OptimizedScroller
 
 	/// <summary>
 	/// Only swipes recycle tiles. Programmatic scrolls skip this unless isSwipeScrollingInProgress
-	/// is set first, as scrollToPosition does.
+	/// is set first, as scrollToPosition and scrollToIndexInstantly do.
 	/// </summary>
 	public virtual void replaceForItemChange(tk2dUIScrollableArea scroller)
 	{
@@ -290,8 +290,9 @@ public class OptimizedScroller
 
 	public virtual void scrollToIndexInstantly(int position)
 	{
-		this.currIndex = position;
+		this.scroller.isSwipeScrollingInProgress = true;
 		this.scroller.ScrollInstantlyToItemAt(position);
+		this.scroller.isSwipeScrollingInProgress = false;
 	}
 
 	/// <summary>

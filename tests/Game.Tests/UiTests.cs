@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -173,5 +174,98 @@ public class UiTests : System.IDisposable
         EngineLoop.runFor(0.6f);
 
         Assert.Equal("Points 50", label.text);
+    }
+
+    // A swipe as the toolkit reports it: the content follows the finger over a few frames.
+    private static void swipe(tk2dUIScrollableArea scroller, float toValue)
+    {
+        float from = scroller.Value;
+        scroller.isSwipeScrollingInProgress = true;
+        for (int frame = 1; frame <= 5; frame++)
+        {
+            scroller.Value = Mathf.Lerp(from, toValue, frame / 5f);
+            EngineLoop.runFrame();
+        }
+        scroller.isSwipeScrollingInProgress = false;
+    }
+
+    [Fact]
+    public void TheCentredListReportsEachTileSwipedToOnce()
+    {
+        foreach (string tile in new[] { "Clothing", "Racquet", "Shoe", "Friend" })
+            EngineLoop.prefabBuilders["Tiles/ClubTile" + tile] = prefab => prefab.AddComponent<tk2dUIItem>();
+        tk2dUIScrollableArea scroller = new GameObject("Scroller").AddComponent<tk2dUIScrollableArea>();
+        scroller.scrollAxes = tk2dUIScrollableArea.Axes.XAxis;
+        CenteredList menu = new CenteredList(scroller.gameObject);
+        menu.setData(new TileData[] { new ClubTileData("clothing"), new ClubTileData("menuRacquet"), new ClubTileData("menuShoe"), new ClubTileData("menuFriend") });
+        var changes = new System.Collections.Generic.List<string>();
+        menu.itemRendererChanged.add((System.Action<ItemRenderer, ItemRenderer>)((previous, current) => changes.Add(previous.getData().id + ">" + current.getData().id)));
+        EngineLoop.runFrame();
+
+        // Four tiles of 15 with one tile in view scroll over 45: two thirds is the third tile.
+        swipe(scroller, 2f / 3);
+        swipe(scroller, 0.7f);
+
+        Assert.Equal(new[] { "clothing>menuRacquet", "menuRacquet>menuShoe" }, changes);
+        Assert.Equal("menuShoe", menu.currentItem.getData().id);
+        Assert.Equal(2, menu.currentPosition);
+    }
+
+    // The friends table as FriendsSceneController builds it: rank rows 2.8 high down the Y axis, a page
+    // of 7 rows in view, so 9 tiles over the list.
+    private static OptimizedScroller friendsTable(int rows)
+    {
+        EngineLoop.prefabBuilders["Tiles/RankTile"] = prefab =>
+        {
+            RankItemRenderer tile = prefab.AddComponent<RankItemRenderer>();
+            tile.uiItem = prefab.AddComponent<tk2dUIItem>();
+            tile.displayName = child(prefab, "displayName").AddComponent<tk2dTextMesh>();
+            tile.points = child(prefab, "points").AddComponent<tk2dTextMesh>();
+            tile.rank = child(prefab, "rank").AddComponent<tk2dTextMesh>();
+            tile.line = child(prefab, "line");
+            tile.arrow = child(prefab, "arrow").AddComponent<tk2dSprite>();
+        };
+        GameObject scroller = new GameObject("Scroller");
+        scroller.AddComponent<tk2dUIScrollableArea>().contentContainer.AddComponent<BoxCollider>().size = new Vector3(30, 7 * 2.8f, 1);
+        OptimizedScroller menu = new OptimizedScroller(scroller, true, 7, true);
+        menu.setData(Enumerable.Range(1, rows).Select(rank => new RankTileData(new PlayerRank { displayName = "P" + rank, playerid = rank, rank = rank, points = 1000 - rank })).ToArray());
+        EngineLoop.runFrame();
+        return menu;
+    }
+
+    // Every tile shows the row of the slot it sits in, and the page of rows from the current one is shown.
+    private static void assertPageShown(OptimizedScroller menu, int current)
+    {
+        var slots = menu.itemRenderers.Cast<RankItemRenderer>().ToDictionary(tile => Mathf.RoundToInt(-tile.transform.localPosition.y / 2.8f));
+        Assert.Equal(9, slots.Count);
+        Assert.All(slots, slot => Assert.Equal((slot.Key + 1).ToString(), slot.Value.rank.text));
+        Assert.All(Enumerable.Range(current, 7), row => Assert.Contains(row, slots.Keys));
+    }
+
+    [Fact]
+    public void TheRecycledTilesShowTheRowsScrolledToDownToTheLastAndBack()
+    {
+        OptimizedScroller menu = friendsTable(30);
+        tk2dUIScrollableArea scroller = GameObject.Find("Scroller").GetComponent<tk2dUIScrollableArea>();
+
+        swipe(scroller, 9f / 23);
+        assertPageShown(menu, 9);
+        swipe(scroller, 1);
+        assertPageShown(menu, 23);
+        swipe(scroller, 4f / 23);
+        assertPageShown(menu, 4);
+    }
+
+    [Fact]
+    public void TheFriendsTableOpenedOnThePlayersRowShowsItsPage()
+    {
+        OptimizedScroller menu = friendsTable(30);
+
+        menu.scrollToIndexInstantly(17);
+        EngineLoop.runFrame();
+        assertPageShown(menu, 17);
+
+        swipe(GameObject.Find("Scroller").GetComponent<tk2dUIScrollableArea>(), 18f / 23);
+        assertPageShown(menu, 18);
     }
 }
