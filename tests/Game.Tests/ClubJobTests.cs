@@ -61,6 +61,7 @@ public class ClubJobTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
         Server.clearUrls();
         Debug.logged -= logged;
+        NetAvailabiltyService.netAvailable.removeAll();
         CharacterModel.modelCreated.removeAll();
         CharacterModel.modelCreatedMultiple.removeAll();
         EngineLoop.reset();

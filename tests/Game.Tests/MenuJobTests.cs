@@ -18,6 +18,7 @@ public class MenuJobTests : IDisposable
     // The stores write their settings a statement at a time: a memory-backed folder, where there is
     // one, keeps that quick.
     private readonly string folder = Path.Combine(Directory.Exists("/dev/shm") ? "/dev/shm" : Path.GetTempPath(), "menu-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly bool netWasAvailable = NetAvailabiltyService.isAvailable;
 
     public MenuJobTests()
     {
@@ -130,6 +131,10 @@ public class MenuJobTests : IDisposable
 
     public void Dispose()
     {
+        // The App goes with the scene, so the listeners its views put on the static network signal
+        // (its offline sync among them) go too.
+        NetAvailabiltyService.netAvailable.removeAll();
+        NetAvailabiltyService.isAvailable = netWasAvailable;
         EngineLoop.reset();
         EngineLoop.sceneBuilders.Clear();
         EngineLoop.prefabBuilders.Clear();
