@@ -209,7 +209,6 @@ public class OnboardingTests : IDisposable
     {
         server = GameServerProcess.start(null);
         server.OutputDataReceived += (sender, line) => { lock (requests) requests.Add(line.Data); };
-        server.BeginOutputReadLine();
         Server.clearUrls();
     }
 

@@ -361,6 +361,12 @@ static class GameServerProcess
             startInfo.ArgumentList.Add(files);
         }
         Process server = Process.Start(startInfo);
+        // Its first line comes once it listens: a request sent while HttpListener.Start still runs can
+        // crash the listener. Its log is read from here on (OutputDataReceived).
+        var listening = new System.Threading.ManualResetEventSlim();
+        server.OutputDataReceived += (sender, line) => listening.Set();
+        server.BeginOutputReadLine();
+        listening.Wait(TimeSpan.FromSeconds(10));
         string url = "http://127.0.0.1:" + port;
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
         using var client = new HttpClient();
