@@ -8,6 +8,17 @@ public class FacebookBridge : UnityEngine.MonoBehaviour
     // The login result codes the game's social services use (SocialService.loginError).
     private const int loginError = 2;
 
+    // The SDK ships the "Facebook" prefab: its parts go on the blank prefab the engine loads.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void registerPrefab()
+    {
+        UnityEngine.EngineLoop.prefabBuilders["Facebook"] = prefab =>
+        {
+            prefab.AddComponent<FacebookBridge>();
+            prefab.AddComponent<RequiredFBPermissions>();
+        };
+    }
+
     private object loginTarget;
     private object logoutTarget;
     private object friendsTarget;
