@@ -102,8 +102,8 @@ public class AnonymousLoginController : ViewContainer
     }
     
     /// <summary>
-    /// Handlers are added on every click and removed only after login or disposal, so repeated
-    /// clicks before login stack them.
+    /// Handlers are added on every click and removed only after login or disposal; a signal keeps
+    /// one copy of each, so repeated clicks before login do not stack them.
     /// </summary>
     private void socialServiceButtonClick(SocialService selectedService)
     {

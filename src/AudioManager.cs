@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Plays the menu music. Playing is allowed only while the "soundToggle" setting is 1, so callers
 /// that start the music without checking the setting stay silent when the player turned it off.
+/// The menu music starts when the manager is created.
 /// </summary>
 [Serializable]
 public class AudioManager : MonoBehaviour
@@ -26,6 +27,11 @@ public class AudioManager : MonoBehaviour
 			}
 		}
 		return instance;
+	}
+
+	public virtual void Awake()
+	{
+		playSound("menu-sound");
 	}
 
 	public virtual bool isPlaying()

@@ -97,7 +97,7 @@ public class DailyService {
 		removeFetchListListeners ();
     }
 
-    private void fetchListFailure(JSONClass error) {
+    private void fetchListFailure(string error) {
 		removeFetchListListeners ();
     }
 

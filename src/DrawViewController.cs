@@ -117,8 +117,7 @@ public class DrawViewController : ViewContainer {
 		}
 		PopUp pu = forfeitDialogue.gameObject.GetComponent<PopUp>();
 		pu.intensity = 3;
-		// Handlers are added on every call, so repeated prompts stack duplicate yes and no
-		// subscriptions.
+		// Handlers are added on every call; a signal keeps one copy of each.
 		forfeitDialogue.no += pu.hide;
 		forfeitDialogue.yes += forfeitTour;
 		pu.show();

@@ -300,7 +300,7 @@ public abstract class Server
 	private static void parseResetTourStFailure(JSONClass error,	Signal1 failure)
 	{
 		if (failure != null) 
-			failure.dispatch(error["error"]);	
+			failure.dispatch((string)error["error"]);	
 	}
 
     public static void updateBuildVersion(string version, JsonRequest request)
@@ -330,7 +330,7 @@ public abstract class Server
 	private static void parseUpdateBuildVersionStFailure(JSONClass error,	Signal1 failure)
 	{
 		if (failure != null) 
-			failure.dispatch(error["error"]);	
+			failure.dispatch((string)error["error"]);	
 	}		
 	
 	/// <summary>
@@ -618,7 +618,7 @@ public abstract class Server
 	                                               		   Signal1 failure)
 	{
 		Debug.Log(error);
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	public static void submitLiveEventScore(LiveEventResult result, JsonRequest request)
@@ -901,7 +901,7 @@ public abstract class Server
 
 	public static void parseGetFriendRequestsStFailure(JSONClass error, Signal1 failure)
 	{
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}	
 	
 	/// <summary>
@@ -950,13 +950,13 @@ public abstract class Server
 
 	public static void parseSaveAvatarStFailure(JSONClass error, Signal1 failure)
 	{
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 	
 	public static void parseFetchPlayerStFailure(JSONClass error,
 	                                             Signal1 failure)
 	{
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	/// <summary>
@@ -986,7 +986,7 @@ public abstract class Server
 	                                    		  Signal1 failure)
 	{
         Debug.Log(error);
-        if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+        if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	public static void parsePlayerTrophiesResponse(JSONArray json,
@@ -1012,7 +1012,7 @@ public abstract class Server
 	                                           		Signal1 failure)
 	{
         Debug.Log(error);
-        if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+        if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	public static void parseSubmitLiveEventScoreResponse(JSONClass json, 
@@ -1078,7 +1078,7 @@ public abstract class Server
 	                                           		  	  Signal1 failure)
 	{
 		Debug.Log(error);
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	public static void parseFetchTourTournamentResultsResponse(JSONArray json,
@@ -1105,7 +1105,7 @@ public abstract class Server
 	                                           		  	        Signal1 failure)
 	{
         Debug.Log(error);
-        if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+        if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 	
 	/// <summary>
@@ -1150,7 +1150,7 @@ public abstract class Server
 	                                           		     Signal1 failure)
 	{
         Debug.Log(error);
-        if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+        if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	public static void parseFetchPlayerLocalizedRankResponse(JSONClass json,
@@ -1171,7 +1171,7 @@ public abstract class Server
 	                                           		     	  Signal1 failure)
 	{
         Debug.Log(error);
-        if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+        if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 	
 	public static void parseFetchTrainingResultsResponse(JSONArray json,
@@ -1198,7 +1198,7 @@ public abstract class Server
 	                                           		  	  Signal1 failure)
 	{
 		Debug.Log(error);
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 	
 	public static void parseSubmitTrainingResultResponse(JSONClass json,
@@ -1219,7 +1219,7 @@ public abstract class Server
 	                                                      Signal1 failure)
 	{
 		Debug.Log(error);
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 
 	public static void parseSavePlayerInGameProgressResponse(JSONClass json, Signal1 success)
@@ -1236,7 +1236,7 @@ public abstract class Server
 	public static void parseSavePlayerInGameProgressStFailure(JSONClass error, Signal1 failure)
 	{
 		Debug.Log(error);
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 	
 	public static void parseSelectPlayerTourResponse(JSONClass json,
@@ -1258,7 +1258,7 @@ public abstract class Server
 	public static void parseSelectPlayerTourStFailure(JSONClass error,
 	                                           		  Signal1 failure)
 	{
-        if (failure != null) failure.dispatch(error["error"]);
+        if (failure != null) failure.dispatch((string)error["error"]);
 	}
 
 	/// <summary>
@@ -1360,7 +1360,7 @@ public abstract class Server
 	public static void parseUpdateDisplayNameStFailure(JSONClass error,
 	                                           		   Signal1 failure)
 	{
-        if (failure != null) failure.dispatch(error["error"]);
+        if (failure != null) failure.dispatch((string)error["error"]);
 	}
 		
 	public static void parseUpdateCoachResponse(JSONClass json,	Signal1 success)
@@ -1379,7 +1379,7 @@ public abstract class Server
 
 	public static void parseUpdateCoachStFailure(JSONClass error, Signal1 failure)
 	{
-		if (failure != null) failure.dispatch(error["error"]);
+		if (failure != null) failure.dispatch((string)error["error"]);
 	}			
 	
 	public static void parseUpdateDrinksResponse(JSONClass json, Signal1 success)
@@ -1398,7 +1398,7 @@ public abstract class Server
 
 	public static void parseUpdateDrinksStFailure(JSONClass error, Signal1 failure)
 	{
-		if (failure != null) failure.dispatch(error["error"]);
+		if (failure != null) failure.dispatch((string)error["error"]);
 	}
 
 	/// <summary>
@@ -1532,7 +1532,7 @@ public abstract class Server
 	
 	public static void parseFriendShipStatusStFailure(JSONClass error, Signal1 failure)
 	{
-        if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"]);
+        if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]);
 	}
 		
 	/// <summary>
@@ -1682,7 +1682,7 @@ public abstract class Server
 	public static void parseFollowAPlayerStFailure(JSONClass error,
 	                                               Signal1 failure)
 	{
-        if (failure != null) failure.dispatch(error["error"]);
+        if (failure != null) failure.dispatch((string)error["error"]);
 	}
 
 	/// <summary>
@@ -1718,7 +1718,7 @@ public abstract class Server
 	
 	public static void parseValidatePurchaseStFailure(JSONClass error, Signal1 failure)
 	{
-		if (failure != null) failure.dispatch(error["error"]);	
+		if (failure != null) failure.dispatch((string)error["error"]);	
 	}
 	
 	public static void registerPushNotification(string userId, string pushId, string pushService,
@@ -1749,6 +1749,6 @@ public abstract class Server
 	
 	public static void parseRegisterPushNotificationStFailure(JSONClass error, Signal1 failure)
 	{
-		if (failure != null) failure.dispatch(error["error"]);	
+		if (failure != null) failure.dispatch((string)error["error"]);	
 	}
 }

@@ -8,7 +8,7 @@ using Boo.Lang;
 /// <summary>
 /// Listener list shared by Signal0..Signal4. A listener is an ICallable or a delegate. remove finds
 /// a listener by Equals (delegates by method and target), so a fresh wrapper of the same method
-/// removes the one added earlier; adding the same listener twice stacks it, and remove takes out one.
+/// removes the one added earlier; a listener already added is not added again.
 /// dispatch calls the listeners of a snapshot, so handlers may add or remove listeners while it runs;
 /// addOnce listeners are dropped before their first call.
 /// </summary>
@@ -54,6 +54,10 @@ public abstract class SignalBase
 
 	protected object addListener(object callback, bool once)
 	{
+		if (listeners.Exists(listener => sameListener(listener.callback, callback)))
+		{
+			return this;
+		}
 		listeners.Add(new Listener { callback = callback, once = once });
 		return this;
 	}

@@ -431,6 +431,20 @@ public class MenuJobTests : IDisposable
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
+    [Fact]
+    public void TheSideBarsFirstSoundPressTurnsTheMenuMusicOff()
+    {
+        trained();
+        showMainMenu();
+        MenuSideBar sideBar = UnityEngine.Object.FindObjectOfType<MenuSideBar>();
+        show(() => sideBar.sliderButton.simulateClick());
+
+        show(() => sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>().soundButton.simulateClick());
+
+        Assert.False(AudioManager.Instance().isPlaying());
+        Assert.Equal(0, app.storeManager.settingsStore.retrieve("soundToggle"));
+    }
+
     private PracticeMenu showPracticeMenu()
     {
         show(() => app.replaceView("MainMenu"));
@@ -542,20 +556,35 @@ public class MenuJobTests : IDisposable
     }
 
     [Fact]
-    public void AForfeitConfirmedEndsTheTourForThePlayerAndReturnsToTheMainMenu()
+    public void AForfeitConfirmedAfterOneDeclinedEndsTheTourOnceAndReturnsToTheMainMenu()
     {
         DrawPanel panel = showDraw();
         Tour tour = (Tour)viewData["tour"];
+        StoreManager stores = app.storeManager;
+        var tourService = new CountingTourService(stores);
+        stores.tourService = tourService;
 
         // The panel's forfeit button calls onForfeitButtonClick, as its prefab names it.
         show(() => panel.onForfeitButtonClick());
+        show(() => GameObject.Find("NoButton").GetComponent<tk2dUIItem>().simulateClick());
+        show(() => panel.onForfeitButtonClick());
         show(() => GameObject.Find("YesButton").GetComponent<tk2dUIItem>().simulateClick());
 
+        Assert.Equal(1, tourService.submitted);
         Assert.IsType<MainMenu>(app.currentView);
         Assert.Null(app.storeManager.tourStore.retrieveDrawStatus(tour));
         TournamentResult result = app.storeManager.progressStore.retrieveTourResult(1, 1);
         Assert.Equal(0, result.points);
         Assert.Equal(1, (int)app.storeManager.settingsStore.retrieve("showAttributeEnhancingTrainingLevel"));
+    }
+
+    private class CountingTourService : TourService
+    {
+        public int submitted;
+
+        public CountingTourService(StoreManager stores) : base(stores.accountStore, stores.settingsStore, stores.tourStore, stores.progressStore, stores.achievementService) { }
+
+        public override void submitResult(TournamentResults results) { submitted++; }
     }
 
     [Fact]

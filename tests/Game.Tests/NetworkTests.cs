@@ -193,18 +193,19 @@ public partial class NetworkTests
     }
 
     [Fact]
-    public void BeforeLoginAPlayersRequestGetsTheServersError()
+    public void BeforeLoginAPlayersRequestGetsTheServersErrorAsText()
     {
         server = GameServerProcess.start(null);
         startApp();
-        object stFailure = null, other = null;
+        object other = null;
+        string stFailure = null;
 
         // With no player id the request goes to the site root, which answers with an error object.
-        Server.fetchTrainingResults(on<object>(r => other = r ?? "success"), on<object>(e => other = e ?? "failure"), on<object>(e => stFailure = e));
+        Server.fetchTrainingResults(on<object>(r => other = r ?? "success"), on<object>(e => other = e ?? "failure"), on<string>(e => stFailure = e ?? "not text"));
         Assert.True(waitFor(() => stFailure != null || other != null));
 
         Assert.Null(other);
-        Assert.Equal("notLoggedIn", (string)(SimpleJSON.JSONNode)stFailure);
+        Assert.Equal("notLoggedIn", stFailure);
     }
 
     [Fact]

@@ -66,7 +66,7 @@ public class SignalTests
     }
 
     [Fact]
-    public void AddOnceListenersRunOnceAndRepeatedAddsStack()
+    public void AddOnceListenersRunOnceAndARepeatedAddIsIgnored()
     {
         var signal = new Signal1(typeof(string));
         var once = new Recorder();
@@ -80,7 +80,7 @@ public class SignalTests
         signal.dispatch("second");
 
         Assert.Equal(new object[] { "first" }, once.calls);
-        Assert.Equal(new object[] { "first", "first", "second" }, twice.calls);
+        Assert.Equal(new object[] { "first" }, twice.calls);
     }
 
     [Fact]
