@@ -12,7 +12,7 @@ public class FacebookBridge : UnityEngine.MonoBehaviour
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void registerPrefab()
     {
-        UnityEngine.EngineLoop.prefabBuilders["Facebook"] = prefab =>
+        UnityEngine.EngineLoop.pluginPrefabBuilders["Facebook"] = prefab =>
         {
             prefab.AddComponent<FacebookBridge>();
             prefab.AddComponent<RequiredFBPermissions>();

@@ -20,6 +20,9 @@ namespace UnityEngine
         // Resources path -> fills the blank template that Resources.Load returns for that prefab path.
         public static readonly Dictionary<string, Action<GameObject>> prefabBuilders = new Dictionary<string, Action<GameObject>>();
 
+        // The same for the prefabs a plug-in ships, kept apart so that clearing a run's own builders keeps them.
+        public static readonly Dictionary<string, Action<GameObject>> pluginPrefabBuilders = new Dictionary<string, Action<GameObject>>();
+
         // Level names in build order, for Application.LoadLevel(int) and Application.loadedLevel.
         public static readonly List<string> levelNames = new List<string>();
 

@@ -32,7 +32,7 @@ namespace UnityEngine
             if (systemTypeInstance != null && systemTypeInstance != typeof(GameObject) && systemTypeInstance != typeof(Object)) return null;
             if (systemTypeInstance == null && Path.HasExtension(lastPart)) return null;
             var template = new GameObject(lastPart, false);
-            if (EngineLoop.prefabBuilders.TryGetValue(path, out Action<GameObject> build)) build(template);
+            if (EngineLoop.prefabBuilders.TryGetValue(path, out Action<GameObject> build) || EngineLoop.pluginPrefabBuilders.TryGetValue(path, out build)) build(template);
             return template;
         }
 

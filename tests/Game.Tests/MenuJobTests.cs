@@ -115,6 +115,11 @@ public class MenuJobTests : IDisposable
             child(child(options.soundButton.gameObject, "graphic"), "icon").AddComponent<tk2dSprite>();
         });
         prefab<EnergyPanel>("Components/EnergyPanel");
+        EngineLoop.prefabBuilders["Components/MessagePopup"] = prefab =>
+        {
+            child(prefab, "Message").AddComponent<CCText>();
+            child(prefab, "okButton").AddComponent<tk2dUIItem>();
+        };
         prefab<EnergyItemRenderer>("Tiles/EnergyTile", tile => tile.gameObject.AddComponent<BoxCollider>());
         EngineLoop.prefabBuilders["Components/ScrollArea"] = prefab => prefab.AddComponent<tk2dUIScrollableArea>().contentContainer = child(prefab, "content");
         EngineLoop.prefabBuilders["Components/OkContinue"] = prefab =>
@@ -429,6 +434,28 @@ public class MenuJobTests : IDisposable
         Assert.False(panel);
         Assert.NotNull(sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>());
         Assert.Equal("MainMenu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void NoRewardVideoIsEverAvailableSoTheEnergyPanelSaysSoAwardsNothingAndStaysUsable()
+    {
+        trained();
+        showMainMenu();
+        MenuSideBar sideBar = UnityEngine.Object.FindObjectOfType<MenuSideBar>();
+        show(() => sideBar.sliderButton.simulateClick());
+        show(() => sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>().energyButton.simulateClick());
+        EnergyPanel panel = sideBar.content.GetComponentInChildren<EnergyPanel>();
+        double energy = app.storeManager.energyManagerService.getCurrentUserEnergy();
+
+        EnergyItemRenderer video = Array.Find(panel.GetComponentsInChildren<EnergyItemRenderer>(), tile => tile.tileData.tileType == EnergyTileData.EnergyTileType.PromoVideo);
+        show(() => video.buyButton.simulateClick());
+
+        Assert.Equal(StringsStore.Get("rewardVideoNotAvailableMessage"), app.messagePopup.transform.Find("Message").GetComponent<CCText>().Text);
+        Assert.Equal(energy, app.storeManager.energyManagerService.getCurrentUserEnergy());
+        Assert.Equal(0, app.storeManager.settingsStore.retrieve("isRewardVideoShown"));
+        Assert.True(panel);
+        show(() => sideBar.sliderButton.simulateClick());
+        Assert.NotNull(sideBar.content.GetComponentInChildren<SideMenuTrainingOptions>());
     }
 
     [Fact]
