@@ -19,14 +19,50 @@ CREATE TABLE racquets (id TEXT PRIMARY KEY, displayOrder INTEGER, highlightColou
  serveOptimalReach REAL, optimalReach REAL, maximumReach REAL, optimalWindow REAL, maximumWindow REAL,
  powerFactor REAL, accuracyFactor REAL, displayPower REAL, displayAccuracy REAL);
 INSERT INTO racquets VALUES ('standard', 1, 16711680, 10099226, 0.05, 1, 3, 4, 16, 1, 1, 1, 1);
+-- The racquets the shop sells (AppConfig's idRacquet2-8): power and accuracy factors, and the figures
+-- the shop shows, rise with the display order.
+INSERT INTO racquets VALUES
+ ('sI135', 2, 255, 65280, 0.05, 1, 3, 4, 16, 1.03, 1.03, 2, 2),
+ ('cheetah', 3, 16776960, 0, 0.05, 1, 3, 4, 16, 1.06, 1.06, 3, 3),
+ ('proPower', 4, 16744448, 8404992, 0.05, 1, 3, 4, 16, 1.09, 1.09, 4, 4),
+ ('proAccura', 5, 65280, 32768, 0.05, 1, 3, 4, 16, 1.12, 1.12, 5, 5),
+ ('ultimaGS5', 6, 65535, 32896, 0.05, 1, 3, 4, 16, 1.15, 1.15, 6, 6),
+ ('ultimaX900', 7, 16711935, 8388736, 0.05, 1, 3, 4, 16, 1.18, 1.18, 7, 7),
+ ('ultimaX900R', 8, 16777215, 0, 0.05, 1, 3, 4, 16, 1.21, 1.21, 8, 8);
 
 CREATE TABLE shoes (id TEXT PRIMARY KEY, displayOrder INTEGER, color1 INTEGER, color2 INTEGER,
  reactionTimeMale REAL, reactionTimeFemale REAL, runningSpeedMale REAL, runningSpeedFemale REAL,
  displayReactionTimeMale REAL, displayReactionTimeFemale REAL, displayRunningSpeedMale REAL, displayRunningSpeedFemale REAL);
 INSERT INTO shoes VALUES ('stickBasic', 1, 16777215, 8421504, 0, 0, 0, 0, 0, 0, 0, 0);
+-- The shoes the shop sells (AppConfig's idShoe2-4). reactionTime and runningSpeed are the percentage of
+-- the base player's figure a shoe adds (a negative reactionTime shortens it); the display figures are
+-- the gains the shop shows. All rise with the display order.
+INSERT INTO shoes VALUES
+ ('stickReact', 2, 255, 65280, -5, -5, 5, 5, 5, 5, 5, 5),
+ ('stickSpeed', 3, 16711680, 0, -10, -10, 10, 10, 10, 10, 10, 10),
+ ('stickResponders', 4, 65280, 32768, -15, -15, 15, 15, 15, 15, 15, 15);
 
 CREATE TABLE clothes (id TEXT PRIMARY KEY, kitColour INTEGER, kitSecondaryColour INTEGER, position INTEGER);
 INSERT INTO clothes VALUES ('M_F_standard', 16777215, 12337745, 1);
+-- The kits the shop sells (AppConfig's idMaleCloth2-9 and idFemaleCloth2-9); M_F_standard above is
+-- the first kit of either list. position is the kit's number.
+INSERT INTO clothes VALUES
+ ('M_2', 255, 16711680, 2),
+ ('M_3', 65280, 0, 3),
+ ('M_4', 32768, 16777215, 4),
+ ('M_5', 16776960, 0, 5),
+ ('M_6', 8388736, 16777215, 6),
+ ('M_7', 0, 16711680, 7),
+ ('M_8', 16744448, 0, 8),
+ ('M_9', 65535, 255, 9),
+ ('F_2', 255, 16711680, 2),
+ ('F_3', 65280, 0, 3),
+ ('F_4', 32768, 16777215, 4),
+ ('F_5', 16776960, 0, 5),
+ ('F_6', 8388736, 16777215, 6),
+ ('F_7', 0, 16711680, 7),
+ ('F_8', 16744448, 0, 8),
+ ('F_9', 65535, 255, 9);
 
 -- endTourEnergyReductionRate is in energy points (0 to 100).
 CREATE TABLE coaches (tier TEXT PRIMARY KEY, name TEXT, price TEXT, endTourEnergyReductionRate REAL);

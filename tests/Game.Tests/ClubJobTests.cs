@@ -142,19 +142,22 @@ public class ClubJobTests : IDisposable
         return go;
     }
 
-    // Rows the game's config database lists besides the shipped ones.
-    private static void addToConfig(string sql)
-    {
-        var db = new SqliteDatabase();
-        db.Open(STCommon.connectionString + "config.db");
-        db.ExecuteQuery(sql);
-        db.Close();
-    }
-
     // An item bought before, as the purchase store records it.
     private void owned(string id)
     {
         app.storeManager.purchaseStore.getPurchaseStore().purchase((string)AppConfig.IAPIds[id]);
+    }
+
+    // An item the billing stand-in's inventory sells.
+    private static bool sold(string id)
+    {
+        return Unibill.Unibiller.GetPurchasableItemById((string)AppConfig.IAPIds[id]) != null;
+    }
+
+    // The shown attribute panel's bar of one attribute with the given racquet or shoe tile looked at.
+    private static AttributePanelValues bar(TileData tile, AttributePanelValues.AttributeType attribute)
+    {
+        return UnityEngine.Object.FindObjectOfType<AttributePanel>().computePanelValues(tile, null, false).Single(values => values.attribute == attribute);
     }
 
     private string shownMessage()
@@ -212,10 +215,9 @@ public class ClubJobTests : IDisposable
         Assert.Empty(errors);
     }
 
-    // The clothes shop as the club house opens it, over the kits M_2 (bought before) and M_3.
+    // The clothes shop as the club house opens it, over the shipped kits, M_2 bought before.
     private void openClothesShop()
     {
-        addToConfig("INSERT INTO clothes VALUES ('M_2', 255, 16711680, 2), ('M_3', 65280, 0, 3)");
         owned("M_2");
         EngineLoop.prefabBuilders["Characters/" + CharacterModel.model7] = prefab => { };
         EngineLoop.prefabBuilders["Tiles/ClotheTile"] = prefab =>
@@ -248,9 +250,12 @@ public class ClubJobTests : IDisposable
     public void AKitBoughtBeforeIsPutOnSavedAndShownInUse()
     {
         openClothesShop();
+        string[] kits = shown<ClotheItemRenderer>().Select(tile => tile.tileData._id).ToArray();
+        Assert.Equal(new[] { "M_F_standard", "M_2", "M_3", "M_4", "M_5", "M_6", "M_7", "M_8", "M_9" }, kits);
         Assert.Equal(StringsStore.Get("inUse"), kit("M_F_standard").selectText.text);
         Assert.True(kit("M_2").selectButton.gameObject.activeSelf);
         Assert.False(kit("M_2").buyButton.gameObject.activeSelf);
+        Assert.All(kits.Skip(2), id => Assert.True(kit(id).buyButton.gameObject.activeSelf && sold(id)));
 
         kit("M_2").selectButton.simulateClick();
 
@@ -307,10 +312,9 @@ public class ClubJobTests : IDisposable
         return bar;
     }
 
-    // The racquet panel opened from the side bar, over the racquets sI135 (bought before) and cheetah.
+    // The racquet panel opened from the side bar, over the shipped racquets, sI135 bought before.
     private void openRacquetPanel()
     {
-        addToConfig("INSERT INTO racquets VALUES ('sI135', 2, 255, 65280, 0.05, 1, 3, 4, 16, 1.1, 1, 2, 1), ('cheetah', 3, 16776960, 0, 0.05, 1, 3, 4, 16, 1, 1.1, 1, 2)");
         owned("sI135");
         EngineLoop.prefabBuilders["Components/RacquetPanel"] = prefab => fill(prefab.AddComponent<RacquetPanel>());
         EngineLoop.prefabBuilders["Tiles/RacquetTile"] = prefab => fill(prefab.AddComponent<RacquetItemRenderer>());
@@ -328,8 +332,15 @@ public class ClubJobTests : IDisposable
     public void ARacquetBoughtBeforeIsTakenFromTheSideBarAndSaved()
     {
         openRacquetPanel();
+        string[] racquets = shown<RacquetItemRenderer>().Select(tile => tile.tileData._id).ToArray();
+        Assert.Equal(new[] { "standard", "sI135", "cheetah", "proPower", "proAccura", "ultimaGS5", "ultimaX900", "ultimaX900R" }, racquets);
         Assert.Equal(StringsStore.Get("inUse"), racquet("standard").price.text);
         Assert.Equal(StringsStore.Get("fcSelectButton"), racquet("sI135").price.text);
+        Assert.All(racquets.Skip(2), id => Assert.True(!racquet(id).tileData.bought && sold(id)));
+        // Each racquet along the list serves harder and aims better than the one before.
+        for (int i = 1; i < racquets.Length; i++)
+            foreach (var attribute in new[] { AttributePanelValues.AttributeType.serveSpeed, AttributePanelValues.AttributeType.accuracy })
+                Assert.True(bar(racquet(racquets[i]).tileData, attribute).increased > bar(racquet(racquets[i - 1]).tileData, attribute).increased);
 
         racquet("sI135").buyButton.simulateClick();
 
@@ -353,10 +364,9 @@ public class ClubJobTests : IDisposable
         Assert.Empty(errors);
     }
 
-    // The shoe panel opened from the side bar, over the shoes stickReact (bought before) and stickSpeed.
+    // The shoe panel opened from the side bar, over the shipped shoes, stickReact bought before.
     private void openShoePanel()
     {
-        addToConfig("INSERT INTO shoes VALUES ('stickReact', 2, 255, 65280, 0.1, 0.1, 0, 0, 1, 1, 0, 0), ('stickSpeed', 3, 16711680, 0, 0, 0, 0.1, 0.1, 0, 0, 1, 1)");
         owned("stickReact");
         EngineLoop.prefabBuilders["Components/ShoePanel"] = prefab => fill(prefab.AddComponent<ShoePanel>());
         EngineLoop.prefabBuilders["Tiles/ShoeTile"] = prefab => fill(prefab.AddComponent<ShoeItemRenderer>());
@@ -374,7 +384,17 @@ public class ClubJobTests : IDisposable
     public void AShoeBoughtBeforeIsTakenFromTheSideBarAndSaved()
     {
         openShoePanel();
+        string[] shoes = shown<ShoeItemRenderer>().Select(tile => tile.tileData._id).ToArray();
+        Assert.Equal(new[] { "stickBasic", "stickReact", "stickSpeed", "stickResponders" }, shoes);
         Assert.Equal(StringsStore.Get("inUse"), shoe("stickBasic").price.text);
+        Assert.Equal(StringsStore.Get("fcSelectButton"), shoe("stickReact").price.text);
+        Assert.All(shoes.Skip(2), id => Assert.True(!shoe(id).tileData.bought && sold(id)));
+        // Each shoe along the list runs faster and reacts sooner than the one before.
+        for (int i = 1; i < shoes.Length; i++)
+        {
+            Assert.True(bar(shoe(shoes[i]).tileData, AttributePanelValues.AttributeType.speed).increased > bar(shoe(shoes[i - 1]).tileData, AttributePanelValues.AttributeType.speed).increased);
+            Assert.True(bar(shoe(shoes[i]).tileData, AttributePanelValues.AttributeType.reactionTime).increased < bar(shoe(shoes[i - 1]).tileData, AttributePanelValues.AttributeType.reactionTime).increased);
+        }
 
         shoe("stickReact").buyButton.simulateClick();
 
