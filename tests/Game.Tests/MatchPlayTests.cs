@@ -67,7 +67,7 @@ public class MatchPlayTests : IDisposable
         var finish = new FinishTraining();
         var config = new MatchConfig
         {
-            id = "club2", gameMode = "practice", gameModeLogoName = "practice", gameLevel = 4, isReplay = true,
+            id = "club2", gameMode = "practice", gameModeLogoName = "practice", gameLevel = 7, isReplay = true,
             venue = new VenueConfig("park", "hard", "court-park-end1", "court-park-end2", false, true, false, null, string.Empty),
             player = computer("youMale"), opponent = computer("bossMale1"), playerRacquet = new Racquet(), opponentRacquet = new Racquet(),
             forfeitDialogue = ForfeitDialogue.create(), finishComponent = finish, finishSystem = typeof(FinishBossTrainingSystem),

@@ -495,7 +495,7 @@ public class MenuJobTests : IDisposable
     [Fact]
     public void ABossIntroductionContinuesToThePreMatchScreen()
     {
-        foreach (string drill in new[] { "practiceM1", "practiceM2", "practiceM3" })
+        foreach (string drill in new[] { "practiceM1", "practiceM2", "practiceM3", "practiceM13", "practiceM14", "practiceM15" })
             app.storeManager.progressStore.storePractice(new BestResultPractice { matchId = drill, attempts = 1, complete = true, stars = 3 });
         showPracticeMenu();
         press(drillTile(match => match != null && match.id == "club2"));
