@@ -94,6 +94,7 @@ public class PracticeEntityCreator : EntityCreator
 			}
 		}
 		GameObject score = null;
+		Action show = null;
         Vector3 position2 = default(Vector3);
 		if (GameModes.isTiming (config.id)) {
 			if (GameModes.isNovice2 (config.id) || GameModes.isIntermediate2 (config.id) || GameModes.isAdvanced2 (config.id)) {
@@ -108,6 +109,8 @@ public class PracticeEntityCreator : EntityCreator
 				PracticeHudTimingScore hudScore = PracticeHudTimingScore.create (Convert.ToInt32 (bestScore),
 				                                                                 0,//original non-started display is just 0 of 18
                                                                                  practiceComponent.maxAttempts, practiceComponent.requiredScore);
+				hudScore.practice = practiceComponent;
+				show = hudScore.show;
 				score = hudScore.gameObject;
 				// The timing HUD sits offset from the bottom corner by 6.8 across and 1.8 down;
 				// the other HUDs sit exactly on the corner.
@@ -117,12 +120,16 @@ public class PracticeEntityCreator : EntityCreator
 				// rows loses one, e.g. 11 gives 5 per row.
 				PracticeHudScore hudScore = PracticeHudScore.create (practiceComponent.requiredScore / rows, StringsStore.Get ("scoreTitlePractice" + config.gameLevel),
 				                                                     rows, StringsStore.Get ("balls"), practiceComponent.maxAttempts);
+				hudScore.practice = practiceComponent;
+				show = hudScore.show;
 				score = hudScore.gameObject;
 				position2 = new Vector3 (ScreenSize.screenExtents.x, -ScreenSize.screenExtents.y, 0);
 			}
 		} else {
 			PracticeHudScore hudScore = PracticeHudScore.create (practiceComponent.requiredScore / rows, StringsStore.Get ("scoreTitlePractice" + config.gameLevel),
 			                                                     rows, StringsStore.Get ("balls"), practiceComponent.maxAttempts);
+			hudScore.practice = practiceComponent;
+			show = hudScore.show;
 			score = hudScore.gameObject;
 			position2 = new Vector3 (ScreenSize.screenExtents.x, -ScreenSize.screenExtents.y, 0);
 		}
@@ -143,6 +150,12 @@ public class PracticeEntityCreator : EntityCreator
 		messageBus.incrementPracticeScore.add (practiceComponent.incrementScore);
 		messageBus.resetPracticeScore.add (practiceComponent.resetScore);
 		messageBus.decrementPracticeAttempt.add (practiceComponent.decrementAttempt);
+		// The score display shows the counts once the practice component has changed them, and again
+		// once a replay has reset them.
+		messageBus.incrementPracticeScore.add (show);
+		messageBus.resetPracticeScore.add (show);
+		messageBus.decrementPracticeAttempt.add (show);
+		messenger.replay.add (show);
 		messageBus.pause.add (pause.pause);
 		messageBus.resume.add (pause.resume);
 		

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The score display of the level-2 timing drills: the best run so far, the current run of the
-/// required length, and the lives left.
+/// required length, and the lives left. show writes the current run and lives of practice.
 /// </summary>
 [Serializable]
 public class PracticeHudTimingScore : MonoBehaviour
@@ -11,6 +11,7 @@ public class PracticeHudTimingScore : MonoBehaviour
 	public tk2dTextMesh best;
 	public tk2dTextMesh current;
 	public tk2dTextMesh lives;
+	public PracticeComponent practice;
 
 	public static PracticeHudTimingScore create(int bestScore, int currentScore, int maxAttempts, int requiredScore)
 	{
@@ -22,6 +23,12 @@ public class PracticeHudTimingScore : MonoBehaviour
 		hud.lives = hud.part<tk2dTextMesh>("Lives");
 		hud.lives.text = maxAttempts.ToString();
 		return hud;
+	}
+
+	public virtual void show()
+	{
+		current.text = practice.currentScore + "/" + practice.requiredScore;
+		lives.text = practice.remainingAttempts.ToString();
 	}
 
 	private T part<T>(string name) where T : Component

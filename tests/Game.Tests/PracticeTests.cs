@@ -179,6 +179,16 @@ public class PracticeTests : IDisposable
         Assert.Equal(strong, stored.complete);
         Assert.Equal(practice.maxAttempts - practice.remainingAttempts, stored.attempts);
         Assert.Equal(strong, match.finishComponent.won);
+        // The score display follows the count: the balls left and a lit target per good ball, or the
+        // timing run and lives left.
+        PracticeHudScore hud = UnityEngine.Object.FindObjectOfType<PracticeHudScore>();
+        PracticeHudTimingScore timing = UnityEngine.Object.FindObjectOfType<PracticeHudTimingScore>();
+        if (hud)
+        {
+            Assert.Equal(StringsStore.Get("balls") + " " + practice.remainingAttempts, hud.balls.text);
+            Assert.Equal(Math.Min(practice.currentScore, hud.targets.Count), hud.targets.FindAll(target => target.color == Color.white).Count);
+        }
+        else Assert.Equal(new[] { practice.currentScore + "/" + practice.requiredScore, practice.remainingAttempts.ToString() }, new[] { timing.current.text, timing.lives.text });
         if (game is BallMachineGame)
         {
             // The machine feeds its deliveries in order, starting the list again after the last.
@@ -264,6 +274,21 @@ public class PracticeTests : IDisposable
         Score player = game.getEngine().getEntityByName("player").GetComponent<Score>();
         Assert.Equal(new[] { 0, 0 }, new[] { player.totalPoints, player.sets });
         Assert.Single(finished);
+    }
+
+    [Fact]
+    public void AWonBossTrainingPromotesTheTier()
+    {
+        UnityEngine.Random.seed = 4;
+        MatchConfig match = level(GameModes.bossNoviceMale, true);
+        var finished = new List<(bool, bool)>();
+        start(match, finished, new List<(bool, bool)>());
+
+        Assert.True(EngineLoop.runUntil(() => finished.Count > 0, 3000));
+
+        Assert.Equal(new[] { (true, false) }, finished);
+        Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("propackPromotion"));
+        Assert.Equal(StringsStore.Get("practiceSuccess7"), GameObject.Find("FinishMessage").GetComponent<FinishMessage>().subMessage);
     }
 
     [Fact]
