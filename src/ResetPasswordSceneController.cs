@@ -55,12 +55,12 @@ public class ResetPasswordSceneController : ViewContainer
 	}
 
 	public virtual void backToGarteNoSignIn() {
-		app.popView();
+		app.replaceView("Gartenologin");
 	}
 
 	/// <summary>
-	/// Only one confirmation is ever created, so a late second callback adds nothing. OK on it pops
-	/// this view.
+	/// Only one confirmation is ever created, so a late second callback adds nothing. OK on it
+	/// returns to the sign-in, which this view replaced.
 	/// </summary>
 	public virtual void emailSent(bool sent) {
 		if( confirmatonMessage == null)   {

@@ -11,7 +11,7 @@ using Xunit;
 
 // The first-run and account screens, each driven through its own controller as App shows it: the tour
 // choice with its anonymous account, the tour switch, the name and appearance screens, linking the
-// account, the login screen, the password reset and the forced logout. Requests go to the server
+// account, the e-mail account screen, the login screen, the password reset and the forced logout. Requests go to the server
 // stand-in on this machine; each test starts on a fresh data folder.
 [Collection("Engine")]
 public class OnboardingTests : IDisposable
@@ -54,7 +54,15 @@ public class OnboardingTests : IDisposable
             part<tk2dUIItem>("ResetPasswordButton");
             controller<ResetPasswordSceneController>("ResetPasswordScene", null);
         };
-        foreach (string view in new[] { "MainMenu", "ClubMenu", "Gartenologin" })
+        EngineLoop.sceneBuilders["Gartenologin"] = () =>
+        {
+            part<tk2dUITextInput>("EmailInput");
+            part<tk2dUITextInput>("PasswordInput");
+            foreach (string button in new[] { "LoginButton", "CreateAccountButton", "ForgotPasswordButton" })
+                part<tk2dUIItem>(button);
+            controller<GartenologinController>("Gartenologin", null);
+        };
+        foreach (string view in new[] { "MainMenu", "ClubMenu" })
             EngineLoop.sceneBuilders[view] = () => controller<Destination>(view, null);
         EngineLoop.prefabBuilders["Components/MessagePopup"] = prefab =>
         {
@@ -249,6 +257,26 @@ public class OnboardingTests : IDisposable
     private static void press(string button)
     {
         GameObject.Find(button).GetComponent<tk2dUIItem>().simulateClick();
+    }
+
+    // Types the e-mail and password on the e-mail account screen and presses the button.
+    private static void enter(string email, string password, string button)
+    {
+        GameObject.Find("EmailInput").GetComponent<tk2dUITextInput>().Text = email;
+        GameObject.Find("PasswordInput").GetComponent<tk2dUITextInput>().Text = password;
+        press(button);
+    }
+
+    // The existing player, on the e-mail account screen opened from the account link over the main menu.
+    private void openEmailSignInFromTheAccountLink()
+    {
+        existingPlayer(true, true);
+        app.pushView("MainMenu");
+        Assert.True(shows("MainMenu"));
+        app.pushView("AnonymousLogin");
+        Assert.True(shows<AnonymousLoginController>());
+        press("GarteNoButton");
+        Assert.True(shows<GartenologinController>());
     }
 
     private static Signal1 on<T>(Action<T> listener)
@@ -512,14 +540,70 @@ public class OnboardingTests : IDisposable
     }
 
     [Fact]
+    public void AnAnonymousPlayerLinksANewEmailAccountAndReturnsBelowTheAccountLink()
+    {
+        startServer();
+        startApp();
+        openEmailSignInFromTheAccountLink();
+
+        enter("ann@example.com", "secret", "CreateAccountButton");
+
+        Assert.True(shows("MainMenu"));
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.isGarteNoAccount);
+        Assert.True(new AccountStore(app.storeManager).retrievePlayer().isGarteNoAccount);
+        Assert.Equal(player.playerId, (string)post("auth", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}")["playerId"]);
+    }
+
+    [Fact]
+    public void AnEmptyPasswordIsRefusedAndAWrongOneShowsTheServersErrorAndKeepsThePlayerAnonymous()
+    {
+        startServer();
+        post("registration", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}");
+        startApp();
+        openEmailSignInFromTheAccountLink();
+
+        enter("ann@example.com", "", "LoginButton");
+        Assert.Equal("userNameMissing", GameObject.Find("Message").GetComponent<CCText>().Text);
+        enter("ann@example.com", "wrong", "LoginButton");
+
+        Assert.True(received("POST", "/auth"));
+        Assert.True(waitFor(() => GameObject.Find("Message").GetComponent<CCText>().Text == "loginFailedError"));
+        Assert.IsType<GartenologinController>(app.currentView);
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.True(player.isAnonymous);
+        Assert.False(player.isGarteNoAccount);
+    }
+
+    [Fact]
+    public void OnANewDeviceTheEmailAccountLogsInFromTheLoginScreen()
+    {
+        startServer();
+        string playerId = (string)post("registration", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}")["playerId"];
+        startApp();
+        Assert.True(waitFor(() => NetAvailabiltyService.isAvailable));
+        app.pushView("Login");
+        Assert.True(shows<LoginSelection>());
+        press("GarteNoButton");
+        Assert.True(shows<GartenologinController>());
+
+        enter("ann@example.com", "secret", "LoginButton");
+
+        Assert.True(shows<TourSelectionMenu>());
+        PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
+        Assert.Equal(playerId, player.playerId);
+        Assert.True(player.isGarteNoAccount && !player.isAnonymous);
+    }
+
+    [Fact]
     public void AResetMailIsAskedForAndOkReturnsToTheSignIn()
     {
         startServer();
         post("registration", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}");
         startApp();
         app.pushView("Gartenologin");
-        Assert.True(shows("Gartenologin"));
-        app.pushView("ResetPasswordScene");
+        Assert.True(shows<GartenologinController>());
+        press("ForgotPasswordButton");
         Assert.True(shows<ResetPasswordSceneController>());
 
         GameObject.Find("EmailInput").GetComponent<tk2dUITextInput>().Text = "ann@example.com";
@@ -530,7 +614,7 @@ public class OnboardingTests : IDisposable
         Assert.True(waitFor(() => (confirmation = UnityEngine.Object.FindObjectOfType<ResetPasswordConfirmation>()) != null));
         Assert.NotEqual("tryAgainError", confirmation.message.Text);
         confirmation.okButton.simulateClick();
-        Assert.True(shows("Gartenologin"));
+        Assert.True(shows<GartenologinController>());
     }
 
     [Fact]
