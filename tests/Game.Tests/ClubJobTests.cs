@@ -576,7 +576,7 @@ public class ClubJobTests : IDisposable
         SettingsMenu settings = openSettings();
 
         show(() => settings.notificationsButton.simulateClick());
-        Assert.Equal("pushNotificationTitle", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("pushNotificationTitle"), UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
         show(() => popupButton("OkButton").simulateClick());
 
         Assert.Equal(0.0, app.storeManager.settingsStore.retrieve("pushNotificationStatus"));
@@ -743,7 +743,7 @@ public class ClubJobTests : IDisposable
         ClubMenu club = openClubMenu();
 
         show(() => club.logoutHandler.logoutButton.simulateClick());
-        Assert.Equal("logoutTitle", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("logoutTitle"), UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
         popupButton("OkButton").simulateClick();
 
         Assert.True(GameServerProcess.waitFor(() => Application.loadedLevelName == "TourSelectionMenu"));
@@ -764,7 +764,7 @@ public class ClubJobTests : IDisposable
         SettingsMenu settings = openSettings();
 
         show(() => settings.resetGameButton.simulateClick());
-        Assert.Equal("resetGame", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("resetGame"), UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
         popupButton("OkButton").simulateClick();
 
         Assert.True(GameServerProcess.waitFor(() => Application.loadedLevelName == "ChangeTourMenu"));

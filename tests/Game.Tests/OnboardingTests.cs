@@ -447,7 +447,7 @@ public class OnboardingTests : IDisposable
         press("GooglePlusButton");
         EngineLoop.runFor(0.5f);
 
-        Assert.Equal("loginFailedError", GameObject.Find("Message").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("loginFailedError"), GameObject.Find("Message").GetComponent<CCText>().Text);
         Assert.Equal(0, app.activityIndicator.GetComponent<AlphaChannel>().alpha);
         Assert.IsType<AnonymousLoginController>(app.currentView);
         PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
@@ -498,7 +498,7 @@ public class OnboardingTests : IDisposable
 
         press("AnonymousButton");
         EngineLoop.runFor(0.5f);
-        Assert.Equal("networkUnavailableWarning", GameObject.Find("Message").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("networkUnavailableWarning"), GameObject.Find("Message").GetComponent<CCText>().Text);
         press("okButton");
         Assert.True(shows<TourSelectionMenu>());
         press("MenTour");
