@@ -586,11 +586,21 @@ public class ClubJobTests : IDisposable
         Assert.Empty(errors);
     }
 
+    // The message of the notifications popup the settings open, closed again with OK.
+    private string notificationsMessage()
+    {
+        show(() => ((SettingsMenu)app.currentView).notificationsButton.simulateClick());
+        string message = UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Message").GetComponent<CCText>().Text;
+        show(() => popupButton("OkButton").simulateClick());
+        return message;
+    }
+
     [Fact]
     public void ALanguageChosenIsAppliedOnLeavingAndTheSettingsShowAgain()
     {
         openSettings();
         scene<SelectLanguageController>("SelectLanguage", null);
+        string english = notificationsMessage();
 
         show(() => ((SettingsMenu)app.currentView).languageButton.simulateClick());
         SelectLanguageController languages = Assert.IsType<SelectLanguageController>(app.currentView);
@@ -602,6 +612,10 @@ public class ClubJobTests : IDisposable
         Assert.Equal(1, app.appLanguageIndex);
         Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("appLanguageIndex"));
         Assert.Equal("fr", app.storeManager.stringsStore.getDeviceLanguage());
+        string french = notificationsMessage();
+        Assert.NotEqual("pushNotificationMessage", english);
+        Assert.NotEqual("pushNotificationMessage", french);
+        Assert.NotEqual(english, french);
         Assert.Empty(errors);
     }
 

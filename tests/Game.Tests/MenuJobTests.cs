@@ -365,6 +365,17 @@ public class MenuJobTests : IDisposable
     }
 
     [Fact]
+    public void TheFirstMenuShowsANewPlayerTheCoachsWelcomeMailInWords()
+    {
+        showMainMenu();
+
+        EmailMessagePopup mail = UnityEngine.Object.FindObjectOfType<EmailMessagePopup>();
+        Assert.Equal(StringsStore.Get("WelcomeMessageNewUser"), mail.messageText.Text);
+        Assert.NotEqual("WelcomeMessageNewUser", mail.messageText.Text);
+        Assert.NotEqual("play", mail.actionButtonText.Text);
+    }
+
+    [Fact]
     public void TheBackKeyAsksBeforeQuittingAndOkQuits()
     {
         trained();
