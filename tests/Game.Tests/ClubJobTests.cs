@@ -596,7 +596,7 @@ public class ClubJobTests : IDisposable
         SettingsMenu settings = openSettings();
 
         show(() => settings.notificationsButton.simulateClick());
-        Assert.Equal("pushNotificationTitle", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("pushNotificationTitle"), UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
         show(() => popupButton("OkButton").simulateClick());
 
         Assert.Equal(0.0, app.storeManager.settingsStore.retrieve("pushNotificationStatus"));
@@ -606,11 +606,21 @@ public class ClubJobTests : IDisposable
         Assert.Empty(errors);
     }
 
+    // The message of the notifications popup the settings open, closed again with OK.
+    private string notificationsMessage()
+    {
+        show(() => ((SettingsMenu)app.currentView).notificationsButton.simulateClick());
+        string message = UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Message").GetComponent<CCText>().Text;
+        show(() => popupButton("OkButton").simulateClick());
+        return message;
+    }
+
     [Fact]
     public void ALanguageChosenIsAppliedOnLeavingAndTheSettingsShowAgain()
     {
         openSettings();
         scene<SelectLanguageController>("SelectLanguage", null);
+        string english = notificationsMessage();
 
         show(() => ((SettingsMenu)app.currentView).languageButton.simulateClick());
         SelectLanguageController languages = Assert.IsType<SelectLanguageController>(app.currentView);
@@ -622,6 +632,10 @@ public class ClubJobTests : IDisposable
         Assert.Equal(1, app.appLanguageIndex);
         Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("appLanguageIndex"));
         Assert.Equal("fr", app.storeManager.stringsStore.getDeviceLanguage());
+        string french = notificationsMessage();
+        Assert.NotEqual("pushNotificationMessage", english);
+        Assert.NotEqual("pushNotificationMessage", french);
+        Assert.NotEqual(english, french);
         Assert.Empty(errors);
     }
 
@@ -763,7 +777,7 @@ public class ClubJobTests : IDisposable
         ClubMenu club = openClubMenu();
 
         show(() => club.logoutHandler.logoutButton.simulateClick());
-        Assert.Equal("logoutTitle", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("logoutTitle"), UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
         popupButton("OkButton").simulateClick();
 
         Assert.True(GameServerProcess.waitFor(() => Application.loadedLevelName == "TourSelectionMenu"));
@@ -784,7 +798,7 @@ public class ClubJobTests : IDisposable
         SettingsMenu settings = openSettings();
 
         show(() => settings.resetGameButton.simulateClick());
-        Assert.Equal("resetGame", UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("resetGame"), UnityEngine.Object.FindObjectOfType<OkContinue>().transform.Find("Title").GetComponent<CCText>().Text);
         popupButton("OkButton").simulateClick();
 
         Assert.True(GameServerProcess.waitFor(() => Application.loadedLevelName == "ChangeTourMenu"));
