@@ -69,6 +69,7 @@ INSERT INTO strings VALUES('userNameMissing','Digite seu {0}.');
 INSERT INTO strings VALUES('firstNameLabel','nome');
 INSERT INTO strings VALUES('surNameLabel','sobrenome');
 INSERT INTO strings VALUES('emailOrUsername','E-mail ou nome de usuário');
+INSERT INTO strings VALUES('passwordLabel','senha');
 INSERT INTO strings VALUES('tryAgainError','Algo deu errado. Tente novamente.');
 
 -- Social sharing and friends

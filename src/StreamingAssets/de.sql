@@ -69,6 +69,7 @@ INSERT INTO strings VALUES('userNameMissing','Bitte gib deinen {0} ein.');
 INSERT INTO strings VALUES('firstNameLabel','Vornamen');
 INSERT INTO strings VALUES('surNameLabel','Nachnamen');
 INSERT INTO strings VALUES('emailOrUsername','E-Mail oder Benutzername');
+INSERT INTO strings VALUES('passwordLabel','Passwort');
 INSERT INTO strings VALUES('tryAgainError','Etwas ist schiefgelaufen. Bitte versuch es erneut.');
 
 -- Social sharing and friends

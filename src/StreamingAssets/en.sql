@@ -69,6 +69,7 @@ INSERT INTO strings VALUES('userNameMissing','Please enter your {0}.');
 INSERT INTO strings VALUES('firstNameLabel','first name');
 INSERT INTO strings VALUES('surNameLabel','surname');
 INSERT INTO strings VALUES('emailOrUsername','Email or username');
+INSERT INTO strings VALUES('passwordLabel','password');
 INSERT INTO strings VALUES('tryAgainError','Something went wrong. Please try again.');
 
 -- Social sharing and friends

@@ -69,6 +69,7 @@ INSERT INTO strings VALUES('userNameMissing','Escribe tu {0}.');
 INSERT INTO strings VALUES('firstNameLabel','nombre');
 INSERT INTO strings VALUES('surNameLabel','apellido');
 INSERT INTO strings VALUES('emailOrUsername','Correo o usuario');
+INSERT INTO strings VALUES('passwordLabel','contraseña');
 INSERT INTO strings VALUES('tryAgainError','Algo ha fallado. Inténtalo de nuevo.');
 
 -- Social sharing and friends

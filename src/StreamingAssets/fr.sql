@@ -69,6 +69,7 @@ INSERT INTO strings VALUES('userNameMissing','Veuillez saisir votre {0}.');
 INSERT INTO strings VALUES('firstNameLabel','prénom');
 INSERT INTO strings VALUES('surNameLabel','nom');
 INSERT INTO strings VALUES('emailOrUsername','E-mail ou nom d''utilisateur');
+INSERT INTO strings VALUES('passwordLabel','mot de passe');
 INSERT INTO strings VALUES('tryAgainError','Une erreur est survenue. Veuillez réessayer.');
 
 -- Social sharing and friends

@@ -69,6 +69,7 @@ INSERT INTO strings VALUES('userNameMissing','Inserisci il tuo {0}.');
 INSERT INTO strings VALUES('firstNameLabel','nome');
 INSERT INTO strings VALUES('surNameLabel','cognome');
 INSERT INTO strings VALUES('emailOrUsername','Email o nome utente');
+INSERT INTO strings VALUES('passwordLabel','password');
 INSERT INTO strings VALUES('tryAgainError','Qualcosa è andato storto. Riprova.');
 
 -- Social sharing and friends

@@ -564,7 +564,7 @@ public class OnboardingTests : IDisposable
         openEmailSignInFromTheAccountLink();
 
         enter("ann@example.com", "", "LoginButton");
-        Assert.Equal("userNameMissing", GameObject.Find("Message").GetComponent<CCText>().Text);
+        Assert.Equal(string.Format(StringsStore.Get("userNameMissing"), StringsStore.Get("passwordLabel")), GameObject.Find("Message").GetComponent<CCText>().Text);
         enter("ann@example.com", "wrong", "LoginButton");
 
         Assert.True(received("POST", "/auth"));
