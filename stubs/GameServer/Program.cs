@@ -118,7 +118,7 @@ static class Program
 				case "splashUpdates": return new JsonObject();
 				case "search":
 					string q = (query["q"] ?? "").ToLowerInvariant();
-					return new JsonArray(Players().Where(p => q.Length > 0 && new[] { "displayName", "firstName", "lastName" }
+					return new JsonArray(Players().Where(p => q.Length > 0 && new[] { "displayName", "firstName", "lastName", "email" }
 						.Any(k => (Str(p[k]) ?? "").ToLowerInvariant().Contains(q))).Select(p => Friend(p, null)).ToArray());
 			}
 			return null;
@@ -164,8 +164,9 @@ static class Program
 				return new JsonArray(Following(player).Select(kv => (kv, friend: Find(kv.Key))).Where(x => x.friend != null
 					&& Math.Max(Long(x.kv.Value), Long(x.friend["updated"])) >= since).Select(x => Friend(x.friend, player)).ToArray());
 			case "POST follow":
+				// The game's own service ("garteno") sends player ids; the others their services' ids.
 				string service = Str(body["service"]);
-				var followed = (body["serviceIds"] as JsonArray ?? new JsonArray()).Select(n => FindByLogin(service, Str(n)))
+				var followed = (body["serviceIds"] as JsonArray ?? new JsonArray()).Select(n => service == "garteno" ? Find(Str(n)) : FindByLogin(service, Str(n)))
 					.Where(f => f != null && f != player).Distinct().ToList();
 				foreach (var f in followed) player["following"][Str(f["playerId"])] = Now();
 				return new JsonArray(followed.Select(f => Friend(f, player)).ToArray());

@@ -631,25 +631,28 @@ public class ClubJobTests : IDisposable
         return signal;
     }
 
-    // A device's anonymous sign-in on the server stand-in, as LoginSelection makes it.
-    private STPlayer deviceLogin(string deviceId)
+    // A device's anonymous sign-in on the server stand-in, as LoginSelection makes it, or with an
+    // e-mail the sign-up of an account of the game's own.
+    private STPlayer deviceLogin(string deviceId, string email = null)
     {
         Server.clearUrls();
         STPlayer player = null;
         object error = null;
-        Server.sendDeviceLogin(deviceId, on<STPlayer>(p => player = p), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed"));
+        Signal1 signedIn = on<STPlayer>(p => player = p), failed = on<object>(e => error = e ?? "failed");
+        if (email == null) Server.sendDeviceLogin(deviceId, signedIn, failed, failed);
+        else Server.createStickTennisAccount(email, "secret", signedIn, failed, failed);
         Assert.True(GameServerProcess.waitFor(() => player != null || error != null));
         Assert.Null(error);
         return player;
     }
 
     // The server stand-in holding a friend with 250 tour points, and the player, signed in there,
-    // following that friend.
+    // following that friend, found by e-mail.
     private void signedInWithAFriend()
     {
         server = GameServerProcess.start(null);
         app.netAvailabiltyService = new NetAvailabiltyService();
-        STPlayer friend = deviceLogin("friend-device");
+        STPlayer friend = deviceLogin(null, "friend@example.com");
         var results = new TournamentResults { playerId = friend.playerId, matchId = 1, seasonId = 1, tourId = "mensTour" };
         results.results.Add(new TournamentResult { playerId = friend.playerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
         bool? done = null;
@@ -659,8 +662,14 @@ public class ClubJobTests : IDisposable
         STPlayer me = deviceLogin("player-device");
         AccountStore accounts = app.storeManager.accountStore;
         accounts.savePlayer(new STPlayer { playerId = me.playerId, displayName = "Ann Smith", firstName = "Ann", lastName = "Smith", avatar = accounts.retrievePlayerAvatar() });
+        // SearchFriendsPopup's search, then the follow FriendsTablePopup sends for the tile picked.
+        Hashtable found = null;
+        Server.searchFriends("friend@example.com", on<Hashtable>(f => found = f), on<object>(e => { }), on<object>(e => { }));
+        Assert.True(GameServerProcess.waitFor(() => found != null));
+        STFriend picked = Assert.IsType<STFriend>(Assert.Single(found.Values.Cast<object>()));
         done = null;
-        Server.followPlayers("device", new List<string> { "friend-device" }, on<object>(r => done = true), on<object>(e => done = false), on<object>(e => done = false));
+        app.storeManager.garteNoService.onFriendsFollowed.add(new Action<bool>(ok => done = ok));
+        app.storeManager.garteNoService.followFriends(new List<string> { picked.player.playerId });
         Assert.True(GameServerProcess.waitFor(() => done != null) && done.Value);
     }
 
