@@ -391,10 +391,11 @@ static class Program
 		return Strings(json);
 	}
 
-	// Tour points: the sum of the player's own rows' totals over their stored tournaments.
+	// Tour points: the sum of the player's own rows' totals over their stored tournaments (the game
+	// posts its own row under "user", ProgressStore.internalPlayerId).
 	static long Points(JsonObject p) =>
 		p["tournaments"].AsObject().Sum(kv => (kv.Value["results"] as JsonArray ?? new JsonArray())
-			.Where(r => Str(r["player"]) == Str(p["playerId"])).Sum(r => Long(r["total"])));
+			.Where(r => Str(r["player"]) == "user").Sum(r => Long(r["total"])));
 
 	// The current rank is kept under this week; previous is the latest kept from an earlier week.
 	static JsonObject TourRank(JsonObject p)

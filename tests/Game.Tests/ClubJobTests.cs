@@ -654,7 +654,7 @@ public class ClubJobTests : IDisposable
         app.netAvailabiltyService = new NetAvailabiltyService();
         STPlayer friend = deviceLogin(null, "friend@example.com");
         var results = new TournamentResults { playerId = friend.playerId, matchId = 1, seasonId = 1, tourId = "mensTour" };
-        results.results.Add(new TournamentResult { playerId = friend.playerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
+        results.results.Add(new TournamentResult { playerId = ProgressStore.internalPlayerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
         bool? done = null;
         Server.submitTournamentResult(results, new JsonRequest(on<bool>(ok => done = ok), on<object>(e => done = false), on<object>(e => done = false)));
         Assert.True(GameServerProcess.waitFor(() => done != null) && done.Value);

@@ -174,7 +174,7 @@ public partial class NetworkTests
     {
         STPlayer player = login("ranking-device");
         var results = new TournamentResults { playerId = player.playerId, matchId = 1, seasonId = 1, tourId = "mensTour" };
-        results.results.Add(new TournamentResult { playerId = player.playerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
+        results.results.Add(new TournamentResult { playerId = ProgressStore.internalPlayerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
         bool? saved = null;
         object error = null;
 
