@@ -183,7 +183,9 @@ static class Program
 				return new JsonArray(db["eventResults"].AsObject().Where(kv => kv.Value[id] != null && Long(kv.Value[id]["time"]) >= since)
 					.Select(kv => ResultJson(kv.Key, id, null)).ToArray());
 			case "POST tour/result":
-				player["tournaments"][Str(body["season"]) + "_" + Str(body["matchId"])] = body;
+				string tournament = Str(body["season"]) + "_" + Str(body["matchId"]);
+				if (player["tournaments"][tournament] == null) TourTrophy(player, body);
+				player["tournaments"][tournament] = body;
 				return Ok();
 			case "GET tour/tournaments":
 				return new JsonArray(player["tournaments"].AsObject().Select(kv => TournamentJson(kv.Value)).ToArray());
@@ -396,6 +398,24 @@ static class Program
 	static long Points(JsonObject p) =>
 		p["tournaments"].AsObject().Sum(kv => (kv.Value["results"] as JsonArray ?? new JsonArray())
 			.Where(r => Str(r["player"]) == "user").Sum(r => Long(r["total"])));
+
+	// A first submission of a tournament whose own row reached the final (round F, or Finish for the
+	// winner, as the tour's round count gives them) adds the tour's winner or runner-up trophy.
+	static void TourTrophy(JsonObject player, JsonObject body)
+	{
+		var tour = (ReadFile(Path.GetFileName(Str(body["tourId"]) ?? "") + ".json")?["tours"] as JsonArray)?.FirstOrDefault(t => Str(t["matchId"]) == Str(body["matchId"]));
+		var row = (body["results"] as JsonArray)?.FirstOrDefault(r => Str(r["player"]) == "user");
+		if (tour == null || row == null) return;
+		// Tour.totalRounds: six rounds unless the winner is worth exactly 500 points.
+		long final = Long(tour["points"]?["winner"]) == 500 ? 4 : 5;
+		if (Long(row["round"]) < final) return;
+		string image = Str(tour["trophies"]?[Long(row["round"]) > final ? "winner" : "runnerUp"]) ?? "";
+		// STTrophy reads the image held in the hands, which TrophyURL names with "_hands" before the "@".
+		int at = image.LastIndexOf('@');
+		player["trophies"].AsArray().Add(new JsonObject {
+			["title"] = Str(tour["title"]) ?? "", ["description"] = Str(tour["description"]) ?? "", ["time"] = Now().ToString(),
+			["gameMode"] = "tour", ["image"] = at < 0 ? image : image.Insert(at, "_hands") });
+	}
 
 	// The current rank is kept under this week; previous is the latest kept from an earlier week.
 	static JsonObject TourRank(JsonObject p)

@@ -433,19 +433,58 @@ public class ClubJobTests : IDisposable
         Assert.Empty(errors);
     }
 
-    [Fact]
-    public void TheTrophyCabinetShowsTheWorldRankAndItsRankButtonOpensTheRanking()
+    // The first tour of season 1 won, each of the player's matches 6-3 and stored by PostTourScoreHandler
+    // as a tour match's end stores it: the final's sends the tournament to the server.
+    private void winFirstTour()
     {
-        app.storeManager.playerTourRankStore.updatePlayerRanking(new STPlayerTourRank { current = new TourRank { week = 3, points = 420, worldRank = 12 } });
+        File.Copy(Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "mensTour.json"), Path.Combine(folder, "mensTour.json"));
+        StoreManager stores = app.storeManager;
+        Tour tour = stores.tourStore.retrieveTour(1, "1");
+        List<SeedConfig> seeds = stores.tourStore.retrieveTourSeeds(tour.matchId);
+        var draw = new TourDrawStatus(seeds, seeds.Find(seed => seed.isYou), tour.numberOfSets, true, tour.totalRounds, stores.settingsStore);
+        GameObject scores = new GameObject("Scores");
+        ScoreConfig six = scores.AddComponent<ScoreConfig>(), three = scores.AddComponent<ScoreConfig>();
+        six.set1 = 6;
+        three.set1 = 3;
+        Score won = scores.AddComponent<Score>(), lost = scores.AddComponent<Score>();
+        won.sets = 1;
+        bool? submitted = null;
+        stores.tourService.onResultSubmit.add(new Action<TournamentResult>(result => submitted = result != null));
+        for (int round = 0; round <= TourProgress.Round.F(tour.totalRounds); round++)
+        {
+            SlamMatchResult next = draw.getNextPlayerMatch();
+            var match = new MatchConfig { id = tour.matchId, seasonId = 1, gameLevel = draw.currentRound, totalRounds = draw.totalRounds, player = next.player1.player, opponent = next.player2.player };
+            new GameType(tour.numberOfSets).assign(match);
+            new PostTourScoreHandler(stores, draw, new FinishTour()).storeScore(match, six, three, won, lost, TimeSpan.FromMinutes(5));
+        }
+        Assert.True(GameServerProcess.waitFor(() => submitted != null) && submitted.Value);
+    }
+
+    [Fact]
+    public void AfterAWonTourTheTrophyCabinetHoldsItsTrophyAndTheServersRankAndItsRankButtonOpensTheRanking()
+    {
+        signedInWithAFriend();
+        winFirstTour();
+        // As the game fetches them at its start: the rank (500 points, above the friend's 250) and the trophies.
+        bool rank = false;
+        app.storeManager.rankingService.onTourRankFetched.add(new Action<object>(fetched => rank = true));
+        app.storeManager.rankingService.fetchPlayerRank(true);
+        app.storeManager.trophyService.fetchTrophies(true);
+        Assert.True(GameServerProcess.waitFor(() => rank && app.storeManager.accountStore.retrieveTrophies() != null));
+        Assert.Equal(500, app.storeManager.playerTourRankStore.loadPlayerRankFromDB(app.storeManager.accountStore.retrievePlayer()).current.points);
         EngineLoop.prefabBuilders["Characters/" + CharacterModel.model3_thumb] = prefab => { };
+        EngineLoop.prefabBuilders["Tiles/TrophyTile"] = prefab => { prefab.AddComponent<tk2dUIItem>(); fill(prefab.AddComponent<TrophyItemRenderer>()); };
         scene<TrophyCabinet>("TrophyCabinet", cabinet => cabinet.trophyDetailPanel.gameObject.SetActive(false), "Scroller", "CharacterPortraitTransform");
 
         show(() => app.pushView("TrophyCabinet"));
         TrophyCabinet shownCabinet = Assert.IsType<TrophyCabinet>(app.currentView);
         Assert.Equal("Ann Smith", shownCabinet.playerName.text);
-        Assert.Equal("12", shownCabinet.playerRank.text);
-        Assert.Equal("0", shownCabinet.trophiesCount.text);
-        Assert.Equal(StringsStore.Get("emptyTrophyCabinetMessage"), shownCabinet.emptyCabinetMessage.text);
+        Assert.Equal("1", shownCabinet.playerRank.text);
+        Assert.Equal("1", shownCabinet.trophiesCount.text);
+        STTrophy trophy = shown<TrophyItemRenderer>().Single().tileData.trophy;
+        Assert.Equal(new[] { "tour", "Spring Open" }, new[] { trophy.gameMode, trophy.title });
+        Assert.Equal(app.storeManager.tourStore.retrieveTour(1, "1").trophies.winner.normalURL, trophy.image.normalURL);
+        Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("tourTrophiesCount"));
 
         show(() => shownCabinet.rankInfoButton.simulateClick());
         Assert.Equal("RankingScene", Application.loadedLevelName);
