@@ -171,6 +171,24 @@ public class MatchPlayTests : IDisposable
     }
 
     [Fact]
+    public void TheExhibitionsOpponentPlaysItsPointsAndWinsSome()
+    {
+        UnityEngine.Random.seed = 3;
+        var finished = new List<(bool, bool)>();
+        // The server stand-in's exhibition opponent, as ExhibitionMatch reads it, against a computer player in a
+        // daily points game.
+        string file = Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "exhibitionEvents.json");
+        var json = (SimpleJSON.JSONClass)SimpleJSON.JSON.Parse(File.ReadAllText(file))["events"].Childs.First();
+        MatchConfig config = dailyMatch("points", 7);
+        config.opponent = ExhibitionMatch.parseJSON(json).opponent;
+        Tennis tennis = start(config, finished, new List<(bool, bool)>());
+
+        Assert.True(EngineLoop.runUntil(() => finished.Count > 0, 600));
+
+        Assert.InRange(tennis.getEngine().getEntityByName("opponent").GetComponent<Score>().totalPoints, 2, 7);
+    }
+
+    [Fact]
     public void AForfeitFromThePauseCardEndsTheMatchAsLost()
     {
         UnityEngine.Random.seed = 5;
