@@ -118,7 +118,7 @@ static class Program
 				case "splashUpdates": return new JsonObject();
 				case "search":
 					string q = (query["q"] ?? "").ToLowerInvariant();
-					return new JsonArray(Players().Where(p => q.Length > 0 && new[] { "displayName", "firstName", "lastName" }
+					return new JsonArray(Players().Where(p => q.Length > 0 && new[] { "displayName", "firstName", "lastName", "email" }
 						.Any(k => (Str(p[k]) ?? "").ToLowerInvariant().Contains(q))).Select(p => Friend(p, null)).ToArray());
 			}
 			return null;
@@ -164,8 +164,9 @@ static class Program
 				return new JsonArray(Following(player).Select(kv => (kv, friend: Find(kv.Key))).Where(x => x.friend != null
 					&& Math.Max(Long(x.kv.Value), Long(x.friend["updated"])) >= since).Select(x => Friend(x.friend, player)).ToArray());
 			case "POST follow":
+				// The game's own service ("garteno") sends player ids; the others their services' ids.
 				string service = Str(body["service"]);
-				var followed = (body["serviceIds"] as JsonArray ?? new JsonArray()).Select(n => FindByLogin(service, Str(n)))
+				var followed = (body["serviceIds"] as JsonArray ?? new JsonArray()).Select(n => service == "garteno" ? Find(Str(n)) : FindByLogin(service, Str(n)))
 					.Where(f => f != null && f != player).Distinct().ToList();
 				foreach (var f in followed) player["following"][Str(f["playerId"])] = Now();
 				return new JsonArray(followed.Select(f => Friend(f, player)).ToArray());
@@ -182,7 +183,9 @@ static class Program
 				return new JsonArray(db["eventResults"].AsObject().Where(kv => kv.Value[id] != null && Long(kv.Value[id]["time"]) >= since)
 					.Select(kv => ResultJson(kv.Key, id, null)).ToArray());
 			case "POST tour/result":
-				player["tournaments"][Str(body["season"]) + "_" + Str(body["matchId"])] = body;
+				string tournament = Str(body["season"]) + "_" + Str(body["matchId"]);
+				if (player["tournaments"][tournament] == null) TourTrophy(player, body);
+				player["tournaments"][tournament] = body;
 				return Ok();
 			case "GET tour/tournaments":
 				return new JsonArray(player["tournaments"].AsObject().Select(kv => TournamentJson(kv.Value)).ToArray());
@@ -390,10 +393,29 @@ static class Program
 		return Strings(json);
 	}
 
-	// Tour points: the sum of the player's own rows' totals over their stored tournaments.
+	// Tour points: the sum of the player's own rows' totals over their stored tournaments (the game
+	// posts its own row under "user", ProgressStore.internalPlayerId).
 	static long Points(JsonObject p) =>
 		p["tournaments"].AsObject().Sum(kv => (kv.Value["results"] as JsonArray ?? new JsonArray())
-			.Where(r => Str(r["player"]) == Str(p["playerId"])).Sum(r => Long(r["total"])));
+			.Where(r => Str(r["player"]) == "user").Sum(r => Long(r["total"])));
+
+	// A first submission of a tournament whose own row reached the final (round F, or Finish for the
+	// winner, as the tour's round count gives them) adds the tour's winner or runner-up trophy.
+	static void TourTrophy(JsonObject player, JsonObject body)
+	{
+		var tour = (ReadFile(Path.GetFileName(Str(body["tourId"]) ?? "") + ".json")?["tours"] as JsonArray)?.FirstOrDefault(t => Str(t["matchId"]) == Str(body["matchId"]));
+		var row = (body["results"] as JsonArray)?.FirstOrDefault(r => Str(r["player"]) == "user");
+		if (tour == null || row == null) return;
+		// Tour.totalRounds: six rounds unless the winner is worth exactly 500 points.
+		long final = Long(tour["points"]?["winner"]) == 500 ? 4 : 5;
+		if (Long(row["round"]) < final) return;
+		string image = Str(tour["trophies"]?[Long(row["round"]) > final ? "winner" : "runnerUp"]) ?? "";
+		// STTrophy reads the image held in the hands, which TrophyURL names with "_hands" before the "@".
+		int at = image.LastIndexOf('@');
+		player["trophies"].AsArray().Add(new JsonObject {
+			["title"] = Str(tour["title"]) ?? "", ["description"] = Str(tour["description"]) ?? "", ["time"] = Now().ToString(),
+			["gameMode"] = "tour", ["image"] = at < 0 ? image : image.Insert(at, "_hands") });
+	}
 
 	// The current rank is kept under this week; previous is the latest kept from an earlier week.
 	static JsonObject TourRank(JsonObject p)

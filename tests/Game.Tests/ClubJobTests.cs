@@ -453,19 +453,58 @@ public class ClubJobTests : IDisposable
         Assert.Empty(errors);
     }
 
-    [Fact]
-    public void TheTrophyCabinetShowsTheWorldRankAndItsRankButtonOpensTheRanking()
+    // The first tour of season 1 won, each of the player's matches 6-3 and stored by PostTourScoreHandler
+    // as a tour match's end stores it: the final's sends the tournament to the server.
+    private void winFirstTour()
     {
-        app.storeManager.playerTourRankStore.updatePlayerRanking(new STPlayerTourRank { current = new TourRank { week = 3, points = 420, worldRank = 12 } });
+        File.Copy(Path.Combine(GameServerProcess.repo, "stubs", "GameServer", "files", "mensTour.json"), Path.Combine(folder, "mensTour.json"));
+        StoreManager stores = app.storeManager;
+        Tour tour = stores.tourStore.retrieveTour(1, "1");
+        List<SeedConfig> seeds = stores.tourStore.retrieveTourSeeds(tour.matchId);
+        var draw = new TourDrawStatus(seeds, seeds.Find(seed => seed.isYou), tour.numberOfSets, true, tour.totalRounds, stores.settingsStore);
+        GameObject scores = new GameObject("Scores");
+        ScoreConfig six = scores.AddComponent<ScoreConfig>(), three = scores.AddComponent<ScoreConfig>();
+        six.set1 = 6;
+        three.set1 = 3;
+        Score won = scores.AddComponent<Score>(), lost = scores.AddComponent<Score>();
+        won.sets = 1;
+        bool? submitted = null;
+        stores.tourService.onResultSubmit.add(new Action<TournamentResult>(result => submitted = result != null));
+        for (int round = 0; round <= TourProgress.Round.F(tour.totalRounds); round++)
+        {
+            SlamMatchResult next = draw.getNextPlayerMatch();
+            var match = new MatchConfig { id = tour.matchId, seasonId = 1, gameLevel = draw.currentRound, totalRounds = draw.totalRounds, player = next.player1.player, opponent = next.player2.player };
+            new GameType(tour.numberOfSets).assign(match);
+            new PostTourScoreHandler(stores, draw, new FinishTour()).storeScore(match, six, three, won, lost, TimeSpan.FromMinutes(5));
+        }
+        Assert.True(GameServerProcess.waitFor(() => submitted != null) && submitted.Value);
+    }
+
+    [Fact]
+    public void AfterAWonTourTheTrophyCabinetHoldsItsTrophyAndTheServersRankAndItsRankButtonOpensTheRanking()
+    {
+        signedInWithAFriend();
+        winFirstTour();
+        // As the game fetches them at its start: the rank (500 points, above the friend's 250) and the trophies.
+        bool rank = false;
+        app.storeManager.rankingService.onTourRankFetched.add(new Action<object>(fetched => rank = true));
+        app.storeManager.rankingService.fetchPlayerRank(true);
+        app.storeManager.trophyService.fetchTrophies(true);
+        Assert.True(GameServerProcess.waitFor(() => rank && app.storeManager.accountStore.retrieveTrophies() != null));
+        Assert.Equal(500, app.storeManager.playerTourRankStore.loadPlayerRankFromDB(app.storeManager.accountStore.retrievePlayer()).current.points);
         EngineLoop.prefabBuilders["Characters/" + CharacterModel.model3_thumb] = prefab => { };
+        EngineLoop.prefabBuilders["Tiles/TrophyTile"] = prefab => { prefab.AddComponent<tk2dUIItem>(); fill(prefab.AddComponent<TrophyItemRenderer>()); };
         scene<TrophyCabinet>("TrophyCabinet", cabinet => cabinet.trophyDetailPanel.gameObject.SetActive(false), "Scroller", "CharacterPortraitTransform");
 
         show(() => app.pushView("TrophyCabinet"));
         TrophyCabinet shownCabinet = Assert.IsType<TrophyCabinet>(app.currentView);
         Assert.Equal("Ann Smith", shownCabinet.playerName.text);
-        Assert.Equal("12", shownCabinet.playerRank.text);
-        Assert.Equal("0", shownCabinet.trophiesCount.text);
-        Assert.Equal(StringsStore.Get("emptyTrophyCabinetMessage"), shownCabinet.emptyCabinetMessage.text);
+        Assert.Equal("1", shownCabinet.playerRank.text);
+        Assert.Equal("1", shownCabinet.trophiesCount.text);
+        STTrophy trophy = shown<TrophyItemRenderer>().Single().tileData.trophy;
+        Assert.Equal(new[] { "tour", "Spring Open" }, new[] { trophy.gameMode, trophy.title });
+        Assert.Equal(app.storeManager.tourStore.retrieveTour(1, "1").trophies.winner.normalURL, trophy.image.normalURL);
+        Assert.Equal(1.0, app.storeManager.settingsStore.retrieve("tourTrophiesCount"));
 
         show(() => shownCabinet.rankInfoButton.simulateClick());
         Assert.Equal("RankingScene", Application.loadedLevelName);
@@ -665,27 +704,30 @@ public class ClubJobTests : IDisposable
         return signal;
     }
 
-    // A device's anonymous sign-in on the server stand-in, as LoginSelection makes it.
-    private STPlayer deviceLogin(string deviceId)
+    // A device's anonymous sign-in on the server stand-in, as LoginSelection makes it, or with an
+    // e-mail the sign-up of an account of the game's own.
+    private STPlayer deviceLogin(string deviceId, string email = null)
     {
         Server.clearUrls();
         STPlayer player = null;
         object error = null;
-        Server.sendDeviceLogin(deviceId, on<STPlayer>(p => player = p), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed"));
+        Signal1 signedIn = on<STPlayer>(p => player = p), failed = on<object>(e => error = e ?? "failed");
+        if (email == null) Server.sendDeviceLogin(deviceId, signedIn, failed, failed);
+        else Server.createStickTennisAccount(email, "secret", signedIn, failed, failed);
         Assert.True(GameServerProcess.waitFor(() => player != null || error != null));
         Assert.Null(error);
         return player;
     }
 
     // The server stand-in holding a friend with 250 tour points, and the player, signed in there,
-    // following that friend.
+    // following that friend, found by e-mail.
     private void signedInWithAFriend()
     {
         server = GameServerProcess.start(null);
         app.netAvailabiltyService = new NetAvailabiltyService();
-        STPlayer friend = deviceLogin("friend-device");
+        STPlayer friend = deviceLogin(null, "friend@example.com");
         var results = new TournamentResults { playerId = friend.playerId, matchId = 1, seasonId = 1, tourId = "mensTour" };
-        results.results.Add(new TournamentResult { playerId = friend.playerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
+        results.results.Add(new TournamentResult { playerId = ProgressStore.internalPlayerId, rank = 1, seedId = 64, round = 6, points = 250, cumlativePoints = 250 });
         bool? done = null;
         Server.submitTournamentResult(results, new JsonRequest(on<bool>(ok => done = ok), on<object>(e => done = false), on<object>(e => done = false)));
         Assert.True(GameServerProcess.waitFor(() => done != null) && done.Value);
@@ -693,8 +735,14 @@ public class ClubJobTests : IDisposable
         STPlayer me = deviceLogin("player-device");
         AccountStore accounts = app.storeManager.accountStore;
         accounts.savePlayer(new STPlayer { playerId = me.playerId, displayName = "Ann Smith", firstName = "Ann", lastName = "Smith", avatar = accounts.retrievePlayerAvatar() });
+        // SearchFriendsPopup's search, then the follow FriendsTablePopup sends for the tile picked.
+        Hashtable found = null;
+        Server.searchFriends("friend@example.com", on<Hashtable>(f => found = f), on<object>(e => { }), on<object>(e => { }));
+        Assert.True(GameServerProcess.waitFor(() => found != null));
+        STFriend picked = Assert.IsType<STFriend>(Assert.Single(found.Values.Cast<object>()));
         done = null;
-        Server.followPlayers("device", new List<string> { "friend-device" }, on<object>(r => done = true), on<object>(e => done = false), on<object>(e => done = false));
+        app.storeManager.garteNoService.onFriendsFollowed.add(new Action<bool>(ok => done = ok));
+        app.storeManager.garteNoService.followFriends(new List<string> { picked.player.playerId });
         Assert.True(GameServerProcess.waitFor(() => done != null) && done.Value);
     }
 
