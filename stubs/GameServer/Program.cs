@@ -403,7 +403,7 @@ static class Program
 	// winner, as the tour's round count gives them) adds the tour's winner or runner-up trophy.
 	static void TourTrophy(JsonObject player, JsonObject body)
 	{
-		var tour = (ReadFile(Path.GetFileName(Str(body["tourId"]) ?? "") + ".json")?["tours"] as JsonArray)?.FirstOrDefault(t => Str(t["matchId"]) == Str(body["matchId"]));
+		var tour = (ReadFile(Str(body["tourId"]) + ".json")?["tours"] as JsonArray)?.FirstOrDefault(t => Str(t["matchId"]) == Str(body["matchId"]));
 		var row = (body["results"] as JsonArray)?.FirstOrDefault(r => Str(r["player"]) == "user");
 		if (tour == null || row == null) return;
 		// Tour.totalRounds: six rounds unless the winner is worth exactly 500 points.
