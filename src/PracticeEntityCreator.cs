@@ -110,6 +110,8 @@ public class PracticeEntityCreator : EntityCreator
 				                                                                 0,//original non-started display is just 0 of 18
                                                                                  practiceComponent.maxAttempts, practiceComponent.requiredScore);
 				hudScore.practice = practiceComponent;
+				hudScore.practiceId = config.id;
+				messenger.replay.add (hudScore.showBest);
 				show = hudScore.show;
 				score = hudScore.gameObject;
 				// The timing HUD sits offset from the bottom corner by 6.8 across and 1.8 down;

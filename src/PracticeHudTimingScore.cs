@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The score display of the level-2 timing drills: the best run so far, the current run of the
-/// required length, and the lives left. show writes the current run and lives of practice.
+/// required length, and the lives left. show writes the current run and lives of practice, and
+/// showBest the best stored for the drill practiceId.
 /// </summary>
 [Serializable]
 public class PracticeHudTimingScore : MonoBehaviour
@@ -12,6 +13,7 @@ public class PracticeHudTimingScore : MonoBehaviour
 	public tk2dTextMesh current;
 	public tk2dTextMesh lives;
 	public PracticeComponent practice;
+	public string practiceId;
 
 	public static PracticeHudTimingScore create(int bestScore, int currentScore, int maxAttempts, int requiredScore)
 	{
@@ -29,6 +31,13 @@ public class PracticeHudTimingScore : MonoBehaviour
 	{
 		current.text = practice.currentScore + "/" + practice.requiredScore;
 		lives.text = practice.remainingAttempts.ToString();
+	}
+
+	public virtual void showBest()
+	{
+		BestResultPractice result = App.Instance().storeManager.progressStore.retrievePractice(practiceId);
+		string bestScore = (result != null) ? result.scoreToStr(result.playerScore) : string.Empty;
+		best.text = (bestScore != string.Empty) ? bestScore : "0";
 	}
 
 	private T part<T>(string name) where T : Component

@@ -188,7 +188,16 @@ public class PracticeTests : IDisposable
             Assert.Equal(StringsStore.Get("balls") + " " + practice.remainingAttempts, hud.balls.text);
             Assert.Equal(Math.Min(practice.currentScore, hud.targets.Count), hud.targets.FindAll(target => target.color == Color.white).Count);
         }
-        else Assert.Equal(new[] { practice.currentScore + "/" + practice.requiredScore, practice.remainingAttempts.ToString() }, new[] { timing.current.text, timing.lives.text });
+        else
+        {
+            Assert.Equal(new[] { practice.currentScore + "/" + practice.requiredScore, practice.remainingAttempts.ToString() }, new[] { timing.current.text, timing.lives.text });
+            // A replay shows the best the run has just stored, as opening the drill again would.
+            Assert.Equal("0", timing.best.text);
+            EngineLoop.runFor(2);
+            UnityEngine.Object.FindObjectOfType<PracticeResult>().replayButton.simulateClick();
+            Assert.Equal(stored.scoreToStr(stored.playerScore), timing.best.text);
+            Assert.Equal(strong, timing.best.text != "0");
+        }
         if (game is BallMachineGame)
         {
             // The machine feeds its deliveries in order, starting the list again after the last.
