@@ -4,7 +4,8 @@ using System;
 /// <summary>
 /// Signs in with the game's own e-mail account: log in, or create the account, which the server
 /// links to the current player when there is one. Each outcome goes to GarteNoService, ending the
-/// sign-in that the screen below started; that screen shows an error or a conflict.
+/// sign-in that the screen below started; on a failure this screen closes, and that one shows the
+/// error or the conflict.
 /// </summary>
 [System.Serializable]
 public class GartenologinController : ViewContainer
@@ -94,9 +95,9 @@ public class GartenologinController : ViewContainer
 	}
 
 	/// <summary>
-	/// A first login answers with the player, who is signed in here; a player already known gets
-	/// the e-mail linked and an acknowledgement. Either way the account becomes a GarteNo account
-	/// and the route after sign-in is taken.
+	/// A first login, or an e-mail newly linked to the player already known, answers with the
+	/// player, who is signed in here; an e-mail already the player's gets an acknowledgement. Either
+	/// way the account becomes a GarteNo account and the route after sign-in is taken.
 	/// </summary>
 	public virtual void loginSucceeded(object result)
 	{
@@ -111,13 +112,14 @@ public class GartenologinController : ViewContainer
 	}
 
 	/// <summary>
-	/// A player in place of a message means the e-mail belongs to another player.
+	/// A player in place of a message means the e-mail belongs to another player. Either way the
+	/// screen that opened this one shows the outcome, and its GarteNo button starts a new sign-in.
 	/// </summary>
 	public virtual void loginFailed(object error)
 	{
 		removeListeners();
 		app.hideServerWaitIndicator();
-		start();
+		app.popView();
 		if(error.GetType() == typeof(STPlayer))
 			app.storeManager.garteNoService.stickTennisLoginConflict((STPlayer)error);
 		else

@@ -209,26 +209,31 @@ static class Program
 	}
 
 	// Login and registration. With no known player the reply is the player (found or created by the
-	// method's id); with a known one the id is linked to it, or a conflict names its owner.
+	// method's id); with a known one the id is linked to it and the player is the reply, a login
+	// already its own is acknowledged, or a conflict names its owner. Failures are the text a player reads.
+	const string LoginFailed = "Login failed. Please check your details and try again.";
+
 	static JsonNode Auth(JsonObject body, JsonObject current, bool registration)
 	{
 		string method = Str(body["method"]) ?? "";
 		string credential = IdKeys.TryGetValue(method, out string idKey) ? Str(body[idKey]) : null;
-		if (string.IsNullOrEmpty(credential)) return Error("loginFailedError");
+		if (string.IsNullOrEmpty(credential)) return Error(LoginFailed);
 		bool register = registration || Str(body["register"]) == "true";
 		var owner = FindByLogin(method, credential);
 		if (method == "garteno")
 		{
-			if (register && owner != null) return Error("userNameError");
-			if (!register && (owner == null || Str(owner["password"]) != Str(body["password"]))) return Error("loginFailedError");
+			if (register && owner != null) return Error("This e-mail address already has an account. Please log in instead.");
+			if (!register && (owner == null || Str(owner["password"]) != Str(body["password"]))) return Error(LoginFailed);
 		}
 		string version = Str(body["versionAppStore"]);
 		if (current != null)
 		{
 			if (version != null) current["currentVersion"] = version;
-			if (owner == null) Link(current, method, credential, body);
-			else if (owner != current) return new JsonObject { ["error"] = "loginConflict", ["conflict"] = PlayerJson(owner) };
-			return Ok();
+			if (owner != null && owner != current) return new JsonObject { ["error"] = "loginConflict", ["conflict"] = PlayerJson(owner) };
+			if (owner != null) return Ok();
+			// A newly linked login is answered with the player, as a first login is.
+			Link(current, method, credential, body);
+			return PlayerJson(current);
 		}
 		if (owner == null)
 		{

@@ -545,6 +545,10 @@ public class OnboardingTests : IDisposable
         startServer();
         startApp();
         openEmailSignInFromTheAccountLink();
+        // The server holds the look, as the appearance screen sent it.
+        bool saved = false;
+        Server.saveAvatarAndKitBag(app.storeManager.accountStore.retrievePlayer().avatar, on<object>(reply => saved = true), on<object>(e => { }), on<object>(e => { }));
+        Assert.True(waitFor(() => saved));
 
         enter("ann@example.com", "secret", "CreateAccountButton");
 
@@ -553,6 +557,11 @@ public class OnboardingTests : IDisposable
         Assert.True(player.isGarteNoAccount);
         Assert.True(new AccountStore(app.storeManager).retrievePlayer().isGarteNoAccount);
         Assert.Equal(player.playerId, (string)post("auth", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}")["playerId"]);
+        // The linked account is no longer anonymous, so signing out signs out.
+        Assert.False(player.isAnonymous);
+        app.signOut();
+        Assert.True(shows<TourSelectionMenu>());
+        Assert.Null(app.storeManager.accountStore.isLoggedIn());
     }
 
     [Fact]
@@ -565,11 +574,17 @@ public class OnboardingTests : IDisposable
 
         enter("ann@example.com", "", "LoginButton");
         Assert.Equal(string.Format(StringsStore.Get("userNameMissing"), StringsStore.Get("passwordLabel")), GameObject.Find("Message").GetComponent<CCText>().Text);
-        enter("ann@example.com", "wrong", "LoginButton");
-
+        // Each wrong password closes the e-mail screen; the account link below shows the server's text.
+        for (int attempt = 0; attempt < 2; attempt++)
+        {
+            if (attempt > 0) press("GarteNoButton");
+            Assert.True(shows<GartenologinController>());
+            app.messagePopup.message = "";
+            enter("ann@example.com", "wrong", "LoginButton");
+            Assert.True(waitFor(() => GameObject.Find("Message").GetComponent<CCText>().Text == "Login failed. Please check your details and try again."));
+            Assert.True(shows<AnonymousLoginController>());
+        }
         Assert.True(received("POST", "/auth"));
-        Assert.True(waitFor(() => GameObject.Find("Message").GetComponent<CCText>().Text == "loginFailedError"));
-        Assert.IsType<GartenologinController>(app.currentView);
         PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
         Assert.True(player.isAnonymous);
         Assert.False(player.isGarteNoAccount);
