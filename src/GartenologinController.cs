@@ -3,9 +3,9 @@ using System;
 
 /// <summary>
 /// Signs in with the game's own e-mail account: log in, or create the account, which the server
-/// links to the current player when there is one. Each outcome goes to GarteNoService, ending the
-/// sign-in that the screen below started; on a failure this screen closes, and that one shows the
-/// error or the conflict.
+/// links to the current player when there is one. A success goes to GarteNoService, ending the
+/// sign-in that the screen below started; a failure is shown here, as the empty-field message is,
+/// and that sign-in stays open until a success, a conflict's choice or the back button.
 /// </summary>
 [System.Serializable]
 public class GartenologinController : ViewContainer
@@ -112,18 +112,19 @@ public class GartenologinController : ViewContainer
 	}
 
 	/// <summary>
-	/// A player in place of a message means the e-mail belongs to another player. Either way the
-	/// screen that opened this one shows the outcome, and its GarteNo button starts a new sign-in.
+	/// A player in place of a message means the e-mail belongs to another player: the conflict
+	/// popup offers to switch to that player. Otherwise the message is shown. Either way the buttons
+	/// are hooked again for another try.
 	/// </summary>
 	public virtual void loginFailed(object error)
 	{
 		removeListeners();
 		app.hideServerWaitIndicator();
-		app.popView();
+		start();
 		if(error.GetType() == typeof(STPlayer))
-			app.storeManager.garteNoService.stickTennisLoginConflict((STPlayer)error);
+			new ConflictPopup().show(app, (STPlayer)error, null, app.storeManager.garteNoService);
 		else
-			app.storeManager.garteNoService.serverError(error.ToString());
+			app.messagePopup.show(error.ToString());
 	}
 
 	public override void dispose()

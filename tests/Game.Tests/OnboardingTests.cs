@@ -69,6 +69,17 @@ public class OnboardingTests : IDisposable
             child(prefab, "Message").AddComponent<CCText>();
             child(prefab, "okButton").AddComponent<tk2dUIItem>();
         };
+        EngineLoop.prefabBuilders["Components/OkContinue"] = prefab =>
+        {
+            child(prefab, "Title").AddComponent<CCText>();
+            child(prefab, "Message").AddComponent<CCText>();
+            foreach (string name in new[] { "OkButton", "CancelButton" })
+            {
+                GameObject button = child(prefab, name);
+                button.AddComponent<tk2dUIItem>();
+                child(child(button, "graphic"), "cctext").AddComponent<CCText>();
+            }
+        };
         EngineLoop.prefabBuilders["Components/ResetPasswordConfirmation"] = prefab =>
         {
             child(prefab, "Message").AddComponent<CCText>();
@@ -242,6 +253,17 @@ public class OnboardingTests : IDisposable
             Thread.Sleep(2);
         }
         return condition();
+    }
+
+    // Runs a second of frames, so that a scene change under way has ended.
+    private static void settle()
+    {
+        var clock = Stopwatch.StartNew();
+        while (clock.ElapsedMilliseconds < 1000)
+        {
+            EngineLoop.runFrame();
+            Thread.Sleep(2);
+        }
     }
 
     private bool shows<T>() where T : ViewContainer
@@ -565,29 +587,38 @@ public class OnboardingTests : IDisposable
     }
 
     [Fact]
-    public void AnEmptyPasswordIsRefusedAndAWrongOneShowsTheServersErrorAndKeepsThePlayerAnonymous()
+    public void AnEmptyPasswordIsRefusedAndAWrongOneOrAnotherPlayersEmailShowsOnTheEmailScreen()
     {
         startServer();
-        post("registration", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}");
+        SimpleJSON.JSONNode other = post("registration", "{\"method\":\"garteno\",\"login\":\"ann@example.com\",\"password\":\"secret\"}");
         startApp();
         openEmailSignInFromTheAccountLink();
 
         enter("ann@example.com", "", "LoginButton");
         Assert.Equal(string.Format(StringsStore.Get("userNameMissing"), StringsStore.Get("passwordLabel")), GameObject.Find("Message").GetComponent<CCText>().Text);
-        // Each wrong password closes the e-mail screen; the account link below shows the server's text.
+        // Each wrong password shows the server's text on the e-mail screen, which stays for another try.
         for (int attempt = 0; attempt < 2; attempt++)
         {
-            if (attempt > 0) press("GarteNoButton");
-            Assert.True(shows<GartenologinController>());
             app.messagePopup.message = "";
             enter("ann@example.com", "wrong", "LoginButton");
-            Assert.True(waitFor(() => GameObject.Find("Message").GetComponent<CCText>().Text == "Login failed. Please check your details and try again."));
-            Assert.True(shows<AnonymousLoginController>());
+            settle();
+            Assert.True(app.currentView is GartenologinController);
+            Assert.Equal("Login failed. Please check your details and try again.", GameObject.Find("Message").GetComponent<CCText>().Text);
+            Assert.True(app.messagePopup.GetComponentInChildren<BoxCollider>().enabled);
         }
         Assert.True(received("POST", "/auth"));
+        // The e-mail is another player's: the conflict popup names both, and Cancel keeps this player.
+        enter("ann@example.com", "secret", "LoginButton");
+        settle();
+        OkContinue conflict = UnityEngine.Object.FindObjectOfType<OkContinue>();
+        Assert.Equal(StringsStore.Get("signinConflictMessage"), conflict.transform.Find("Title").GetComponent<CCText>().Text);
+        Assert.Equal(StringsStore.Get("loginConflict").Replace("#player1", app.storeManager.accountStore.retrievePlayer().displayName).Replace("#player2", (string)other["displayName"]),
+            conflict.transform.Find("Message").GetComponent<CCText>().Text);
+        conflict.transform.Find("CancelButton").GetComponent<tk2dUIItem>().simulateClick();
         PlayerAccount player = app.storeManager.accountStore.retrievePlayer();
         Assert.True(player.isAnonymous);
         Assert.False(player.isGarteNoAccount);
+        Assert.True(app.currentView is GartenologinController);
     }
 
     [Fact]
