@@ -259,11 +259,7 @@ public class OnboardingTests : IDisposable
     private static void settle()
     {
         var clock = Stopwatch.StartNew();
-        while (clock.ElapsedMilliseconds < 1000)
-        {
-            EngineLoop.runFrame();
-            Thread.Sleep(2);
-        }
+        waitFor(() => clock.ElapsedMilliseconds >= 1000);
     }
 
     private bool shows<T>() where T : ViewContainer
