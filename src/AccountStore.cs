@@ -923,7 +923,13 @@ public class AccountStore {
 		SQLStatement sql=new SQLStatement();
 		sql.sqlConnection=connection;		
 		sql.text="SELECT * FROM player WHERE isDrinksSyncRequired=1";
-		sql.execute();
+		try {
+			sql.execute();
+		}
+		catch(SqliteException err) {
+			Debug.LogError(err);
+			return null;
+		}
 		DataTable dataBound=sql.getResult();
 		var returnedRecordCount=(dataBound.Rows==null)?0:dataBound.Rows.Count;
 		if(returnedRecordCount==0) {				
