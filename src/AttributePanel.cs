@@ -266,11 +266,11 @@ public class AttributePanel : MonoBehaviour
             // actualValue here.
             if (attributeType == AttributePanelValues.AttributeType.reactionTime)
             {
-                if (!((double)opponentConfig.reactionTime <= (double)minValue))
+                if (!((double)opponentConfig.reactionTime >= (double)minValue))
                 {
                     minValue = (float)opponentConfig.reactionTime;
                 }
-                if (!((double)opponentConfig.reactionTime >= (double)maxValue))
+                if (!((double)opponentConfig.reactionTime <= (double)maxValue))
                 {
                     maxValue = (float)opponentConfig.reactionTime;
                 }
