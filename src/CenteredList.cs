@@ -135,6 +135,7 @@ public class CenteredList
 
 	public virtual float redrawList(){
 		removeList();
+		yPos = 0;
 		float length = 0;
 
 		for(int i=0;i < tileData.Length;i++)
@@ -171,7 +172,7 @@ public class CenteredList
 		{
 			if(tilesWithVariedLength)
 			{
-				// yPos is never reset here, so a redraw keeps stacking below the last position.
+				// yPos is reset by redrawList, so a redraw starts again from the top.
 				// Each step moves down by half of each neighbour plus 1, e.g. lengths 10 and 6
 				// give a step of 9.
 				if(itemRenderers.Count > 0)
@@ -201,9 +202,8 @@ public class CenteredList
 		card.transform.localPosition = itemRenderers[index].transform.localPosition;
 		
 		itemRenderers[index].gameObject.SetActive(false);
-		// Insert puts the hidden renderer at index+1, so the list grows by one and later indices
-		// shift.
-		itemRenderers.Insert(index,itemRenderer);
+		// The new renderer takes the old one's slot, so the list keeps its size and indices.
+		itemRenderers[index] = itemRenderer;
 	}
 	
 	public virtual ItemRenderer currentItem {
