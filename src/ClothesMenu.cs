@@ -225,10 +225,12 @@ public class ClothesMenu : ViewContainer {
 	}
 
 	private void tryOnClothe(ClotheTileData data){
-		character.shirtColor = data.primaryColor;
-		character.shortsColor = data.secondaryColor;
-		character.stripesColor = data.secondaryColor;
-        character.hatColor = data.primaryColor;
+		if(character != null){
+			character.shirtColor = data.primaryColor;
+			character.shortsColor = data.secondaryColor;
+			character.stripesColor = data.secondaryColor;
+	        character.hatColor = data.primaryColor;
+		}
 
 		// Expects view data to be a Hashtable holding "Game Mode"; data.id must also be a key of
 		// AppConfig.IAPIds.
