@@ -372,7 +372,7 @@ public class ConfigStore
 		uint num2 = timestamp.forDate(DateTime.UtcNow);
 		if ((long)num2 > (long)num + (long)configDbUpdatePeriod)
 		{
-			DateTime modifiedSince = timestamp.unixTimeStampToDateTime((uint)((long)num * 1000L));
+			DateTime modifiedSince = timestamp.unixTimeStampToDateTime((uint)num);
 			downloader = new Downloader();
 			downloader.complete.add(configDownloadFinish);
 			downloader.notChanged.add(configDownloadNotChanged);
@@ -401,6 +401,11 @@ public class ConfigStore
 		string path2 = STCommon.connectionString + "config.db";
 		try
 		{
+			if (_connection != null)
+			{
+				_connection.Close();
+				_connection = null;
+			}
 			File.Copy(path, path2, true);
 			File.Delete(path);
 		}
