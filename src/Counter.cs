@@ -186,7 +186,8 @@ public class Counter : MonoBehaviour
 			else
 			{
                 var now = (int)timestamp.now();
-                var pausedTime = now - timeStampBeforePause;
+                var pausedTime = timeStampBeforePause != 0 ? now - timeStampBeforePause : 0;
+                timeStampBeforePause = 0;
                 currentTime += pausedTime;
 				updateString();
 				resume();
