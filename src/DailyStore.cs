@@ -374,14 +374,16 @@ public class DailyStore
 	}
 
 	/// <summary>
-	/// Only SqliteException is caught here. The challenge must exist, since its fields are read
-	/// straight away.
+	/// Only SqliteException is caught here. When no challenge is stored for this matchId, null is
+	/// returned.
 	/// </summary>
 	public virtual MatchConfig retrieveMatch(string matchId) 
 	{
 		try
 		{
 			DailyMatchChallenge challenge = retrieveDailyEvent(matchId);
+			if (challenge == null)
+				return null;
 			
 			MatchConfig matchConfig = new MatchConfig();
 			matchConfig.id = challenge.matchId;
