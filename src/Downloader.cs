@@ -7,6 +7,9 @@ using UnityEngine;
 [Serializable]
 public class Downloader {
 
+	private class CoroutineHost : MonoBehaviour {
+	}
+
 	[System.NonSerialized] static MonoBehaviour _gameObject;
 	/// <summary>
 	/// A hidden, persistent host object is created on first use to run the coroutines. The cache
@@ -15,7 +18,7 @@ public class Downloader {
 	private static MonoBehaviour gameObject {
 		get {
 			if (_gameObject == null) {
-				_gameObject = new GameObject("Downloader").AddComponent<MonoBehaviour>();
+				_gameObject = new GameObject("Downloader").AddComponent<CoroutineHost>();
 				UnityEngine.Object.DontDestroyOnLoad(_gameObject);
 				if (!Directory.Exists(AppConfig.pngCachePath)) Directory.CreateDirectory(AppConfig.pngCachePath);
 			}
