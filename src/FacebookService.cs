@@ -113,9 +113,8 @@ public class FacebookService : SocialService
 	public virtual void authenticateLoginResponse( int result )
 	{
 		settingsStore.store ( "facebookLogoutInProgress", 0 );
-		// The stored flag is set to 1 for any result, while the in-memory flag is true only on
-		// success.
-		settingsStore.store ( "isFacebookLogin", 1 );
+		// The stored flag and the in-memory flag are both set only on success.
+		settingsStore.store ( "isFacebookLogin", result == loginSuccess ? 1 : 0 );
 		this.isPlayerloggedIn = result == loginSuccess;
 		onLogin.dispatch(result);
 	}
@@ -198,7 +197,7 @@ public class FacebookService : SocialService
 	{
 		// When the permission is missing, this shows the message as a side effect and returns
 		// false.
-		if ( !fbPermissions.publishActionsGranted )
+		if ( this.facebookService && !fbPermissions.publishActionsGranted )
 		{
 			App.Instance().messagePopup.show( StringsStore.Get("FBPublishPermissionsNotGranted") );
 		}
