@@ -46,8 +46,9 @@ public class FriendItemRenderer : ItemRenderer
 	public void prepareTile()
 	{
 		displayName.text = tileData.name;
-		// The tile click handler is added again on every prepareTile call, while the follow
-		// handler is removed before it is re-added.
+		// The tile click handler and the follow handler are both removed before they are
+		// re-added.
+		uiItem.OnClick -= OnTileClick;
 		uiItem.OnClick += OnTileClick;
 		followButton.OnClick -= OnFollowButtonClicked;
 		if (tileData.following)
