@@ -168,18 +168,23 @@ public class FriendsSceneController : ViewContainer
 		else
 		{
 			// A fresh controller is made for sharing; the share listeners are removed until
-			// showNormalView adds them back, so a second tap cannot start another share.
+			// showNormalView adds them back (after the share, or when sign-in ends without one),
+			// so a second tap cannot start another share.
+			removeSocialListeners();
 			socialController = new SocialController();
 			((SignalBase)socialController.onPostLogin).@add(postLoginhandlerForScreenshot);
+			((SignalBase)socialController.onStart).@add(showNormalView);
 			socialController.socialServiceButtonClick(facebookService, app);
-			removeSocialListeners();	
 		}
 	}
 	
 	 private void postLoginhandlerForScreenshot (SocialService selectedService, object obj)
 	 {
 		if(socialController != null)
+		{
 	    	((SignalBase)socialController.onPostLogin).@remove(postLoginhandlerForScreenshot);	
+			((SignalBase)socialController.onStart).@remove(showNormalView);
+		}
 
 		
 		app.hideServerWaitIndicator();
@@ -204,6 +209,8 @@ public class FriendsSceneController : ViewContainer
 			
 		if(!signInComplete)
 			StartCoroutine(CaptureAndShareScreenOnFacebook());
+		else
+			showNormalView();
     }
 	
 	private IEnumerator CaptureAndShareScreenOnFacebook()
@@ -211,7 +218,10 @@ public class FriendsSceneController : ViewContainer
 		app.destroyActivityIndicator();
 		
 		if(!facebookService.canPostScreenshotToFB())
+		{
+			showNormalView();
 			yield break;
+		}
 		
 		// Share buttons are hidden and the frame is let finish so they are absent from the
 		// captured image.
@@ -620,6 +630,7 @@ public class FriendsSceneController : ViewContainer
 			((SignalBase)socialController.onPostLogin).@remove(postLoginhandler);	
 			((SignalBase)socialController.onPostLogin).@remove(postLoginhandlerForScreenshot);	
 			((SignalBase)socialController.onStart).@remove(start);
+			((SignalBase)socialController.onStart).@remove(showNormalView);
 			((SignalBase)socialController.onStop).@remove(stop);
 			
 			socialController.dispose();
