@@ -38,8 +38,12 @@ public class ImageDownloader
 
     public static void downloadIfNotExists(string imageURL)
     {
-        if (imageExists(imageId(imageURL)) == null)
+        string id = imageId(imageURL);
+        Texture2D texture = imageExists(id);
+        if (texture == null)
             downloadImage(imageURL);
+        else if (!cache.ContainsKey(id) || cache[id] != texture)
+            UnityEngine.Object.Destroy(texture);
     }
 
     public static void downloadImage(string imageURL)
