@@ -31,6 +31,8 @@ public class JsonRequest
     [System.NonSerialized]
     static private MonoBehaviour _gameObject;
 
+    private class JsonRequestRunner : MonoBehaviour { }
+
     public JsonRequest() { success = new Signal1(typeof(object)); failure = new Signal1(typeof(string)); stFailure = new Signal1(typeof(JsonData)); }
     public JsonRequest(Signal1 success, Signal1 failure, Signal1 stFailure) { this.success = success; this.failure = failure; this.stFailure = stFailure; }
     public virtual void removeServiceListeners()
@@ -155,7 +157,7 @@ public class JsonRequest
     static private MonoBehaviour gameObject {
         get {
             if (_gameObject == null) {
-                _gameObject = new GameObject("JsonRequestor").AddComponent<MonoBehaviour>();
+                _gameObject = new GameObject("JsonRequestor").AddComponent<JsonRequestRunner>();
                 GameObject.DontDestroyOnLoad(_gameObject);
             }
             return _gameObject;
