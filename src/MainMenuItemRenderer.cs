@@ -115,11 +115,12 @@ public class MainMenuItemRenderer : ItemRenderer
     }
 
     /// <summary>
-    /// Called on every setData, so the click handler is added again each time and a reused tile can
-    /// dispatch selected more than once.
+    /// Called on every setData; the click handler is removed before being added, so a reused tile
+    /// dispatches selected once per click.
     /// </summary>
     public override void prepareTile()
     {
+        this.uiItem.OnClick -= this.OnTileClick;
         this.uiItem.OnClick += this.OnTileClick;
         switch (tileData.id)
         {
@@ -257,6 +258,7 @@ public class MainMenuItemRenderer : ItemRenderer
         uiItem = null;
         if (counter)
             this.counter.onCountComplete.remove(this.timeup);
+        CharacterModel.modelCreated.remove(this.characterLoaded);
     }
 
     public override void STClicked()
