@@ -150,7 +150,7 @@ public class MenuSideBar : MonoBehaviour
 	/// <summary>
 	/// Builds the panel chosen in menuToBeOpened, then starts the open slide. The isOpening guard
 	/// stops a second call during the slide from adding a second panel. With None, no panel is
-	/// built and nothing animates, and isOpening stays true.
+	/// built and nothing animates, and isOpening stays false.
 	/// </summary>
 	private void openSideBarWithSetMenu()
 	{
@@ -158,7 +158,7 @@ public class MenuSideBar : MonoBehaviour
 		{
 			return;
 		}
-		this.isOpening = true;
+		this.isOpening = this.menuToBeOpened != OpenSideBarWithMenuOptions.None;
 		SideViewContainer sideViewContainer = null;
 		if (this.menuToBeOpened == OpenSideBarWithMenuOptions.Coach)
 		{
