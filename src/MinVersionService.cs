@@ -53,7 +53,16 @@ public class MinVersionService
 
         // The first row whose store is "google" is used. A parse or cast error is logged and
         // treated as if no entry was found.
-        var minVersions         = (JSONArray)JSON.Parse(minVersionsDetails);
+        JSONArray minVersions   = null;
+        try
+        {
+            minVersions = (JSONArray)JSON.Parse(minVersionsDetails);
+        }
+        catch (Exception e)
+        {
+            Debug.LogError(e);
+            GAManager.logError(e.ToString());
+        }
         JSONClass minVersion    = null;
         JSONClass row           = null;
 
