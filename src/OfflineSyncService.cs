@@ -90,7 +90,7 @@ public class OfflineSyncService {
 			// Completion needs every listed flag true at once. The order of the steps leaves this
 			// true only after the last asynchronous reply, and each reply handler calls this
 			// again.
-			if (playerAccountSynced == true && avatarSynced == true && trainingResultsSynced == true && tourResultsSynced == true && playerTourSelectionSynced == true && displayNameSynced == true && playerCoachSyned == true && energyDrinkSynced == true && wildCardCountSynced == true && tokenCountSynced == true && exhibitionResultsSynced == true && dailyResultsSynced == true && pushNotificationStatusSynced == true && buildVerionSynced == true) {
+			if (syncingInProgress && playerAccountSynced == true && avatarSynced == true && trainingResultsSynced == true && tourResultsSynced == true && playerTourSelectionSynced == true && displayNameSynced == true && playerCoachSyned == true && energyDrinkSynced == true && wildCardCountSynced == true && tokenCountSynced == true && exhibitionResultsSynced == true && dailyResultsSynced == true && pushNotificationStatusSynced == true && buildVerionSynced == true) {
 				// A listener that throws is logged here so it cannot stop the handler that reached
 				// completion.
 				try {
@@ -426,7 +426,6 @@ public class OfflineSyncService {
 		// Both listeners are removed on either outcome so one registration reply is handled once.
 		removePushNotificationStatusListeners ();
 		pushNotificationStatusSynced = true;
-		allDataSynced.dispatch (true);
 		checkDataSynced ();
 	}
 
@@ -501,15 +500,17 @@ public class OfflineSyncService {
 				settingsStore.storeString ("installedVersion", stPlayer.installedVersion);
 			}
 
-			if (app.storeManager.tokenService == null && app.storeManager.tokenService.isSyncRequired) {
+			// The server's counts are taken only where no local change waits to be sent, since a
+			// pending count is sent to the server as it stands.
+			if (app.storeManager.tokenService != null && !app.storeManager.tokenService.isSyncRequired) {
 				accountStore.updateTokens (stPlayer);
 			}
 
-			if (app.storeManager.energyManagerService == null && app.storeManager.energyManagerService.isSyncRequired) {
+			if (app.storeManager.energyManagerService != null && !app.storeManager.energyManagerService.isSyncRequired) {
 				accountStore.updateEnergyDrinkCount (stPlayer);
 			}
 
-			if (app.storeManager.wildCardService == null && app.storeManager.wildCardService.isSyncRequired) {
+			if (app.storeManager.wildCardService != null && !app.storeManager.wildCardService.isSyncRequired) {
 				accountStore.updateWildCards (stPlayer);
 			}
 
@@ -685,11 +686,7 @@ public class OfflineSyncService {
 	}
 
 	public virtual void  dispose () {
-		accountStore = null;
-		progressStore = null;
-		settingsStore = null;
-		trainingService = null;
-		tourService = null;
+		((SignalBase)NetAvailabiltyService.netAvailable).remove(new RuntimeServices.FunctionReference(this.checkIfOfflineSyningRequired));
 		removePlayerAccountListeners ();
 		removeAvatarListeners ();
 		removeTrainingListeners ();
@@ -698,6 +695,11 @@ public class OfflineSyncService {
 		removeExhibitionListeners ();
 		removeDailyListeners ();
 		removeBuildVersionListener ();
+		accountStore = null;
+		progressStore = null;
+		settingsStore = null;
+		trainingService = null;
+		tourService = null;
 	}
 
 	/// <summary>
@@ -875,7 +877,9 @@ public class OfflineSyncService {
 	}
 
 	private void  removeBuildVersionListener () {
-		((SignalBase)app.storeManager.buildVersionService.onBuildVersionSynced).remove (new RuntimeServices.FunctionReference (this.onBuildVersionSynced));
+		if (app.storeManager.buildVersionService != null) {
+			((SignalBase)app.storeManager.buildVersionService.onBuildVersionSynced).remove (new RuntimeServices.FunctionReference (this.onBuildVersionSynced));
+		}
 	}
 
 	private void  removeTokenCountListener () {
