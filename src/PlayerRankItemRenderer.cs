@@ -52,6 +52,10 @@ public class PlayerRankItemRenderer : ItemRenderer
             // Ranks above 999,999,999 are shown as a fixed capped label instead of the number.
             this.rank.text = this.tileData.rankInt <= 999999999 ? this.tileData.rankInt.ToString("n0") : "10,000,000,000+";
             this.points.text = this.tileData.pointInt.ToString("n0");
+			this.rankTitle.SetActive(true);
+			this.rank.gameObject.SetActive(true);
+			this.pointsTitle.SetActive(true);
+			this.points.gameObject.SetActive(true);
 		}
 		else
 		{
@@ -61,7 +65,8 @@ public class PlayerRankItemRenderer : ItemRenderer
 			this.points.gameObject.SetActive(false);
 		}
 
-		// Added on every prepareTile, so reusing the row adds another click handler each time.
+		// Removed before adding, so reusing the row keeps a single click handler.
+		this.uiItem.OnClick -= this.OnTileClick;
 		this.uiItem.OnClick += this.OnTileClick;
 		this.loadCharacterPortrait();
 	}
