@@ -194,7 +194,11 @@ public class PlayersStore
             if(rowCount == 0)
                 return 0;
 
-			return RuntimeServices.UnboxSingle(table.Rows[0]["attributeSum"]);
+			object attributeSum = table.Rows[0]["attributeSum"];
+			if(attributeSum == null || attributeSum is DBNull)
+				return 0;
+
+			return RuntimeServices.UnboxSingle(attributeSum);
         }
         catch (SqliteException e) {
             GAManager.logError(e.ToString());
@@ -299,7 +303,7 @@ public class PlayersStore
 		uint lastDownload = (uint) settingsStore.retrieve("playersDownloaded");
 		uint currentTime = timestamp.forDate(DateTime.UtcNow);
 		if(currentTime > lastDownload + playersDbUpdatePeriod) {
-			DateTime lastDownloadTime = timestamp.unixTimeStampToDateTime( lastDownload * 1000 );
+			DateTime lastDownloadTime = timestamp.unixTimeStampToDateTime( lastDownload );
 			downloader = new Downloader();
 			downloader.complete = downloader.complete + finishDownload;
 			downloader.notChanged = downloader.notChanged + downloadNotChanged;
@@ -327,6 +331,10 @@ public class PlayersStore
 		} else {
 			//Replace the old database with the new one
 			string fileOldPath = STCommon.connectionString + "players.db";
+			if(_connection != null){
+				connection.Close();
+				connection = null;
+			}
 			try{
 				System.IO.File.Copy(fileNewPath, fileOldPath, true);
 				System.IO.File.Delete(fileNewPath);
@@ -370,12 +378,12 @@ public class PlayersStore
             DataTable table = connection.ExecuteQuery("SELECT runSpeed FROM matches;");
             int rowCount = table.Rows == null ? 0 : table.Rows.Count;
 		}catch(Exception){
-	        if (System.IO.File.Exists(databasePath))
-	            System.IO.File.Delete(databasePath);
 			if(_connection != null){
 				connection.Close();
 				connection = null;
 			}
+	        if (System.IO.File.Exists(databasePath))
+	            System.IO.File.Delete(databasePath);
 			DBScript.DBCopy("players.db");
 		}
 	}
