@@ -34,7 +34,6 @@ public class PopUp : MonoBehaviour {
 		area.center = Vector3.zero;
 		
 		backgroudTouch = blockingArea.AddComponent<tk2dUIItem>();
-		backgroudTouch.OnClick += handleTouchOnBackground;
 		intensity = 1;
 	}
 	
