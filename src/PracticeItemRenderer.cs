@@ -151,6 +151,7 @@ public class PracticeItemRenderer : ItemRenderer
         {
                 locked.gameObject.SetActive(false);
                 play.gameObject.SetActive(true);
+                button.OnClick -= this.onTileClick;
                 button.OnClick += this.onTileClick;
                 button.collider.enabled = true;
 
