@@ -109,7 +109,8 @@ public class PracticeLevelProgress : MonoBehaviour {
 			trainingCompletePopup = TrainingComplete.create(App.Instance().storeManager.accountStore.retrievePlayerAvatar());
 			trainingCompletePopup.continueClicked.addOnce(delegate () {
 				bundle = PromotionBundleBase.create(PromotionBundleBase.PromotionName.Propack, "training");
-				if (bundle != null) bundle.promotionClosed.addOnce(delegate () { App.Instance().pushView("MainMenu"); });;	
+				if (bundle != null) bundle.promotionClosed.addOnce(delegate () { App.Instance().pushView("MainMenu"); });
+				else App.Instance().pushView("MainMenu");
 			});
 		}
 		else if (level == ProgressStore.TrainingLevel.SuperStar) {
