@@ -103,7 +103,7 @@ public class PracticeMenu : ViewContainer
         bool playerGender = ((STPlayer)playerAccount).avatar.female;
 
         // Config list is chosen by the avatar's gender.
-        List<MatchConfig> matchConfigList = app.storeManager.playersStore.retrieveModePlayer("practice", !playerGender ? "youMale" : "youFemale");
+        var matchConfigList = app.storeManager.playersStore.retrieveModePlayer("practice", !playerGender ? "youMale" : "youFemale");
 
         Hashtable allPractices = app.storeManager.progressStore.retrieveAllPractice();
 
@@ -112,7 +112,7 @@ public class PracticeMenu : ViewContainer
         // at 3.
         int complete = -1;
 
-        List<PracticeTileData> data = new List<PracticeTileData>();
+        System.Collections.Generic.List<PracticeTileData> data = new System.Collections.Generic.List<PracticeTileData>();
 
         // The tutorial tile (no match) comes first, always unlocked, so each drill's index is its
         // gameLevel.
