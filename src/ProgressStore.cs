@@ -1797,7 +1797,7 @@ public class ProgressStore
 						tempPoints = 0 ;
 						cachedCumulatedSum = 0 ;
 							
-						if( opponentsCachdConfigs != null && opponentResult.playerId != internalPlayerId ){
+						if( opponentsCachdConfigs != null && playerUniqueName != internalPlayerId ){
 							opponent = opponentsCachdConfigs[ playerUniqueName ];
 						}else
 							opponent = null ;
