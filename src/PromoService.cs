@@ -39,9 +39,21 @@ public class PromoService
 
 	private void promosLoaded (string promos) {
 		this.removeListeners();
-		// A top level that is not a JSON array throws here, before the try block below, so the
-		// request stays set and no signal fires.
-		JSONArray promosJSON = (JSONArray)JSON.Parse(promos);
+		// A reply that is not JSON, or whose top level is not an array, clears the request and
+		// reports failure. A blank reply counts as having no "google" entry.
+		JSONArray promosJSON;
+		try
+		{
+			promosJSON = (JSONArray)JSON.Parse(promos);
+		}
+		catch (System.Exception e)
+		{
+			Debug.LogError(e);
+			GAManager.logError(e.ToString());
+			this.promosRequest = null;
+			this.promosFailed.dispatch();
+			return;
+		}
 		JSONArray googlePromos = null;
 		if (promosJSON != null)
 		{
