@@ -338,9 +338,8 @@ public class PurchaseStoreEncryptedDb : PurchaseStoreBase
 		try
 		{
 			if (!RuntimeServices.EqualityOperator(cache[tourRecordKey],null)) {
-				// The cached tour record is a string, so unboxing it as a double throws and is
-				// swallowed by the catch.
-				forceStoreSetting(tourRecordKey,RuntimeServices.UnboxDouble(cache[tourRecordKey]));
+				// The cached tour record is a string, so it is written back through storeTourRecord.
+				storeTourRecord(retrieveTourRecord());
 			}
 		} catch (Exception) {}
 	}
