@@ -27,8 +27,9 @@ public class PushNotificationService {
 		} else {
 			return;
 		}
-		// A second call before the reply replaces the stored request, and the first request's
-		// listeners stay attached.
+		// A second call before the reply detaches the first request's listeners and replaces
+		// the stored request.
+		if (registerUserRequest != null) removeAllListeners();
 		registerUserRequest = new JsonRequest ();
 		registerUserRequest.jsonRequestComplete.add(new System.Action<object>(registerUserComplete));
 		registerUserRequest.jsonRequestFailed.add(new System.Action<object>(registerUserFailed)); 
