@@ -44,7 +44,8 @@ public class RacquetPanel : SideViewContainer
 		restorePurchasesButton.transform.localPosition = new Vector3(1, -13.21f, -5);
 		
 		// When more than one AttributePanel exists in the scene, this panel's own copies are
-		// hidden and the second one found is used instead, so only one shows.
+		// hidden and another one is used instead (the second found, or the first when the second
+		// is this panel's own), so only one shows.
 		AttributePanel[] attributePanels = GameObject.FindObjectsOfType<AttributePanel>();
 		
 		if (!RuntimeServices.EqualityOperator(attributePanels, null) && attributePanels.Length > 1)
@@ -54,7 +55,7 @@ public class RacquetPanel : SideViewContainer
 			// Clearing this reference makes the later null checks skip moving or animating the
 			// hidden background panel.
 			attributePanelWithBackground = null;
-			attributePanel = attributePanels[1];
+			attributePanel = attributePanels[1] != attributePanel ? attributePanels[1] : attributePanels[0];
 		}
 	
 		Vector3 pos = scrollArea.transform.localPosition;
@@ -245,8 +246,11 @@ public class RacquetPanel : SideViewContainer
 		
 		// The side bar close reverts the preview bat colours to the racquet the avatar actually
 		// has equipped.
-		character.batHighColor = racquet.highlightColour;
-		character.batLowColor = racquet.lowlightColour;
+		if (character != null)
+		{
+			character.batHighColor = racquet.highlightColour;
+			character.batLowColor = racquet.lowlightColour;
+		}
 		
 		Vector3 newPosition = scrollArea.transform.localPosition;
 		
