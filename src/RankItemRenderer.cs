@@ -65,6 +65,10 @@ public class RankItemRenderer : ItemRenderer
 			{
 				arrow.transform.localRotation = Quaternion.Euler(0f, 0f, 270f);
 			}
+			else
+			{
+				arrow.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+			}
 		}
 		else
 		{
