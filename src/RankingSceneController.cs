@@ -79,7 +79,10 @@ public class RankingSceneController : ViewContainer
 		setSocialButtons (activeFacebookButton, activeTwitterButton);
 
         if (helpButton != null)
+        {
+            helpButton.OnClick -= helpButtonClick;
             helpButton.OnClick += helpButtonClick;
+        }
     }
 
     public override void stop()
