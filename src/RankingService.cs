@@ -299,7 +299,7 @@ public class RankingService
 				// This is a one-shot listener. The week is recorded only when a rank actually
 				// arrived.
 				this.onTourRankFetched.addOnce(delegate(STPlayerTourRank playerRank){
-					if ( RuntimeServices.EqualityOperator(playerRank, null) ) return;
+					if ( RuntimeServices.EqualityOperator(playerRank, null) ) { this.weeklyFetchPlayerRankInProgress = false; return; }
 					this.settingsStore.store("lastFetchedTourRankWeek", currentWeek);
 					this.settingsStore.store( "lastUpdatedWeeklyRank", ((int) timestamp.now()) );
 					this.weeklyFetchPlayerRankInProgress = false;
