@@ -76,7 +76,7 @@ public class Promo
 		string tempBool =  (string) json["link"]["redirect"];
 		// Only the text "true" in any case sets redirects; anything else, including a missing
 		// value, counts as false.
-		promo.redirects = tempBool.ToLower() == "true";
+		promo.redirects = tempBool != null && tempBool.ToLower() == "true";
 
 		string tempDate = (string) json["dates"]["start"];
 		// Parse and set dates
@@ -334,8 +334,8 @@ public class STAvatar : CommonPlayerConfig
 		try{
 			string sex = (string) json["sex"]; 
 			avatar.female = sex == "female";
-			avatar.leftHanded = json["handed"].ToString() == "left";
-			avatar.twoHandedBackhand = json["backhandHands"].ToString() == "2";
+			avatar.leftHanded = (string) json["handed"] == "left";
+			avatar.twoHandedBackhand = (string) json["backhandHands"] == "2";
 			avatar.hairStyle = (string) json["hairStyle"]; 
 			avatar.headGear = (string) json["headGear"]; 
 			avatar.skinColour = STCommon.HexToRGB((string) json["skinColour"]);
@@ -590,7 +590,7 @@ public class STPlayer
 		}
 		try
 		{
-			player.trophy = json["trophy"].ToString();
+			player.trophy = (string) json["trophy"];
 		}
 		catch(Exception e)
 		{
