@@ -31,6 +31,10 @@ public class SettingsStore
 	public virtual  void primeCache()
 	{
 		cache = new Hash();
+		if (connection == null)
+		{
+			return;
+		}
 		try
 		{
 			DataTable dataTable = connection.ExecuteQuery("SELECT id, value FROM settings");
@@ -70,9 +74,9 @@ public class SettingsStore
 			cache[id] = value;
 			try
 			{
-				// The value is put into the SQL text through its default ToString, so how it looks
-				// depends on the current culture.
-				connection.ExecuteQuery("REPLACE INTO settings (id, value) VALUES ('" + escapeSql(id) + "'," + value + ")");
+				// The value is put into the SQL text with the invariant culture, so the decimal
+				// separator is always a point.
+				connection.ExecuteQuery("REPLACE INTO settings (id, value) VALUES ('" + escapeSql(id) + "'," + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
 			}
 			catch (SqliteException ex)
 			{
@@ -244,7 +248,8 @@ public class SettingsStore
 				// Only missing ids get their defaults, so values the player has set are kept.
 				if (!cache.Contains(text))
 				{
-					connection.ExecuteQuery("INSERT INTO settings (id, value) VALUES ('" + escapeSql(text) + "'," + Defaults.settings[text].ToString() + ")");
+					if (connection != null)
+						connection.ExecuteQuery("INSERT INTO settings (id, value) VALUES ('" + escapeSql(text) + "'," + Defaults.settings[text].ToString() + ")");
 					cache[text] = Defaults.settings[text];
 				}
 			}
@@ -254,7 +259,8 @@ public class SettingsStore
 				text2 = text2_All;
 				if (!cache.Contains(text2))
 				{
-					connection.ExecuteQuery("INSERT INTO textSettings (id, value) VALUES ('" + escapeSql(text2.ToString()) + "','" + escapeSql(Defaults.textSettings[text2].ToString()) + "')");
+					if (connection != null)
+						connection.ExecuteQuery("INSERT INTO textSettings (id, value) VALUES ('" + escapeSql(text2.ToString()) + "','" + escapeSql(Defaults.textSettings[text2].ToString()) + "')");
 					cache[text2] = Defaults.textSettings[text2];
 				}
 			}
