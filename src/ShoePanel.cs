@@ -86,8 +86,11 @@ public class ShoePanel : SideViewContainer {
             attributePosition.z = -5;
         }
         // Slides the attribute panel to its resting spot (raised in pre-match) and the scroll area
-        // to x = 35.
-        animateObjects(attributePosition, new Vector3(35, 0, 0), false);
+        // from the start height set in prepare to x = 35, y = 0, keeping its depth.
+        Vector3 scrollPosition = scrollArea.transform.localPosition;
+        scrollPosition.x = 35;
+        scrollPosition.y = 0;
+        animateObjects(attributePosition, scrollPosition, false);
         if (restorePurchasesButton) restorePurchasesButton.OnClick += onRestorePurchasesButtonPress;
     }
     public override void stop() {
