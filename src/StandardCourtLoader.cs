@@ -44,10 +44,13 @@ public class StandardCourtLoader
 	/// </summary>
 	private static MonoBehaviour gameObject() {
 		if(!_gameObject) {
-			_gameObject = new GameObject("StandardCourtLoader").AddComponent<MonoBehaviour>();
+			_gameObject = new GameObject("StandardCourtLoader").AddComponent<CoroutineHost>();
 			GameObject.DontDestroyOnLoad(_gameObject);
 		}
 		return _gameObject;
+	}
+
+	private class CoroutineHost : MonoBehaviour {
 	}
 
 	private static IEnumerator loadAsync(string levelName, System.Type type) {
