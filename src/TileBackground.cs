@@ -29,7 +29,7 @@ public class TileBackground : MonoBehaviour
             if (standardBackground) standardBackground.SetActive(true);
             if (customBackground) customBackground.SetActive(true);
             mainColourSprite.color = new Color(0, 0, 0, 0);
-            courtColourSprite.color = new Color(0, 0, 0, 0);
+            if (courtColourSprite) courtColourSprite.color = new Color(0, 0, 0, 0);
             smartSprite.onLoaded.add(disableStandardBackground);
             smartSprite.load((string) RuntimeServices.Coerce(value, typeof(string)), string.Empty); 
         }
