@@ -67,4 +67,8 @@ public class TokenDescription : MonoBehaviour
     }
     
     private void onContinueButtonClicked() => Destroy(gameObject);
+
+    private void OnDestroy() {
+        CharacterModel.modelCreated.remove(characterLoaded);
+    }
 }
