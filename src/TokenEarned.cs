@@ -79,6 +79,10 @@ public class TokenEarned : MonoBehaviour
         continueButton.OnClick -= onContinueButtonClicked;
         continueButton.OnClick -= popUp.hide;
     }
+
+    private void OnDestroy() {
+        CharacterModel.modelCreated.remove(characterLoaded);
+    }
     
     /// <summary>
     /// Unwires the button before dispatching, so a second click can't dispatch twice.
