@@ -49,8 +49,8 @@ public class TopBar : MonoBehaviour
         {
             int currentTrainingLevel = (int) app.storeManager.progressStore.getCurrentTrainingLevel();
             string playerText = null;
-            // Training level 0 shows tour rank, points and trophies; any other level shows
-            // training progress out of 7 instead.
+            // Training level 0 (Novice, tours still locked) shows training progress out of 7; any
+            // other level shows tour rank, points and trophies.
             if (currentTrainingLevel != 0)
             {
                 // Falls back to rank 64 and 0 points when no tour stats exist.
