@@ -145,9 +145,17 @@ public class TourDrawStatus
 				availablePositions.Add(i);
 			}
 			
+			if(availablePositions.Count == 0)
+			{
+				opponentsPlayed = null;
+				for(i = 1; i <= lastAvailabelPosition; i++)
+					if(you.seed != i)
+						availablePositions.Add(i);
+			}
+			
 			// This loops until 31 opponents are present. A duplicate pick makes Add throw, and an
-			// empty availablePositions list makes the index throw, so the list needs enough unused
-			// top seeds.
+			// empty availablePositions list makes the index throw, so the stored list starts over
+			// once every top seed has been used.
 			for(; positions.Count < 31; positions.Add(availablePositions[op], availablePositions[op]))
 				op = UnityEngine.Random.Range (0, availablePositions.Count);
 			
@@ -618,6 +626,7 @@ public class TourDrawStatus
 					
 					player.played = true;
 					opponent.played = true;
+					break;
 				}
 			}
 		}
