@@ -125,7 +125,8 @@ public class TourItemRenderer : ItemRenderer
 		}
 		tourItemRenderer.setBars();
 		// The click handler is added each time the tile is prepared, including after sync
-		// callbacks call prepareTile again.
+		// callbacks call prepareTile again; it is removed first so only one subscription remains.
+		buttonUIItem.OnClick -= OnTileClick;
 		buttonUIItem.OnClick += OnTileClick;
 	}
 
