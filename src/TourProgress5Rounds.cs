@@ -100,10 +100,10 @@ public class TourProgress5Rounds
 		{
 		case (int)Round.R1 :		return Round.R1;
 		case (int)Round.R2 :		return Round.R2;
-		case (int)TourProgress6Rounds.Round.QF :		return Round.QF;
-		case (int)TourProgress6Rounds.Round.SF :		return Round.SF;
-		case (int)TourProgress6Rounds.Round.F :			return Round.F;
-		case (int)TourProgress6Rounds.Round.Finish :	return Round.Finish;
+		case (int)Round.QF :		return Round.QF;
+		case (int)Round.SF :		return Round.SF;
+		case (int)Round.F :			return Round.F;
+		case (int)Round.Finish :	return Round.Finish;
 		default : 					return Round.R1;
 		}
 	}
