@@ -81,9 +81,9 @@ public class TournamentEndViewController : ViewContainer {
 		twitterService = App.Instance().storeManager.twitterService;
 		CharacterModel.modelCreatedMultiple.add(characterLoaded);
 		// Three models are requested in panel order: tour end, number one, season end. The first
-		// uses the celebration model when the player won or reached the final round. This reads
-		// tourResult.result even when tourResult was null above.
-		CharacterModel.createAsync(new STAvatar[] { playerAccount.avatar, playerAccount.avatar, playerAccount.avatar }, new string[] { ( won || tourResult.result >= TourProgress.Round.F(totalRounds) ) ? CharacterModel.model6 : CharacterModel.model5, CharacterModel.model4, CharacterModel.model7 });
+		// uses the celebration model when the player won or reached the final round; with no
+		// stored result only a win counts.
+		CharacterModel.createAsync(new STAvatar[] { playerAccount.avatar, playerAccount.avatar, playerAccount.avatar }, new string[] { ( won || (tourResult != null && tourResult.result >= TourProgress.Round.F(totalRounds)) ) ? CharacterModel.model6 : CharacterModel.model5, CharacterModel.model4, CharacterModel.model7 });
 		if(string.IsNullOrEmpty(tour.venueConfig.tileImage)) {
 			background.mainColour = tour.venueConfig.tileBgnColour;
 			background.courtColour = tour.venueConfig.tileCourtColour;
@@ -92,7 +92,7 @@ public class TournamentEndViewController : ViewContainer {
 		}
 		// The flash uses the same won-or-finalist test as the character model, so it only shows
 		// alongside the celebration pose.
-		flash.gameObject.SetActive(won || tourResult.result >= TourProgress.Round.F(totalRounds));
+		flash.gameObject.SetActive(won || (tourResult != null && tourResult.result >= TourProgress.Round.F(totalRounds)));
 		app.storeManager.coachService.decrementTourWaitForNextAvailableCoach();
 		app.storeManager.settingsStore.store("shouldCheckRankChangeMessage", 1);
 		// The counter stops at 4, so after four tours it is no longer written.
@@ -160,7 +160,7 @@ public class TournamentEndViewController : ViewContainer {
 		tourName.Text = tour.title;
 		if (won) {
 			progress.Text = StringsStore.Get("endTourWon1");
-		} else if( tourResult.result >= TourProgress.Round.F(totalRounds) ) {
+		} else if( tourResult != null && tourResult.result >= TourProgress.Round.F(totalRounds) ) {
 			progress.Text = StringsStore.Get("endTourRunnerUp1");
 		} else {
 			progress.Text = TourProgress.roundTitle(tourResult.result, totalRounds);
@@ -284,7 +284,7 @@ public class TournamentEndViewController : ViewContainer {
 		STUtils.AddChild(seasonEndCharacter, character[2]);
 		if (won) {
 			character[0].trophy = tour.trophies.winner;
-		} else if( tourResult.result >= TourProgress.Round.F(totalRounds) ) {
+		} else if( tourResult != null && tourResult.result >= TourProgress.Round.F(totalRounds) ) {
 			character[0].trophy = tour.trophies.runnerUp;
 		}
 		if(playerAccount.female) {
@@ -372,7 +372,7 @@ public class TournamentEndViewController : ViewContainer {
 			posteventParameters.Add("Game Mode", "tour");
 			FlurryManager.logEvent(evt, posteventParameters);
 		}
-		showNormalView();
+		numberOneButtonsPanel.SetActive(true);
 	}
 
 	/// <summary>
