@@ -92,11 +92,11 @@ public class TrainingService
 			try
 			{
 				bool female = App.Instance().storeManager.accountStore.isLoggedIn().female;
-				// One object is reused for every result, so stars from an earlier result stay when
-				// a later one has a null score.
+				// A fresh object is stored for every result, so a null score leaves its stars unset.
 				BestResultPractice bestResultPractice = new BestResultPractice();
 				foreach (TrainingResult trainingResult in list)
 				{
+					bestResultPractice = new BestResultPractice();
 					bestResultPractice.matchId = trainingResult.matchId;
 					bestResultPractice.complete = true;
 					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(trainingResult.playerScore, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(trainingResult.opponentScore, null))
