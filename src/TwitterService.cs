@@ -92,6 +92,7 @@ public class TwitterService : SocialService
 		{
 			twitterPostPopup.dismissed.remove(onPostPopupDismissed);
 			twitterPostPopup.dispose();
+			disposeScreenShot();
 			// The caller's GameObject and method are told the flow has ended; a missing object is
 			// skipped without error.
 			GameObject go= GameObject.Find(callbackGameObjectName);
@@ -112,6 +113,7 @@ public class TwitterService : SocialService
 	private void OnLoginFailed(Provider provider, String message, String response)
 	{
 		App.Instance().hideServerWaitIndicator();
+		disposeScreenShot();
 		GameObject go= GameObject.Find(callbackGameObjectName);
 		if(go != null)
 			go.SendMessage(callbackMethodName);
@@ -123,6 +125,7 @@ public class TwitterService : SocialService
 	private void OnLoginCancelled(Provider proider, String message)
 	{
 		App.Instance().hideServerWaitIndicator();
+		disposeScreenShot();
 		GameObject go= GameObject.Find(callbackGameObjectName);
 		if(go != null)
 			go.SendMessage(callbackMethodName);	
@@ -134,6 +137,8 @@ public class TwitterService : SocialService
 		// The popup is created only once, so later posts reuse it.
 		if(twitterPostPopup == null)
 			twitterPostPopup = TwitterPostPopup.create(this.message, screenshot);
+		else
+			disposeScreenShot();
 		
 		twitterPostPopup.dismissed.add(onPostPopupDismissed);
 		twitterPostPopup.show ();
