@@ -46,6 +46,10 @@ public class XmlRequest
 	{
 		if (!this.done)
 		{
+			this.httpStatus(@event);
+		}
+		if (!this.done)
+		{
 			this.done = true;
 			// An empty body dispatches complete with null rather than failed.
 			if (!string.IsNullOrEmpty(@event.data))
@@ -72,8 +76,14 @@ public class XmlRequest
 	private void httpStatus(WWW @event)
 	{
 		// Takes the code from a status line such as "HTTP/1.1 304 Not Modified"; a code that does
-		// not parse stays 0 and counts as failure.
-		string[] array = @event.responseHeaders["STATUS"].Split(new char[]
+		// not parse stays 0 and counts as failure. A response with no status line is let through,
+		// as JsonRequest does.
+		string status;
+		if (!@event.responseHeaders.TryGetValue("STATUS", out status))
+		{
+			return;
+		}
+		string[] array = status.Split(new char[]
 		{
 			' '
 		});
