@@ -65,7 +65,7 @@ public class StringsStoreSqlite : StringsStore
         uint now = timestamp.now();
 
         if( now > ( lastDownload + StringsStoreSqlite.languageDbUpdatePeriod ) ) {
-            System.DateTime dt = timestamp.unixTimeStampToDateTime(lastDownload*1000);
+            System.DateTime dt = timestamp.unixTimeStampToDateTime(lastDownload);
 
             downloader = new Downloader();
 
