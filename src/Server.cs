@@ -238,7 +238,7 @@ public abstract class Server
 
 	internal static void parseSaveTokensStFailure(JSONClass error, Signal1 failure)
 	{
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"].ToString());
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string) error["error"]);
 	}
 	
 	public static void savePlayerWildCards(double wildCards, Signal1 success, Signal1 failure, Signal1 stFailure)
@@ -270,7 +270,7 @@ public abstract class Server
 
 	internal static void parseSaveWildCardsStFailure(JSONClass error, Signal1 failure)
 	{
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"].ToString());
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string) error["error"]);
 	}
 
 
@@ -841,7 +841,7 @@ public abstract class Server
 	public static void parseSplashStError(JSONClass error, Signal1 failure)
 	{
 		Debug.Log(error);
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"].ToString());
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string) error["error"]);
 	}
 	
 	public static void parseResetPasswordResponse(JSONClass json,
@@ -865,7 +865,7 @@ public abstract class Server
 	public static void parseResetPasswordStFailure(JSONClass error,
 	                                              Signal1 failure)
 	{
-		if (!ReferenceEquals(failure, null)) failure.dispatch(error["error"].ToString());
+		if (!ReferenceEquals(failure, null)) failure.dispatch((string) error["error"]);
 	}
 
 	/// <summary>
@@ -1224,7 +1224,7 @@ public abstract class Server
 
 	public static void parseSavePlayerInGameProgressResponse(JSONClass json, Signal1 success)
 	{
-		if (!ReferenceEquals(success, null)) success.dispatch(json["status"].ToString() == "success");
+		if (!ReferenceEquals(success, null)) success.dispatch((string) json["status"] == "success");
 	}
 	
 	public static void parseSavePlayerInGameProgressError(string error, Signal1 failure)
@@ -1522,7 +1522,7 @@ public abstract class Server
 
 	public static void parseFriendShipStatusResponse(JSONClass json, Signal1 success)
 	{
-        if (success != null) success.dispatch(json["status"].ToString() == "success");
+        if (success != null) success.dispatch((string) json["status"] == "success");
 	}
 	
 	public static void parseFriendShipStatusError(string error, Signal1 failure)
