@@ -15,12 +15,15 @@ public class NetAvailabiltyService
     [NonSerialized] public static bool isAvailable = false;
     [NonSerialized] public static Signal1 netAvailable = new Signal1(typeof(bool));
 
+    private class CoroutineHost : MonoBehaviour {
+    }
+
     [NonSerialized] private static MonoBehaviour _gameObject;
 
     private static MonoBehaviour gameObject {
         get {
             if (_gameObject == null) {
-                _gameObject = new GameObject("NetAvailabiltyService").AddComponent<MonoBehaviour>();
+                _gameObject = new GameObject("NetAvailabiltyService").AddComponent<CoroutineHost>();
                 UnityEngine.Object.DontDestroyOnLoad(_gameObject);
             }
             return _gameObject;

@@ -14,6 +14,9 @@ public class RedirectUrlFetcher
 
 	public Signal1 complete = new Signal1(typeof(string));
 
+	private class CoroutineHost : MonoBehaviour {
+	}
+
 	/// <summary>
 	/// A hidden, persistent object runs the request coroutines.
 	/// </summary>
@@ -23,7 +26,7 @@ public class RedirectUrlFetcher
 		{
 			if (_host == null)
 			{
-				_host = new GameObject("RedirectUrlFetcher").AddComponent<MonoBehaviour>();
+				_host = new GameObject("RedirectUrlFetcher").AddComponent<CoroutineHost>();
 				UnityEngine.Object.DontDestroyOnLoad(_host);
 			}
 			return _host;

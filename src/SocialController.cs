@@ -21,6 +21,9 @@ public class SocialController
 	public Signal0 onStart = new Signal0();
 	public Signal0 onStop = new Signal0();
 
+	private class CoroutineHost : MonoBehaviour {
+	}
+
 	/// <summary>
 	/// A hidden, persistent object runs the delayed login check, since this is no MonoBehaviour.
 	/// </summary>
@@ -30,7 +33,7 @@ public class SocialController
 		{
 			if (_host == null)
 			{
-				_host = new GameObject("SocialController").AddComponent<MonoBehaviour>();
+				_host = new GameObject("SocialController").AddComponent<CoroutineHost>();
 				UnityEngine.Object.DontDestroyOnLoad(_host);
 			}
 			return _host;
