@@ -7,6 +7,8 @@ public class SSDownloadManager
 {
     public delegate void DownloadCallback(WWW www);
 
+    private class Host : MonoBehaviour { }
+
     private static SSDownloadManager instance;
     private MonoBehaviour host;
 
@@ -26,7 +28,7 @@ public class SSDownloadManager
     {
         if (host == null)
         {
-            host = new GameObject("SSDownloadManager").AddComponent<MonoBehaviour>();
+            host = new GameObject("SSDownloadManager").AddComponent<Host>();
             Object.DontDestroyOnLoad(host);
         }
         host.StartCoroutine(request(new WWW(url, postData, headers), callback));

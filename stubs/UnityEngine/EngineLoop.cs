@@ -261,7 +261,7 @@ namespace UnityEngine
 
         internal static Component addComponent(GameObject go, Type type)
         {
-            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(MonoBehaviour))
             {
                 Debug.LogError("AddComponent: " + type + " is not a component type");
                 return null;
