@@ -39,9 +39,17 @@ public class RatingService
 
 	private void ratingLoaded (string ratingDetails) {
 		this.removeListeners();
-		// A top level that is not a JSON array throws here, outside the try block, so the request
-		// stays set and no signal fires.
-		JSONArray ratingJSON = (JSONArray)JSON.Parse(ratingDetails);
+		// A parse or cast error is logged and treated as if no entry was found.
+		JSONArray ratingJSON = null;
+		try
+		{
+			ratingJSON = (JSONArray)JSON.Parse(ratingDetails);
+		}
+		catch (System.Exception e)
+		{
+			GAManager.logError(e.ToString());
+			Debug.LogError(e);
+		}
 		JSONClass versionsJson = null;
 		if (ratingJSON != null)
 		{
