@@ -460,10 +460,9 @@ public class STFriend
 			friend.previousPoints = 0;
 		}
 			
-		// Unlike the other fields this read is unguarded, so a missing "following" key can throw
-		// out of the parse.
+		// Only the text "true" in any case sets following; a missing value counts as false.
 		string tempBool =  (string) json["following"];
-		friend.following = tempBool.ToLower() == "true";
+		friend.following = tempBool != null && tempBool.ToLower() == "true";
 		
 		return friend;
 	}
