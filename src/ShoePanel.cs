@@ -34,15 +34,15 @@ public class ShoePanel : SideViewContainer {
         scrollArea.transform.parent = gameObject.transform;
         menu = new CenteredList(scrollArea.gameObject);
         // More than one AttributePanel in the scene means this panel is opened on top of the
-        // pre-match screen. In that case the second panel found is used and the panel's own copies
-        // are hidden.
+        // pre-match screen. In that case another panel is used (the second found, or the first
+        // when the second is this panel's own) and the panel's own copies are hidden.
         AttributePanel[] attributePanels = Object.FindObjectsOfType<AttributePanel>();
         if (RuntimeServices.EqualityOperator(attributePanels, null) == false && (attributePanels.Length) > 1)
         {
             attributePanelWithBackground.SetActive(false);
             attributePanel.gameObject.SetActive(false);
             attributePanelWithBackground = null;
-            attributePanel = attributePanels[1];
+            attributePanel = attributePanels[1] != attributePanel ? attributePanels[1] : attributePanels[0];
             isPreMatchScene = true;
             Vector3 attributetransform = attributePanelWithShoes.transform.localPosition;
             // These offsets place the shoe panel above the pre-match layout. start moves to the
@@ -151,7 +151,8 @@ public class ShoePanel : SideViewContainer {
     /// Called by name through iTween's oncomplete, so renaming this method silently breaks closing.
     /// </summary>
     private void menuAnimationCompleted() {
-        character.gameObject.SetActive(true);
+        if (character != null)
+            character.gameObject.SetActive(true);
         menuSideBar.loadPreviousMenu();
         Object.Destroy(gameObject);
     }
