@@ -97,6 +97,11 @@ public class StringsStoreSqlite : StringsStore
         {
             // if temp database is OK then overwrite database in use
             string finalDbPath = STCommon.connectionString + currentLanguage + ".db";
+            if (connection != null)
+            {
+                connection.Close();
+                connection = null;
+            }
             try
             {
                 File.Copy(tempConnectionString,finalDbPath,true);
