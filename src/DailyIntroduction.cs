@@ -70,6 +70,7 @@ public class DailyIntroduction : MonoBehaviour
     
     public virtual void dispose()
     {
+        CharacterModel.modelCreated.remove(characterLoaded);
         if (enter != null)
             enter.removeAll();
     }
