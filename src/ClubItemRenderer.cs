@@ -42,6 +42,7 @@ public class ClubItemRenderer : ItemRenderer
 	
 	public override void prepareTile ()
 	{
+		uiItem.OnClick -= new Action( OnTileClick );
 		uiItem.OnClick += new Action( OnTileClick );
 	}
 	
