@@ -628,6 +628,9 @@ public class MatchConfigurator
     /// </summary>
     private MatchConfig configureDailyChallengeMatch(DailyMatchChallenge dailyMatch)
     {
+        if (dailyMatch == null)
+            return null;
+
         var result = new MatchConfig
         {
             id          = dailyMatch.matchId,
