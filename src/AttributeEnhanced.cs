@@ -270,4 +270,8 @@ public class AttributeEnhanced : MonoBehaviour
 		}
 		enhancedAttributeSprite.dimensions = new Vector2((baseScale + extraScale), enhancedAttributeSprite.dimensions.y);
 	}
+
+	private void OnDestroy() {
+		CharacterModel.modelCreated.remove(characterLoaded);
+	}
 }

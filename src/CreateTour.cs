@@ -84,4 +84,8 @@ public class CreateTour : MonoBehaviour
         StopCoroutine(addDotsInText());
         Destroy(gameObject);
     }
+
+    private void OnDestroy() {
+        CharacterModel.modelCreated.remove(characterLoaded);
+    }
 }

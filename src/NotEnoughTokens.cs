@@ -64,4 +64,8 @@ public class NotEnoughTokens : MonoBehaviour
     {
         purchaseWildCard.dispatch();
     }
+
+    private void OnDestroy() {
+        CharacterModel.modelCreated.remove(characterLoaded);
+    }
 }

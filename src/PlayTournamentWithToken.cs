@@ -125,4 +125,8 @@ public class PlayTournamentWithToken : MonoBehaviour
     {
         return "^C" + STCommon.RGBAToHex(color) + str;
     }
+
+    private void OnDestroy() {
+        CharacterModel.modelCreated.remove(characterLoaded);
+    }
 }

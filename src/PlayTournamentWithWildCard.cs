@@ -105,4 +105,7 @@ public class PlayTournamentWithWildCard : MonoBehaviour {
 		return "^C" + STCommon.RGBAToHex(color) + str;	
 	}
 
+	private void OnDestroy() {
+		CharacterModel.modelCreated.remove(characterLoaded);
+	}
 }

@@ -111,4 +111,8 @@ public class RankUpdated : MonoBehaviour
 		pointsText.text = points.ToString();
 		trophiesText.text = trophies.ToString();
 	}
+
+	private void OnDestroy() {
+		CharacterModel.modelCreated.remove(characterLoaded);
+	}
 }

@@ -66,4 +66,8 @@ public class TrainingComplete : MonoBehaviour
         continueButton.OnClick -= continueButtonClicked;
         continueClicked.dispatch();
     }
+
+    private void OnDestroy() {
+        CharacterModel.modelCreated.remove(characterLoaded);
+    }
 }
