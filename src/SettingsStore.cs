@@ -76,7 +76,8 @@ public class SettingsStore
 			{
 				// The value is put into the SQL text with the invariant culture, so the decimal
 				// separator is always a point.
-				connection.ExecuteQuery("REPLACE INTO settings (id, value) VALUES ('" + escapeSql(id) + "'," + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
+				if (connection != null)
+					connection.ExecuteQuery("REPLACE INTO settings (id, value) VALUES ('" + escapeSql(id) + "'," + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
 			}
 			catch (SqliteException ex)
 			{
@@ -188,7 +189,8 @@ public class SettingsStore
 			cache[id] = value;
 			try
 			{
-				connection.ExecuteQuery("REPLACE INTO textSettings (id, value) VALUES ('" + escapeSql(id) + "', '" + escapeSql(value) + "')");
+				if (connection != null)
+					connection.ExecuteQuery("REPLACE INTO textSettings (id, value) VALUES ('" + escapeSql(id) + "', '" + escapeSql(value) + "')");
 			}
 			catch (SqliteException ex)
 			{
@@ -221,7 +223,8 @@ public class SettingsStore
 					cache[ids[i]] = value[i];
 				}
 			}
-			connection.ExecuteQuery("UPDATE textSettings set value = CASE id " + stringBuilder + " END WHERE id in (" + stringBuilder2 + ")");
+			if (connection != null)
+				connection.ExecuteQuery("UPDATE textSettings set value = CASE id " + stringBuilder + " END WHERE id in (" + stringBuilder2 + ")");
 		}
 		catch (SqliteException ex)
 		{
