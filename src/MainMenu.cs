@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Boo.Lang;
+using Hash = Boo.Lang.Hash;
 
 using LibUniSWF;
 

@@ -1,7 +1,7 @@
 #pragma warning disable 649
 using System;
 using System.Collections.Generic;
-using Boo.Lang;
+using Hash = Boo.Lang.Hash;
 using Boo.Lang.Runtime;
 
 /// <summary>

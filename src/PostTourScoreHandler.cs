@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 using System;
 using System.Collections.Generic;
-using Boo.Lang;
+using Hash = Boo.Lang.Hash;
 
 /// <summary>
 /// Records a tour match: either ends the player's run in the draw or advances it and saves the draw

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using Boo.Lang;
+using ICallable = Boo.Lang.ICallable;
 
 /// <summary>
 /// Listener list shared by Signal0..Signal4. A listener is an ICallable or a delegate. remove finds
