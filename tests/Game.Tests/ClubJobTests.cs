@@ -793,9 +793,31 @@ public class ClubJobTests : IDisposable
         Assert.Equal(StringsStore.Get("loginFailedError"), shownMessage());
         Assert.Equal("42", app.storeManager.accountStore.retrievePlayer().playerId);
         Assert.Same(friends, app.currentView);
+        // Nor does the next start find the player signed in to Facebook.
+        Assert.False(new FacebookService(app.storeManager.settingsStore).isLoggedIn());
         // The screen's buttons answer again: back leaves it for the club house.
         show(() => friends.backButton.simulateClick());
         Assert.IsType<ClubMenu>(app.currentView);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AFacebookShareRefusedAtSignInLeavesBothShareButtonsAnswering()
+    {
+        signedInWithAFriend();
+        friendsScene();
+        show(() => app.pushView("FriendsScene"));
+        Assert.True(GameServerProcess.waitFor(() => shown<RankItemRenderer>().Length > 0));
+        FriendsSceneController friends = Assert.IsType<FriendsSceneController>(app.currentView);
+
+        show(() => friends.facebookShareButton.simulateClick());
+        Assert.Equal(StringsStore.Get("loginFailedError"), shownMessage());
+
+        show(() => friends.twitterShareButton.simulateClick());
+        Assert.Equal(StringsStore.Get("cannotLoginOnTwitter"), shownMessage());
+        show(() => friends.facebookShareButton.simulateClick());
+        Assert.Equal(StringsStore.Get("loginFailedError"), shownMessage());
+        Assert.True(friends.facebookShareButton.gameObject.activeSelf && friends.twitterShareButton.gameObject.activeSelf);
         Assert.Empty(errors);
     }
 

@@ -76,7 +76,11 @@ public class MenuJobTests : IDisposable
         EngineLoop.sceneBuilders["PreMatch"] = () =>
         {
             fill(new GameObject("MenuSideBar").AddComponent<MenuSideBar>());
-            controller<PreMatchView>("PreMatch", null);
+            controller<PreMatchView>("PreMatch", view =>
+            {
+                view.playerAttributePanel = attributePanel(view, "playerAttributePanel");
+                view.opponentAttributePanel = attributePanel(view, "opponentAttributePanel");
+            });
         };
         EngineLoop.sceneBuilders["StandardCourtRenderer"] = () => fill(new GameObject("StandardCourtRenderer").AddComponent<StandardCourtRenderer>());
         EngineLoop.sceneBuilders["DailyIntroductionView"] = () => controller<DailyIntroductionView>("DailyIntroductionView", null);
@@ -195,6 +199,19 @@ public class MenuJobTests : IDisposable
         return container;
     }
 
+    // An attribute panel as its prefab holds it: each attribute's bars and label.
+    private static AttributePanel attributePanel(Component view, string name)
+    {
+        AttributePanel panel = fill(child(view.gameObject, name).AddComponent<AttributePanel>());
+        foreach (GameObject attribute in new[] { panel.speed, panel.serveSpeed, panel.forhandSpeed, panel.backhandSpeed, panel.reactionTime, panel.accuracy })
+        {
+            child(attribute, "ActualValue").AddComponent<tk2dSlicedSprite>();
+            child(attribute, "IncreasedValue").AddComponent<tk2dSlicedSprite>();
+            child(attribute, "Label").AddComponent<tk2dTextMesh>();
+        }
+        return panel;
+    }
+
     private static void show(Action change)
     {
         change();
@@ -299,6 +316,9 @@ public class MenuJobTests : IDisposable
         trained();
         dailyChallengeOpen();
         showMainMenu();
+        // The game comes back to the front with no pause before it, as at start-up: the tile's
+        // clock runs on.
+        show(() => EngineLoop.resume());
         Assert.Null(tile("menuExhibition"));
 
         show(() => tile("menuDailyChallenge").uiItem.simulateClick());
@@ -665,6 +685,9 @@ public class MenuJobTests : IDisposable
         Assert.Same(match, viewData["matchConfig"]);
         Assert.Equal(background, viewData["bgColour"]);
         Assert.Equal("MainMenu", app.getPreviousView(2));
+        // The opponent's reaction time sits on the bar's floor: its bar lies within its 300 units.
+        PreMatchView preMatch = Assert.IsType<PreMatchView>(app.currentView);
+        Assert.InRange(preMatch.opponentAttributePanel.reactionTime.transform.Find("ActualValue").GetComponent<tk2dSlicedSprite>().dimensions.x, 0f, 300f);
     }
 
     [Fact]
@@ -680,6 +703,24 @@ public class MenuJobTests : IDisposable
         Assert.Equal(TourProgress.roundTitle(app.storeManager.progressStore.retrieveTourResult(1, 1).result, tour.totalRounds), end.progress.Text);
         Assert.Equal("0 " + StringsStore.Get("POINTS"), end.points.Text);
         Assert.False(end.flash.gameObject.activeSelf);
+
+        show(() => end.continueButton.simulateClick());
+
+        Assert.IsType<MainMenu>(app.currentView);
+    }
+
+    [Fact]
+    public void ATournamentEndWithNoStoredResultSaysSoAndContinueReturnsToTheMainMenu()
+    {
+        trained();
+        // Tour 1 has no result stored.
+        Tour tour = app.storeManager.tourStore.retrieveTour(1, "1");
+        showMainMenu();
+        show(() => app.pushView("TournamentEndView", new Boo.Lang.Hash { { "tour", tour }, { "won", false }, { "forfeit", false }, { "totalRounds", tour.totalRounds } }));
+        TournamentEndViewController end = Assert.IsType<TournamentEndViewController>(app.currentView);
+        Assert.Equal(StringsStore.Get("resultNotAvailableError"), end.progress.Text);
+        Assert.False(end.flash.gameObject.activeSelf);
+        Assert.NotNull(end.tourEndCharacter.GetComponentInChildren<CharacterModel>());
 
         show(() => end.continueButton.simulateClick());
 

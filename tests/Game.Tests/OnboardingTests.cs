@@ -558,6 +558,32 @@ public class OnboardingTests : IDisposable
     }
 
     [Fact]
+    public void DrinksGivenOfflineReachTheServerAndItsTokensAreTakenWhenTheNetworkReturns()
+    {
+        // Offline, the player plays anonymously on the men's tour and is given drinks, which wait to be sent.
+        startApp();
+        app.pushView("Login");
+        Assert.True(shows<LoginSelection>());
+        press("AnonymousButton");
+        EngineLoop.runFor(0.5f);
+        press("okButton");
+        Assert.True(shows<TourSelectionMenu>());
+        press("MenTour");
+        Assert.True(shows<ChangeNameController>());
+        app.storeManager.energyManagerService.AwardEnergyDrinks(2);
+        // The server holds this device's player, with tokens of its own and no drinks.
+        startServer();
+        post(serverPlayer()["playerId"] + "/tokens", "{\"tokens\":\"5\"}");
+
+        // The game comes back to the front, finds the network and syncs.
+        app.returnFromBackground();
+
+        Assert.True(waitFor(() => (string)serverPlayer()["drinks"] == "2"));
+        Assert.Equal(2, app.storeManager.energyManagerService.getCurrentUserEnergyDrinkCount());
+        Assert.Equal(5, app.storeManager.purchaseStore.getPurchaseStore().retrieveSetting("TokensForTournament"));
+    }
+
+    [Fact]
     public void AnAnonymousPlayerLinksANewEmailAccountAndReturnsBelowTheAccountLink()
     {
         startServer();

@@ -147,6 +147,29 @@ public class PopupTests : IDisposable
     }
 
     [Fact]
+    public void ATapOnTheOffersBackgroundClosesItOnlyOnceItIsShown()
+    {
+        purchasing(false);
+        PromotionBundleBase bundle = PromotionBundleBase.create(PromotionBundleBase.PromotionName.Dominator, "main menu");
+        int closed = 0, taps = 0;
+        bundle.promotionClosed.add(() => closed++);
+        bundle.popUp.backgroundTouched.add(() => taps++);
+        tk2dUIItem background = bundle.transform.Find("blockingArea").GetComponent<tk2dUIItem>();
+
+        // While it fades in, the background takes the tap and does nothing.
+        background.simulateClick();
+        EngineLoop.runFor(1);
+        Assert.Equal(0, closed);
+        Assert.True(bundle);
+
+        background.simulateClick();
+        EngineLoop.runFor(1);
+        Assert.Equal(1, taps);
+        Assert.Equal(1, closed);
+        Assert.False(bundle);
+    }
+
+    [Fact]
     public void APackBoughtMakesItsKitRacquetAndShoesOwned()
     {
         PurchaseManager purchases = purchasing(true).purchaseStore;

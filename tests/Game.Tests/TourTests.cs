@@ -127,6 +127,22 @@ public class TourTests : IDisposable
     }
 
     [Fact]
+    public void AFiveRoundDrawIsBuiltOnceEveryTopSeedHasBeenDrawnBefore()
+    {
+        Tour tour = storeManager.tourStore.retrieveTour(1, "1");
+        List<SeedConfig> seeds = storeManager.tourStore.retrieveTourSeeds(tour.matchId);
+        // Each 5-round event draws one of the top seeds (1 to 33 with the player seeded 64) not drawn in an earlier one; all have been.
+        storeManager.settingsStore.storeString("opponentsUsedIn5RoundedTours", string.Join(",", seeds.Where(seed => seed.seed <= 33).Select(seed => seed.playerId)));
+
+        TourDrawStatus draw = openDraw(tour);
+
+        Assert.Equal(32, draw.rounds[0].Select(node => node.player.playerId).Distinct().Count());
+        SeedConfig top = Assert.Single(draw.rounds[0].Select(node => node.player), player => player.seed <= 33);
+        // The list of drawn top seeds starts over.
+        Assert.Equal(top.playerId, storeManager.settingsStore.retrieveString("opponentsUsedIn5RoundedTours"));
+    }
+
+    [Fact]
     public void APlayedRoundIsStoredAndSurvivesARestart()
     {
         Tour tour = storeManager.tourStore.retrieveTour(1, "1");
@@ -204,6 +220,21 @@ public class TourTests : IDisposable
         Assert.Equal(playerRank, seeds.Single(seed => seed.isYou).seed);
         Assert.Equal(1, seeds.Single(seed => seed.playerId == leader).seed);
         Assert.Equal(Enumerable.Range(1, 64), seeds.Select(seed => seed.seed).OrderBy(seed => seed));
+    }
+
+    [Fact]
+    public void PlayersLeftOutOfAFiveRoundDrawKeepLastSeasonsPointsInTheStandings()
+    {
+        Tour tour = storeManager.tourStore.retrieveTour(1, "1");
+        List<string> entrants = openDraw(tour).rounds[0].Select(node => node.player.playerId).ToList();
+        forfeit(tour);
+
+        // The 32 players not drawn carry last season's total, less what this tournament gave them then.
+        var rows = storeManager.progressStore.getAllPlayersTourPoints(1, 1).results.Cast<TournamentResult>().ToList();
+        List<PlayerConfig> absent = tour.players.Cast<PlayerConfig>().Where(player => !entrants.Contains(player.uniqueName)).ToList();
+        Assert.Equal(32, absent.Count);
+        Assert.All(absent, player => Assert.Equal(player.cumulativePoints - player.previousSeasonTournamentPoints[0],
+            rows.Single(row => row.playerId == player.uniqueName).cumlativePoints));
     }
 
     [Fact]

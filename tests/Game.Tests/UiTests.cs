@@ -209,6 +209,43 @@ public class UiTests : System.IDisposable
         Assert.Equal(new[] { "clothing>menuRacquet", "menuRacquet>menuShoe" }, changes);
         Assert.Equal("menuShoe", menu.currentItem.getData().id);
         Assert.Equal(2, menu.currentPosition);
+
+        // A tile replaced in place, as the main menu swaps its first one, leaves the others where they were.
+        menu.replaceItemAt(0, new ClubTileData("menuFriend"));
+        swipe(scroller, 1f / 3);
+        Assert.Equal("menuShoe>menuRacquet", changes.Last());
+    }
+
+    [Fact]
+    public void TheMainMenusTilesGivenAgainStartAtTheTopOfTheList()
+    {
+        EngineLoop.prefabBuilders["Tiles/MainTileTour"] = prefab =>
+        {
+            MainMenuItemRenderer tile = prefab.AddComponent<MainMenuItemRenderer>();
+            tile.uiItem = prefab.AddComponent<tk2dUIItem>();
+            tile.title1CCText = child(prefab, "title1").AddComponent<CCText>();
+            tile.title2 = child(prefab, "title2").AddComponent<CCText>();
+            tile.background = child(prefab, "background").AddComponent<TileBackground>();
+            tile.background.mainColourSprite = child(tile.background.gameObject, "main").AddComponent<tk2dSprite>();
+        };
+        EngineLoop.prefabBuilders["Tiles/MainTileTraining"] = prefab =>
+        {
+            MainMenuItemRenderer tile = prefab.AddComponent<MainMenuItemRenderer>();
+            tile.uiItem = prefab.AddComponent<tk2dUIItem>();
+            tile.title1TextMesh = child(prefab, "title1").AddComponent<tk2dTextMesh>();
+            tile.title2 = child(prefab, "title2").AddComponent<CCText>();
+        };
+        // The main menu's list: tiles each of its own length, down the Y axis.
+        tk2dUIScrollableArea scroller = new GameObject("Scroller").AddComponent<tk2dUIScrollableArea>();
+        scroller.scrollAxes = tk2dUIScrollableArea.Axes.YAxis;
+        CenteredList menu = new CenteredList(scroller.gameObject, 1);
+        TileData[] tiles = { new MainMenuTileData("menuTour", "Open", "Round 1", null, Color.white, Color.white, ""), new MainMenuTileData("menuPractice", new MatchConfig { id = "club2" }) };
+
+        menu.setData(tiles);
+        menu.setData(tiles);
+
+        // The tour tile is 5.05 long and the practice tile 4: one step is half of each and 1.
+        Assert.Equal(new[] { 0f, -5.525f }, menu.itemRenderers.Select(tile => tile.transform.localPosition.y));
     }
 
     // The friends table as FriendsSceneController builds it: rank rows 2.8 high down the Y axis, a page
