@@ -45,13 +45,13 @@ public class BuyCoachPanel : SideViewContainer
     public override void start()
     {
         base.start();
-        ((SignalBase)menuSideBar.onSideBarClosePressed).add(new CompilerGenerated.fy(onSideCloseButtonPressed));
+        ((SignalBase)menuSideBar.onSideBarClosePressed).add(new CompilerGenerated.Callable(onSideCloseButtonPressed));
         coachBuyButton.OnClick += new System.Action(buyCoach);
     }
 
     public override void stop()
     {
-        ((SignalBase)menuSideBar.onSideBarClosePressed).remove(new CompilerGenerated.fy(onSideCloseButtonPressed));
+        ((SignalBase)menuSideBar.onSideBarClosePressed).remove(new CompilerGenerated.Callable(onSideCloseButtonPressed));
         coachBuyButton.OnClick -= new System.Action(buyCoach);
         base.stop();
     }
@@ -103,7 +103,7 @@ public class BuyCoachPanel : SideViewContainer
             FlurryManager.logEvent(str, hash);
             if (nextCoachInAppId != null)
             {
-                ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).add(new CompilerGenerated.hm(onCoachPurchaseCallBack));
+                ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).add(new CompilerGenerated.PurchaseStateCallable(onCoachPurchaseCallBack));
                 app.storeManager.purchaseStore.purchaseItem(nextCoachInAppId);
                 string str1 = "IAP_coach_initiated";
                 Hash hash1 = new Hash();
@@ -117,7 +117,7 @@ public class BuyCoachPanel : SideViewContainer
 
     private void onCoachPurchaseCallBack(PurchaseManager.PurchaseState status, string IapId)
     {
-        ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).remove(new CompilerGenerated.hm(onCoachPurchaseCallBack));
+        ((SignalBase)app.storeManager.purchaseStore.onItemPurchased).remove(new CompilerGenerated.PurchaseStateCallable(onCoachPurchaseCallBack));
         if (status == PurchaseManager.PurchaseState.Success)
         {
             app.storeManager.coachService.setSyncRequired(true);

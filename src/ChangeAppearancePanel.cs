@@ -118,24 +118,24 @@ public class ChangeAppearancePanel : SideViewContainer
         clothesButton.OnClick += new System.Action(showClothesView);
         saveButton.OnClick += new System.Action(saveAppearance);
         updateNameButton.OnClick += new System.Action(updatePlayerName);
-        ((SignalBase)menuSideBar.onSideBarClosePressed).add(new CompilerGenerated.fy(onSideCloseButtonPressed));
-        ((SignalBase)headConfigControl.selectionChanged).add(new CompilerGenerated.gf(headConfigChanged));
-        ((SignalBase)hatStyleControl.selectionChanged).add(new CompilerGenerated.gf(hatStyleChanged));
-        ((SignalBase)hairColorControl.selectionChanged).add(new CompilerGenerated.gf(hairColorChanged));
-        ((SignalBase)skinColorControl.selectionChanged).add(new CompilerGenerated.gf(skinColorChanged));
-        ((SignalBase)handControl.selectionChanged).add(new CompilerGenerated.gf(handChanged));
+        ((SignalBase)menuSideBar.onSideBarClosePressed).add(new CompilerGenerated.Callable(onSideCloseButtonPressed));
+        ((SignalBase)headConfigControl.selectionChanged).add(new CompilerGenerated.StringCallable(headConfigChanged));
+        ((SignalBase)hatStyleControl.selectionChanged).add(new CompilerGenerated.StringCallable(hatStyleChanged));
+        ((SignalBase)hairColorControl.selectionChanged).add(new CompilerGenerated.StringCallable(hairColorChanged));
+        ((SignalBase)skinColorControl.selectionChanged).add(new CompilerGenerated.StringCallable(skinColorChanged));
+        ((SignalBase)handControl.selectionChanged).add(new CompilerGenerated.StringCallable(handChanged));
     }
     public override void stop()
     {
         clothesButton.OnClick -= new System.Action(showClothesView);
         saveButton.OnClick -= new System.Action(saveAppearance);
         updateNameButton.OnClick -= new System.Action(updatePlayerName);
-        ((SignalBase)menuSideBar.onSideBarClosePressed).remove(new CompilerGenerated.fy(onSideCloseButtonPressed));
-        ((SignalBase)headConfigControl.selectionChanged).remove(new CompilerGenerated.gf(headConfigChanged));
-        ((SignalBase)hatStyleControl.selectionChanged).remove(new CompilerGenerated.gf(hatStyleChanged));
-        ((SignalBase)hairColorControl.selectionChanged).remove(new CompilerGenerated.gf(hairColorChanged));
-        ((SignalBase)skinColorControl.selectionChanged).remove(new CompilerGenerated.gf(skinColorChanged));
-        ((SignalBase)handControl.selectionChanged).remove(new CompilerGenerated.gf(handChanged));
+        ((SignalBase)menuSideBar.onSideBarClosePressed).remove(new CompilerGenerated.Callable(onSideCloseButtonPressed));
+        ((SignalBase)headConfigControl.selectionChanged).remove(new CompilerGenerated.StringCallable(headConfigChanged));
+        ((SignalBase)hatStyleControl.selectionChanged).remove(new CompilerGenerated.StringCallable(hatStyleChanged));
+        ((SignalBase)hairColorControl.selectionChanged).remove(new CompilerGenerated.StringCallable(hairColorChanged));
+        ((SignalBase)skinColorControl.selectionChanged).remove(new CompilerGenerated.StringCallable(skinColorChanged));
+        ((SignalBase)handControl.selectionChanged).remove(new CompilerGenerated.StringCallable(handChanged));
         base.stop();
     }
 

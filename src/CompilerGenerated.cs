@@ -3,9 +3,9 @@
 /// </summary>
 public static class CompilerGenerated
 {
-	public delegate void fy();
+	public delegate void Callable();
 
-	public delegate void gf(string value);
+	public delegate void StringCallable(string value);
 
-	public delegate void hm(PurchaseManager.PurchaseState status, string iapId);
+	public delegate void PurchaseStateCallable(PurchaseManager.PurchaseState status, string iapId);
 }
