@@ -51,7 +51,7 @@ public class Downloader {
 		headers.Add("Content-Language", AppConfig.availableLanguages[App.Instance().appLanguageIndex]);
 		// DateTime.MinValue means no cached copy, so no conditional header is sent.
 		if (time.CompareTo(DateTime.MinValue) != 0)
-			headers.Add("If-Modified-Since", httpDate.mv(time));
+			headers.Add("If-Modified-Since", httpDate.format(time));
 
 		try {
 			gameObject.StartCoroutine(sendGetRequest(url, headers, saveAsFile));

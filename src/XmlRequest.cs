@@ -37,7 +37,7 @@ public class XmlRequest
 		// Sends If-Modified-Since so the server can answer with not modified.
 		if (time.CompareTo(null) != 0)
 		{
-			hashtable["If-Modified-Since"] = httpDate.mv(time);
+			hashtable["If-Modified-Since"] = httpDate.format(time);
 		}
 		SSDownloadManager.Instance().Download(url, new SSDownloadManager.DownloadCallback(this.finishLoad), hashtable);
 	}

@@ -33,7 +33,7 @@ public class httpDate : MonoBehaviour
 	/// Formats like "Sun, 06 Nov 1994 08:49:37 GMT"; the date is not converted to UTC, so callers
 	/// must pass UTC.
 	/// </summary>
-	public static string mv(DateTime date)
+	public static string format(DateTime date)
 	{
 		return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(days[(int)date.DayOfWeek], ", "), padWithZeros(date.Day)), " "), months[date.Month - 1]), " "), date.Year), " "), padWithZeros(date.Hour)), ":"), padWithZeros(date.Minute)), ":"), padWithZeros(date.Second)), " GMT");
 	}
