@@ -4,9 +4,9 @@ using UnityEngine;
 using System;
 
 [Serializable]
-public class be : MonoBehaviour
+public class VersionConverter : MonoBehaviour
 {
-	public be() { }
+	public VersionConverter() { }
 
 	/// <summary>
 	/// Packs "1.2.3" with build 4 as 1020304; fewer than three parts gives 0, and parts or builds
