@@ -210,40 +210,21 @@ public class FinishExhibitionSystem : FinishBaseSystem
 
 	private void waitMessage(FinishExhibitionNode node, double time)
 	{
-		AlphaChannel obj = person;
-		AlphaChannel obj2 = message;
-		AlphaChannel obj3 = subMessage;
-		AlphaChannel obj4 = buttons;
 		// Pins every element fully opaque in case an earlier fade stopped short of 1.
-		float num = 1;
-		float num2 = num;
-		obj4.alpha = num;
-		float num3 = num2;
-		float num4 = num3;
-		obj3.alpha = num3;
-		float num5 = num4;
-		float num6 = num5;
-		obj2.alpha = num5;
-		obj.alpha = num6;
+		buttons.alpha = 1;
+		subMessage.alpha = 1;
+		message.alpha = 1;
+		person.alpha = 1;
 	}
 
 	private void hideMessage(FinishExhibitionNode node, double time)
 	{
-		AlphaChannel obj = person;
-		AlphaChannel obj2 = message;
-		AlphaChannel obj3 = subMessage;
-		AlphaChannel obj4 = buttons;
 		// Fades all four elements out over 0.2 seconds; t=0.1 gives alpha 0.5.
-		float num = (float)(1 - time * 5);
-		float num2 = num;
-		obj4.alpha = num;
-		float num3 = num2;
-		float num4 = num3;
-		obj3.alpha = num3;
-		float num5 = num4;
-		float num6 = num5;
-		obj2.alpha = num5;
-		obj.alpha = num6;
+		float alpha = (float)(1 - time * 5);
+		buttons.alpha = alpha;
+		subMessage.alpha = alpha;
+		message.alpha = alpha;
+		person.alpha = alpha;
 	}
 
 	private void showScorecard(FinishExhibitionNode node, double time)
@@ -252,20 +233,10 @@ public class FinishExhibitionSystem : FinishBaseSystem
 		// only once.
 		if (message)
 		{
-			AlphaChannel obj = person;
-			AlphaChannel obj2 = message;
-			AlphaChannel obj3 = subMessage;
-			AlphaChannel obj4 = buttons;
-			float num2 = 0;
-			float num3 = num2;
-			obj4.alpha = num2;
-			float num4 = num3;
-			float num5 = num4;
-			obj3.alpha = num4;
-			float num6 = num5;
-			float num7 = num6;
-			obj2.alpha = num6;
-			obj.alpha = num7;
+			buttons.alpha = 0;
+			subMessage.alpha = 0;
+			message.alpha = 0;
+			person.alpha = 0;
 			Destroy(message);
 			message = null;
 			Destroy(subMessage);

@@ -198,38 +198,19 @@ public class FinishTourSystem : FinishBaseSystem
 
 	private void waitMessage(FinishTourNode node, double time)
 	{
-		AlphaChannel obj = person;
-		AlphaChannel obj2 = message;
-		AlphaChannel obj3 = subMessage;
-		AlphaChannel obj4 = buttons;
-		float num = 1;
-		float num2 = num;
-		obj4.alpha = num;
-		float num3 = num2;
-		float num4 = num3;
-		obj3.alpha = num3;
-		float num5 = num4;
-		float num6 = num5;
-		obj2.alpha = num5;
-		obj.alpha = num6;
+		buttons.alpha = 1;
+		subMessage.alpha = 1;
+		message.alpha = 1;
+		person.alpha = 1;
 	}
 
 	private void hideMessage(FinishTourNode node, double time)
 	{
-		AlphaChannel obj = person;
-		AlphaChannel obj2 = message;
-		AlphaChannel obj3 = subMessage;
-		AlphaChannel obj4 = buttons;
-		float num = (float)(1 - time * 5);
-		float num2 = num;
-		obj4.alpha = num;
-		float num3 = num2;
-		float num4 = num3;
-		obj3.alpha = num3;
-		float num5 = num4;
-		float num6 = num5;
-		obj2.alpha = num5;
-		obj.alpha = num6;
+		float alpha = (float)(1 - time * 5);
+		buttons.alpha = alpha;
+		subMessage.alpha = alpha;
+		message.alpha = alpha;
+		person.alpha = alpha;
 	}
 
 	private void showScorecard(FinishTourNode node, double time)
@@ -237,20 +218,10 @@ public class FinishTourSystem : FinishBaseSystem
 		// The message objects are destroyed once; later calls only fade the scorecard in.
 		if (message)
 		{
-			AlphaChannel obj = person;
-			AlphaChannel obj2 = message;
-			AlphaChannel obj3 = subMessage;
-			AlphaChannel obj4 = buttons;
-			float num2 = 0;
-			float num3 = num2;
-			obj4.alpha = num2;
-			float num4 = num3;
-			float num5 = num4;
-			obj3.alpha = num4;
-			float num6 = num5;
-			float num7 = num6;
-			obj2.alpha = num6;
-			obj.alpha = num7;
+			buttons.alpha = 0;
+			subMessage.alpha = 0;
+			message.alpha = 0;
+			person.alpha = 0;
 			Destroy(message);
 			message = null;
 			Destroy(subMessage);
