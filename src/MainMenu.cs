@@ -711,7 +711,7 @@ public class MainMenu : ViewContainer
 		case "menuPractice":
 			if(tileData.match != null)
 			{
-				tileData.match.celebrationLevel = 1;
+				tileData.match.celebrationLevel = CelebrationLevel.Minimal;
 				FinishBase finish = new FinishTraining();
 				if (GameModes.isBoss(tileData.match.id))
 				{
@@ -832,7 +832,7 @@ public class MainMenu : ViewContainer
 		
 		dailyMatch.gameType.assign(matchConfig);
 		
-		matchConfig.celebrationLevel = 1;
+		matchConfig.celebrationLevel = CelebrationLevel.Minimal;
 		matchConfig.finishSystem = typeof(FinishDailySystem);
 		matchConfig.finishComponent = new FinishDaily();
 		matchConfig.postMatchScoreHandler = new PostDailyScoreHandler(app.storeManager, (FinishDaily)matchConfig.finishComponent);
@@ -856,7 +856,7 @@ public class MainMenu : ViewContainer
 		
 		evt.gameType.assign(matchConfig);
 		
-		matchConfig.celebrationLevel = 1;
+		matchConfig.celebrationLevel = CelebrationLevel.Minimal;
 		matchConfig.finishSystem = typeof(FinishExhibitionSystem);
 		matchConfig.finishComponent = new FinishExhibition();
 		matchConfig.postMatchScoreHandler = new PostExhibitionScoreHandler(app.storeManager, (FinishExhibition)matchConfig.finishComponent);
@@ -976,7 +976,7 @@ public class MainMenu : ViewContainer
 				currentTrainingMatchConfig = trainingMatchList[j];
 				
 				FinishBase finish = null;
-				currentTrainingMatchConfig.celebrationLevel = 1;
+				currentTrainingMatchConfig.celebrationLevel = CelebrationLevel.Minimal;
 				finish = new FinishTraining();
 				if (GameModes.isBoss(currentTrainingMatchConfig.id))
 				{
@@ -1053,7 +1053,7 @@ public class MainMenu : ViewContainer
 	{
 		if(currentTrainingMatchConfig != null)
 		{
-			currentTrainingMatchConfig.celebrationLevel = 1;
+			currentTrainingMatchConfig.celebrationLevel = CelebrationLevel.Minimal;
 			FinishBase finish = new FinishTraining();
 			if (GameModes.isBoss(currentTrainingMatchConfig.id))
 			{

@@ -59,7 +59,7 @@ public class MatchConfig
 	/// </summary>
 	public MatchConfig()
 	{
-		celebrationLevel = 1;
+		celebrationLevel = CelebrationLevel.Minimal;
 		initialVolume = 1;
 		forfeitMessageId = "scorecardForfeitMessage";
 		userControlMethod = UserControlOptions.keyboard;

@@ -205,7 +205,7 @@ public class PracticeMenu : ViewContainer
         else
         {
 			FinishBase finish = null;
-            match.celebrationLevel = 1;
+            match.celebrationLevel = CelebrationLevel.Minimal;
 
             // One FinishTraining instance is shared by the score handler and the finish component
             // so both see the same result.
