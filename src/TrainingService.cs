@@ -93,10 +93,9 @@ public class TrainingService
 			{
 				bool female = App.Instance().storeManager.accountStore.isLoggedIn().female;
 				// A fresh object is stored for every result, so a null score leaves its stars unset.
-				BestResultPractice bestResultPractice = new BestResultPractice();
 				foreach (TrainingResult trainingResult in list)
 				{
-					bestResultPractice = new BestResultPractice();
+					BestResultPractice bestResultPractice = new BestResultPractice();
 					bestResultPractice.matchId = trainingResult.matchId;
 					bestResultPractice.complete = true;
 					if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(trainingResult.playerScore, null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(trainingResult.opponentScore, null))
