@@ -755,14 +755,20 @@ public class ClubJobTests : IDisposable
             "SocialPanel/GameCenterButton", "FacebookShareButton", "TwitterShareButton", "HelpButton");
     }
 
-    [Fact]
-    public void TheFriendsRankingFetchesTheFollowedFriendsAndRanksThePlayerAmongThem()
+    // The friends screen opened by a player signed in with a followed friend, once its ranking rows show.
+    private FriendsSceneController friendsRankingShown()
     {
         signedInWithAFriend();
         friendsScene();
-
         show(() => app.pushView("FriendsScene"));
         Assert.True(GameServerProcess.waitFor(() => shown<RankItemRenderer>().Length > 0));
+        return Assert.IsType<FriendsSceneController>(app.currentView);
+    }
+
+    [Fact]
+    public void TheFriendsRankingFetchesTheFollowedFriendsAndRanksThePlayerAmongThem()
+    {
+        friendsRankingShown();
 
         RankItemRenderer[] rows = shown<RankItemRenderer>().OrderBy(row => row.tileData.rankInt).ToArray();
         Assert.Equal(new[] { 1, 2 }, rows.Select(row => row.tileData.rankInt));
@@ -804,11 +810,7 @@ public class ClubJobTests : IDisposable
     [Fact]
     public void AFacebookShareRefusedAtSignInLeavesBothShareButtonsAnswering()
     {
-        signedInWithAFriend();
-        friendsScene();
-        show(() => app.pushView("FriendsScene"));
-        Assert.True(GameServerProcess.waitFor(() => shown<RankItemRenderer>().Length > 0));
-        FriendsSceneController friends = Assert.IsType<FriendsSceneController>(app.currentView);
+        FriendsSceneController friends = friendsRankingShown();
 
         show(() => friends.facebookShareButton.simulateClick());
         Assert.Equal(StringsStore.Get("loginFailedError"), shownMessage());
