@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestObjects;
 
 // The club house, shop, ranking, friends and settings screens, each followed from its screen through the
 // stores as StoreManager.init builds them over a fresh data folder. The project ships no scenes or prefab
@@ -73,13 +74,6 @@ public class ClubJobTests : IDisposable
     private void logged(LogType type, string message)
     {
         if (type == LogType.Error || type == LogType.Exception) errors.Add(message);
-    }
-
-    private static GameObject child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 
     // A component as its inspector sets it up: every object a game component refers to is a child of
@@ -695,13 +689,6 @@ public class ClubJobTests : IDisposable
         CharacterModel figure = GameObject.Find("CharacterTransform").GetComponentInChildren<CharacterModel>();
         Assert.Equal("M_F_standard", ((STAvatar)figure.getConfig()).clothes);
         Assert.Empty(errors);
-    }
-
-    private static Signal1 on<T>(Action<T> listener)
-    {
-        var signal = new Signal1(typeof(T));
-        signal.add(listener);
-        return signal;
     }
 
     // A device's anonymous sign-in on the server stand-in, as LoginSelection makes it, or with an

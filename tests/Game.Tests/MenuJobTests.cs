@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestObjects;
 
 // The menu screens' jobs followed from the screen through App's navigation: the main menu's tiles,
 // side bar and quit popup, the practice menu, the drill and daily introductions, the pre-match screen,
@@ -160,20 +161,12 @@ public class MenuJobTests : IDisposable
         {
             if (field.GetValue(component) is UnityEngine.Object set && set || leaveOut != null && leaveOut(field.Name)) continue;
             if (field.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(field.FieldType)) continue;
-            GameObject child = new GameObject(field.Name);
-            child.transform.parent = component.transform;
-            if (field.FieldType == typeof(GameObject)) field.SetValue(component, child);
-            else if (field.FieldType == typeof(Transform)) field.SetValue(component, child.transform);
-            else field.SetValue(component, fill(child.AddComponent(field.FieldType)));
+            GameObject part = child(component.gameObject, field.Name);
+            if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
+            else if (field.FieldType == typeof(Transform)) field.SetValue(component, part.transform);
+            else field.SetValue(component, fill(part.AddComponent(field.FieldType)));
         }
         return component;
-    }
-
-    private static GameObject child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 
     // A prefab holding the component with its inspector fields set.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
+using static TestObjects;
 
 // The game's reachability check and its requests to the game server, through the client code over real
 // HTTP on this machine: to the server stand-in, or to a closed local port for the offline path.
@@ -16,7 +16,7 @@ public partial class NetworkTests : IDisposable
     {
         EngineLoop.reset();
         // Nothing may leave this machine: until a test starts the server stand-in, requests go to a closed port.
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + closedPort());
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + GameServerProcess.freePort());
         NetAvailabiltyService.netAvailable.removeAll();
     }
 
@@ -39,10 +39,10 @@ public partial class NetworkTests : IDisposable
         var service = new NetAvailabiltyService();
 
         service.checkIsNetworkReachable();
-        Assert.True(waitFor(() => reports.Count == 1));
+        Assert.True(GameServerProcess.waitFor(() => reports.Count == 1));
         // Unchanged, and still reported: the callers wait on the answer.
         service.checkIsNetworkReachable();
-        Assert.True(waitFor(() => reports.Count == 2));
+        Assert.True(GameServerProcess.waitFor(() => reports.Count == 2));
 
         Assert.Equal(new[] { false, false }, reports);
         Assert.False(NetAvailabiltyService.isAvailable);
@@ -51,7 +51,7 @@ public partial class NetworkTests : IDisposable
     [Fact]
     public void AServerThatAnswersEvenWithAnErrorIsReachable()
     {
-        int port = closedPort();
+        int port = GameServerProcess.freePort();
         using var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -62,30 +62,10 @@ public partial class NetworkTests : IDisposable
         NetAvailabiltyService.netAvailable.add(new Action<bool>(up => reachable = up));
 
         new NetAvailabiltyService().checkIsNetworkReachable();
-        Assert.True(waitFor(() => reachable != null));
+        Assert.True(GameServerProcess.waitFor(() => reachable != null));
 
         Assert.True(reachable);
         Assert.True(NetAvailabiltyService.isAvailable);
-    }
-
-    /// <summary>Runs frames until the condition holds, giving the requests' threads real time between frames.</summary>
-    static bool waitFor(Func<bool> condition)
-    {
-        for (int i = 0; i < 400 && !condition(); i++)
-        {
-            EngineLoop.runFrame();
-            System.Threading.Thread.Sleep(25);
-        }
-        return condition();
-    }
-
-    static int closedPort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 }
 
@@ -107,13 +87,6 @@ public partial class NetworkTests
         App.Instance().netAvailabiltyService = new NetAvailabiltyService();
     }
 
-    static Signal1 on<T>(Action<T> listener)
-    {
-        var signal = new Signal1(typeof(T));
-        signal.add(listener);
-        return signal;
-    }
-
     /// <summary>LoginSelection's anonymous sign-in against the server stand-in; returns the player it gives.</summary>
     STPlayer login(string deviceId)
     {
@@ -122,7 +95,7 @@ public partial class NetworkTests
         STPlayer player = null;
         object error = null;
         Server.sendDeviceLogin(deviceId, on<STPlayer>(p => player = p), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed"));
-        Assert.True(waitFor(() => player != null || error != null));
+        Assert.True(GameServerProcess.waitFor(() => player != null || error != null));
         Assert.Null(error);
         return player;
     }
@@ -141,7 +114,7 @@ public partial class NetworkTests
         Server.clearUrls();
         STPlayer again = null;
         Server.sendDeviceLogin("network-test-device", on<STPlayer>(p => again = p), on<object>(e => { }), on<object>(e => { }));
-        Assert.True(waitFor(() => again != null));
+        Assert.True(GameServerProcess.waitFor(() => again != null));
         Assert.Equal(player.playerId, again.playerId);
     }
 
@@ -155,12 +128,12 @@ public partial class NetworkTests
         object error = null;
 
         Server.submitTrainingResult(posted, new JsonRequest(on<bool>(ok => saved = ok), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed")));
-        Assert.True(waitFor(() => saved != null || error != null));
+        Assert.True(GameServerProcess.waitFor(() => saved != null || error != null));
         Assert.True(saved);
 
         UnityScript.Lang.Array fetched = null;
         Server.fetchTrainingResults(on<UnityScript.Lang.Array>(results => fetched = results), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed"));
-        Assert.True(waitFor(() => fetched != null || error != null));
+        Assert.True(GameServerProcess.waitFor(() => fetched != null || error != null));
         var read = (TrainingResult)Assert.Single(fetched);
         Assert.Equal("practiceM3", read.matchId);
         Assert.Equal(player.playerId, read.playerId);
@@ -179,12 +152,12 @@ public partial class NetworkTests
         object error = null;
 
         Server.submitTournamentResult(results, new JsonRequest(on<bool>(ok => saved = ok), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed")));
-        Assert.True(waitFor(() => saved != null || error != null));
+        Assert.True(GameServerProcess.waitFor(() => saved != null || error != null));
         Assert.True(saved);
 
         STPlayerLocalizedRank boards = null;
         Server.fetchPlayerLocalizedRank(on<STPlayerLocalizedRank>(b => boards = b), on<object>(e => error = e ?? "failed"), on<object>(e => error = e ?? "failed"));
-        Assert.True(waitFor(() => boards != null || error != null));
+        Assert.True(GameServerProcess.waitFor(() => boards != null || error != null));
         var me = (PlayerRank)Assert.Single(boards.world.players);
         Assert.Equal(int.Parse(player.playerId), me.playerid);
         Assert.Equal(250, me.points);
@@ -202,7 +175,7 @@ public partial class NetworkTests
 
         // With no player id the request goes to the site root, which answers with an error object.
         Server.fetchTrainingResults(on<object>(r => other = r ?? "success"), on<object>(e => other = e ?? "failure"), on<string>(e => stFailure = e ?? "not text"));
-        Assert.True(waitFor(() => stFailure != null || other != null));
+        Assert.True(GameServerProcess.waitFor(() => stFailure != null || other != null));
 
         Assert.Null(other);
         Assert.Equal("notLoggedIn", stFailure);
@@ -219,7 +192,7 @@ public partial class NetworkTests
         NetAvailabiltyService.netAvailable.add(new Action<bool>(up => reachable = up));
 
         Server.fetchTrainingResults(on<object>(r => failure = "no failure"), on<string>(e => failure = e), on<object>(e => failure = "no failure"));
-        Assert.True(waitFor(() => failure != null && reachable != null));
+        Assert.True(GameServerProcess.waitFor(() => failure != null && reachable != null));
 
         Assert.NotEqual("no failure", failure);
         Assert.False(string.IsNullOrEmpty(failure));

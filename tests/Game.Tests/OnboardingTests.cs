@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestObjects;
 
 // The first-run and account screens, each driven through its own controller as App shows it: the tour
 // choice with its anonymous account, the tour switch, the name and appearance screens, linking the
@@ -120,13 +121,6 @@ public class OnboardingTests : IDisposable
     }
 
     // ---- the scenes, with what each screen's scene holds ----
-
-    private static GameObject child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
 
     private static T part<T>(string name) where T : Component
     {
@@ -295,13 +289,6 @@ public class OnboardingTests : IDisposable
         Assert.True(shows<AnonymousLoginController>());
         press("GarteNoButton");
         Assert.True(shows<GartenologinController>());
-    }
-
-    private static Signal1 on<T>(Action<T> listener)
-    {
-        var signal = new Signal1(typeof(T));
-        signal.add(listener);
-        return signal;
     }
 
     /// <summary>

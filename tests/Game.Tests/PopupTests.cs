@@ -4,6 +4,7 @@ using System.IO;
 using Unibill;
 using UnityEngine;
 using Xunit;
+using static TestObjects;
 
 // The promotion bundles the menus and finish screens offer, bought through PurchaseManager over the
 // billing stand-in, and the trophy cabinet's detail panel. The prefabs carry no art here, so each
@@ -69,13 +70,6 @@ public class PopupTests : IDisposable
         EngineLoop.prefabBuilders.Clear();
         EngineLoop.sceneBuilders.Clear();
         try { Directory.Delete(folder, true); } catch (IOException) { }
-    }
-
-    private static GameObject child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 
     private static tk2dTextMesh text(GameObject parent, string name)

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestObjects;
 
 // UI rules that rest on the 2D toolkit: screen scale, scrolling, buttons, labels. The engine stand-in's
 // state is static, so this class shares the "Engine" collection.
@@ -22,13 +23,6 @@ public class UiTests : System.IDisposable
         Screen.width = 960;
         Screen.height = 640;
         tk2dSystem.CurrentPlatform = "";
-    }
-
-    private static GameObject child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 
     private static tk2dCamera camera(float targetWidth, float targetHeight)
