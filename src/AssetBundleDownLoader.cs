@@ -19,13 +19,11 @@ public class AssetBundleDownLoader
   [NonSerialized] private static Dictionary<String, Signal1> signals = new Dictionary<String, Signal1>();
   [NonSerialized] private static Dictionary<String, AssetBundle> cache = new Dictionary<String, AssetBundle>();
 
-  private class DownloaderHost : MonoBehaviour { }
-
   public static MonoBehaviour gameObject()
   {
     if (_gameObject == null)
     {
-      _gameObject = new GameObject("AssetBundleDownloader").AddComponent<DownloaderHost>();
+      _gameObject = new GameObject("AssetBundleDownloader").AddComponent<CoroutineHost>();
       // Keeps the coroutine host alive across scene loads so running downloads are not cancelled.
       MonoBehaviour.DontDestroyOnLoad(_gameObject);
     }

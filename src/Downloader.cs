@@ -7,9 +7,6 @@ using UnityEngine;
 [Serializable]
 public class Downloader {
 
-	private class CoroutineHost : MonoBehaviour {
-	}
-
 	[System.NonSerialized] static MonoBehaviour _gameObject;
 	/// <summary>
 	/// A hidden, persistent host object is created on first use to run the coroutines. The cache

@@ -31,8 +31,6 @@ public class JsonRequest
     [System.NonSerialized]
     static private MonoBehaviour _gameObject;
 
-    private class JsonRequestRunner : MonoBehaviour { }
-
     public JsonRequest() { success = new Signal1(typeof(object)); failure = new Signal1(typeof(string)); stFailure = new Signal1(typeof(JsonData)); }
     public JsonRequest(Signal1 success, Signal1 failure, Signal1 stFailure) { this.success = success; this.failure = failure; this.stFailure = stFailure; }
     public virtual void removeServiceListeners()
@@ -157,7 +155,7 @@ public class JsonRequest
     static private MonoBehaviour gameObject {
         get {
             if (_gameObject == null) {
-                _gameObject = new GameObject("JsonRequestor").AddComponent<JsonRequestRunner>();
+                _gameObject = new GameObject("JsonRequestor").AddComponent<CoroutineHost>();
                 GameObject.DontDestroyOnLoad(_gameObject);
             }
             return _gameObject;

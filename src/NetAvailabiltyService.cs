@@ -15,9 +15,6 @@ public class NetAvailabiltyService
     [NonSerialized] public static bool isAvailable = false;
     [NonSerialized] public static Signal1 netAvailable = new Signal1(typeof(bool));
 
-    private class CoroutineHost : MonoBehaviour {
-    }
-
     [NonSerialized] private static MonoBehaviour _gameObject;
 
     private static MonoBehaviour gameObject {

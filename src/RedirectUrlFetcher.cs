@@ -14,9 +14,6 @@ public class RedirectUrlFetcher
 
 	public Signal1 complete = new Signal1(typeof(string));
 
-	private class CoroutineHost : MonoBehaviour {
-	}
-
 	/// <summary>
 	/// A hidden, persistent object runs the request coroutines.
 	/// </summary>

@@ -21,9 +21,6 @@ public class SocialController
 	public Signal0 onStart = new Signal0();
 	public Signal0 onStop = new Signal0();
 
-	private class CoroutineHost : MonoBehaviour {
-	}
-
 	/// <summary>
 	/// A hidden, persistent object runs the delayed login check, since this is no MonoBehaviour.
 	/// </summary>

@@ -50,9 +50,6 @@ public class StandardCourtLoader
 		return _gameObject;
 	}
 
-	private class CoroutineHost : MonoBehaviour {
-	}
-
 	private static IEnumerator loadAsync(string levelName, System.Type type) {
 		inProgress = true;
 		// Waits a frame before starting the additive scene load.
