@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang;
+using Hash = Boo.Lang.Hash;
 using Boo.Lang.Runtime;
 
 /// <summary>
@@ -103,7 +103,7 @@ public class PracticeMenu : ViewContainer
         bool playerGender = ((STPlayer)playerAccount).avatar.female;
 
         // Config list is chosen by the avatar's gender.
-        var matchConfigList = app.storeManager.playersStore.retrieveModePlayer("practice", !playerGender ? "youMale" : "youFemale");
+        List<MatchConfig> matchConfigList = app.storeManager.playersStore.retrieveModePlayer("practice", !playerGender ? "youMale" : "youFemale");
 
         Hashtable allPractices = app.storeManager.progressStore.retrieveAllPractice();
 
@@ -112,7 +112,7 @@ public class PracticeMenu : ViewContainer
         // at 3.
         int complete = -1;
 
-        System.Collections.Generic.List<PracticeTileData> data = new System.Collections.Generic.List<PracticeTileData>();
+        List<PracticeTileData> data = new List<PracticeTileData>();
 
         // The tutorial tile (no match) comes first, always unlocked, so each drill's index is its
         // gameLevel.
