@@ -514,7 +514,7 @@ public class App : MonoBehaviour
 
         var newViewContainer = getViewContainer(view);
 
-        while (newViewContainer == null || !newViewContainer.prepared)
+        while ((newViewContainer = getViewContainer(view)) == null || !newViewContainer.prepared)
             yield return null;
     }
 

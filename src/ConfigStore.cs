@@ -377,7 +377,7 @@ public class ConfigStore
 			downloader.complete.add(configDownloadFinish);
 			downloader.notChanged.add(configDownloadNotChanged);
 			downloader.failed.add(configDownloadFailed);
-			downloader.download("http://static.example/db/game/v2.0/config.db", STCommon.connectionString + "temp." + "config.db", modifiedSince, true);
+			downloader.download("https://static.example/db/game/v2.0/config.db", STCommon.connectionString + "temp." + "config.db", modifiedSince, true);
 		}
 	}
 

@@ -32,8 +32,8 @@ public class DrawViewController : ViewContainer {
 		SlamMatchResult playerMatchResult = null;
 		playerMatchResult = drawStatus.getNextPlayerMatch();
 		
-		// With no next player match, nextMatch and drawPanel stay null, and start would then throw
-		// on drawPanel.
+		// With no next player match, nextMatch and drawPanel stay null, and start has no panel to
+		// scroll.
 		if(playerMatchResult != null)
 		{
 			nextMatch = createMatchConfig(playerMatchResult, drawStatus);
@@ -58,7 +58,7 @@ public class DrawViewController : ViewContainer {
 	
 	public override void start() {
 		base.start();
-		StartCoroutine(drawPanel.scrollToPlayerPosition());
+		if (drawPanel != null) StartCoroutine(drawPanel.scrollToPlayerPosition());
 	}
 	
 	public override void stop() {

@@ -172,7 +172,7 @@ public class ExhibtionService
 	}
 	
 	/// <summary>
-	/// Only one request runs at a time. Each success or server failure chains to the next stored
+	/// Only one request runs at a time. Each success or conflict chains to the next stored
 	/// result, draining the queue one by one.
 	/// </summary>
 	public void submitUnsynedResults()
@@ -233,8 +233,8 @@ public class ExhibtionService
 	void resultSubmitFailure(SimpleJSON.JSONClass error, LiveEventResult clientResult, 
 	                                  JsonRequest submitResultRequest)
 	{
-		// Only a conflict deletes the stored result; other server errors keep it queued, and the
-		// chained call immediately retries it.
+		// Only a conflict deletes the stored result and goes on to the next one; other server errors
+		// keep it queued for the next submit or submitUnsynedResults call.
 		submitResultRequest.removeServiceListeners();
 		
 		string errString = (string)error["error"];
@@ -246,7 +246,7 @@ public class ExhibtionService
 		}
 		
 		submissionInProgress = false;
-		submitUnsynedResults();
+		if (errString.ToLower() == "conflict") submitUnsynedResults();
 	}
 	
 	/// <summary>

@@ -535,7 +535,7 @@ public class OfflineSyncService {
 	public virtual void  onPlayerAccountFailed (STPlayer conflict) {
 		removePlayerAccountListeners ();
 		allDataSynced.dispatch (false);
-		if (!RuntimeServices.EqualityOperator (typeof(STPlayer), null)) {
+		if (!RuntimeServices.EqualityOperator (conflict, null)) {
 			app.messagePopup.show (StringsStore.Get ("gameAlreadyExistsWarning"));
 		}
 	}

@@ -1455,9 +1455,7 @@ public abstract class Server
 			{
 			}
 			
-			// On this path success is dispatched without a null check, unlike the else branch, so
-			// callers of a first login must pass a success signal.
-			success.dispatch(player);
+			if (!ReferenceEquals(success, null)) success.dispatch(player);
 		}
 		else
 		{
@@ -1623,13 +1621,14 @@ public abstract class Server
 	}
 
 	/// <summary>
-	/// Here a "conflict" object is assumed always present. There is no fallback to a plain message
-	/// as in parseLoginStFailure.
+	/// A reply without a "conflict" object is passed on as its plain error message, as in
+	/// parseLoginStFailure.
 	/// </summary>
 	public static void parseOfflineLoginStFailure(JSONClass error,
 	                                              Signal1 failure)
 	{
         isAnonymous = false;
+		if (!(error["conflict"] is JSONClass)) { if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]); return; }
 		STPlayer player = STPlayer.parseJSON((JSONClass)(object)error["conflict"]);
 		player.str = error.ToString();
 		if (!ReferenceEquals(failure, null)) failure.dispatch(player);
@@ -1654,13 +1653,10 @@ public abstract class Server
         if (failure != null) failure.dispatch(error);
 	}
 	
-	/// <summary>
-	/// This handler takes a string instead of the JSONClass the other server-failure handlers take.
-	/// </summary>
-	public static void parseFetchPlayerFollowersStFailure(string error,
+	public static void parseFetchPlayerFollowersStFailure(JSONClass error,
 	                                           		      Signal1 failure)
 	{
-		if (failure != null) failure.dispatch(error);
+		if (failure != null) failure.dispatch((string)error["error"]);
 	}
 
 	public static void parseFollowAPlayerResponse(JSONArray json,	Signal1 success)

@@ -308,10 +308,11 @@ public class TourItemRenderer : ItemRenderer
 
 	/// <summary>
 	/// Every outcome removes all three listeners so later submits from other tiles do not reach
-	/// this one.
+	/// this one; a result for another tour is left to that tour's tile.
 	/// </summary>
 	public void resultSubmit(TournamentResult success)
 	{
+		if (success != null && success.tournamentId != tileData.result.tournamentId) return;
 		tourService.onResultSubmit.remove(resultSubmit);
 		tourService.onResultSubmitConflict.remove(resultSubmitConflict);
 		tourService.onResultSubmitTimeout.remove(resultSubmitTimeout);
@@ -327,6 +328,7 @@ public class TourItemRenderer : ItemRenderer
 
 	public void resultSubmitConflict(TournamentResult result)
 	{
+		if (result != null && result.tournamentId != tileData.result.tournamentId) return;
 		tourService.onResultSubmit.remove(resultSubmit);
 		tourService.onResultSubmitConflict.remove(resultSubmitConflict);
 		tourService.onResultSubmitTimeout.remove(resultSubmitTimeout);

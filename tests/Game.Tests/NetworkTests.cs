@@ -199,4 +199,66 @@ public partial class NetworkTests
         Assert.False(reachable);
         Assert.False(NetAvailabiltyService.isAvailable);
     }
+
+    // A server that answers every request with the same JSON, as the game's server answers an ordinary
+    // server error; returns the count of requests it got.
+    static int[] answerEveryRequestWith(string json)
+    {
+        int port = GameServerProcess.freePort();
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        int[] requests = { 0 };
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext request = listener.GetContext();
+                System.Threading.Interlocked.Increment(ref requests[0]);
+                byte[] body = System.Text.Encoding.UTF8.GetBytes(json);
+                request.Response.OutputStream.Write(body, 0, body.Length);
+                request.Response.Close();
+            }
+        });
+        return requests;
+    }
+
+    [Fact]
+    public void AnOfflineDeviceLoginTheServerFailsReportsTheServersError()
+    {
+        answerEveryRequestWith("{\"error\":\"serverError\"}");
+        startApp();
+        object refused = null;
+
+        Server.sendOfflineDeviceLogin("sync-device", on<object>(p => refused = "success"), on<object>(e => refused = "transport"), on<object>(e => refused = e ?? "nothing"));
+        Assert.True(GameServerProcess.waitFor(() => refused != null));
+
+        Assert.Equal("serverError", refused);
+    }
+
+    [Fact]
+    public void AnExhibitionResultTheServerRefusesStaysQueuedAndIsNotSentAgainAtOnce()
+    {
+        int[] requests = answerEveryRequestWith("{\"error\":\"serverError\"}");
+        startApp();
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "exhibition-tests-" + Guid.NewGuid());
+        var stores = new StoreManager { settingsStore = new SettingsStore() };
+        App.Instance().storeManager = stores;
+        stores.accountStore = new AccountStore(stores);
+        stores.progressStore = new ProgressStore(stores.accountStore);
+        var service = new ExhibtionService(stores.accountStore, stores.settingsStore, null, stores.progressStore, null);
+        var score = new LiveEventScore(new List<int> { 6 }, 1, 6, 24);
+
+        service.submitResult(new LiveEventResult { matchId = "exhibition1", state = "final", playerScore = score, opponentScore = score });
+        Assert.True(GameServerProcess.waitFor(() => requests[0] > 0));
+        for (int frame = 0; frame < 40; frame++)
+        {
+            EngineLoop.runFrame();
+            System.Threading.Thread.Sleep(25);
+        }
+
+        Assert.Equal(1, requests[0]);
+        Assert.Equal("exhibition1", stores.progressStore.retrieveNextExhibtionResultsForSyncing().matchId);
+    }
 }

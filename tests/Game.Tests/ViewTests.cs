@@ -155,6 +155,24 @@ public class ViewTests : IDisposable
     }
 
     [Fact]
+    public void AControllerThatTurnsUpAfterTheFirstFrameIsStillAwaitedAndStarted()
+    {
+        GameObject late = null;
+        EngineLoop.sceneBuilders["Late"] = () =>
+        {
+            controller<TrophiesMenuController>("Late", null);
+            late = GameObject.Find("LateController");
+            late.SetActive(false);
+        };
+        show(() => app.pushView("Late"));
+
+        late.SetActive(true);
+        EngineLoop.runFor(1);
+
+        Assert.True(late.GetComponent<ViewContainer>().enabled);
+    }
+
+    [Fact]
     public void AViewStaysDisabledUntilItIsPreparedAndAppEnablesIt()
     {
         show(() => app.pushView("TrophiesMenu"));
