@@ -512,7 +512,7 @@ public class App : MonoBehaviour
 
         yield return null;
 
-        var newViewContainer = getViewContainer(view);
+        ViewContainer newViewContainer;
 
         while ((newViewContainer = getViewContainer(view)) == null || !newViewContainer.prepared)
             yield return null;

@@ -1628,8 +1628,9 @@ public abstract class Server
 	                                              Signal1 failure)
 	{
         isAnonymous = false;
-		if (!(error["conflict"] is JSONClass)) { if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]); return; }
-		STPlayer player = STPlayer.parseJSON((JSONClass)(object)error["conflict"]);
+		JSONClass conflict = error["conflict"] as JSONClass;
+		if (conflict == null) { if (!ReferenceEquals(failure, null)) failure.dispatch((string)error["error"]); return; }
+		STPlayer player = STPlayer.parseJSON(conflict);
 		player.str = error.ToString();
 		if (!ReferenceEquals(failure, null)) failure.dispatch(player);
 	}

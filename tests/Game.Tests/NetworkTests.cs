@@ -72,10 +72,18 @@ public partial class NetworkTests : IDisposable
 public partial class NetworkTests
 {
     System.Diagnostics.Process server;
+    HttpListener errorServer;
+    string dataFolder;
 
     partial void stopServer()
     {
         if (server != null && !server.HasExited) server.Kill();
+        errorServer?.Close();
+        if (dataFolder != null)
+        {
+            Application.persistentDataPath = null;
+            try { System.IO.Directory.Delete(dataFolder, true); } catch (System.IO.IOException) { }
+        }
         Server.clearUrls();
     }
 
@@ -201,11 +209,11 @@ public partial class NetworkTests
     }
 
     // A server that answers every request with the same JSON, as the game's server answers an ordinary
-    // server error; returns the count of requests it got.
-    static int[] answerEveryRequestWith(string json)
+    // server error; returns the count of requests it got. The test's end stops it.
+    int[] answerEveryRequestWith(string json)
     {
         int port = GameServerProcess.freePort();
-        var listener = new HttpListener();
+        var listener = errorServer = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
@@ -242,7 +250,7 @@ public partial class NetworkTests
     {
         int[] requests = answerEveryRequestWith("{\"error\":\"serverError\"}");
         startApp();
-        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "exhibition-tests-" + Guid.NewGuid());
+        Application.persistentDataPath = dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "exhibition-tests-" + Guid.NewGuid());
         var stores = new StoreManager { settingsStore = new SettingsStore() };
         App.Instance().storeManager = stores;
         stores.accountStore = new AccountStore(stores);
